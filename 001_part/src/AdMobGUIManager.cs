@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no members, so attaching it changes nothing.
+/// </summary>
+public class AdMobGUIManager : MonoBehaviour
+{
+}
