@@ -67,7 +67,7 @@ public class BHVRebound : BHVBase
 		}
 		else
 		{
-			mCurrentDirection = mData.AnchorData.TargetNormal.RotateVector2d(angle);
+			mCurrentDirection = BlueberryUtils.RotateVector2d(mData.AnchorData.TargetNormal, angle);
 		}
 		CurrentSpeed = mData.Speed;
 		

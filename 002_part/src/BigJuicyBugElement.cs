@@ -29,15 +29,15 @@ public class BigJuicyBugElement : BugElement
 	
 	protected override void BuildAnimationNames()
 	{
-		mAnimNames[(int)BugAnim.IDLE] = "BigBug_IdleGeneric";
-		mAnimNames[(int)BugAnim.FLY] = "BigBug_FlyGeneric";
-		mAnimNames[(int)BugAnim.IDLE_ALT1] = "BigBug_idlealt1";
-		mAnimNames[(int)BugAnim.IDLE_ALT2] = "BigBug_idlealt2";
-		mAnimNames[(int)BugAnim.IDLE_REACT_SPLAT] = "BigBug_IdleReactSplat";
-		mAnimNames[(int)BugAnim.IDLE_SPLAT] = "BigBug_IdleSplat";
-		mAnimNames[(int)BugAnim.FLY_EXIT] = "BigBug_FlyExit";
-		mAnimNames[(int)BugAnim.FLY_REACT_SPLAT] = "BigBug_FlyReactSplat";
-		mAnimNames[(int)BugAnim.FLY_SPLAT] = "BigBug_FlySplat";
+		mAnimNames[(int)BugAnim.Idle] = "BigBug_IdleGeneric";
+		mAnimNames[(int)BugAnim.Fly] = "BigBug_FlyGeneric";
+		mAnimNames[(int)BugAnim.IdleAlt1] = "BigBug_idlealt1";
+		mAnimNames[(int)BugAnim.IdleAlt2] = "BigBug_idlealt2";
+		mAnimNames[(int)BugAnim.IdleReactSplat] = "BigBug_IdleReactSplat";
+		mAnimNames[(int)BugAnim.IdleSplat] = "BigBug_IdleSplat";
+		mAnimNames[(int)BugAnim.FlyExit] = "BigBug_FlyExit";
+		mAnimNames[(int)BugAnim.FlyReactSplat] = "BigBug_FlyReactSplat";
+		mAnimNames[(int)BugAnim.FlySplat] = "BigBug_FlySplat";
 	}
 	
 	public override void UpdateMatColor()

@@ -29,9 +29,9 @@ public class ParamsObject : MonoBehaviour
      bool mLiteVersionCompleted = false;
 
      /// <summary>
-     /// NONE means no social-sharing action is pending.
+     /// None means no social-sharing action is pending.
      /// </summary>
-     FacebookWrapper.FacebookAction mCurrentFacebookAction = FacebookWrapper.FacebookAction.NONE;
+     FacebookWrapper.FacebookAction mCurrentFacebookAction = FacebookWrapper.FacebookAction.None;
 
      public string BackScreen
      {

@@ -977,7 +977,7 @@ public class PlayerAnimationController : MonoBehaviour
      * \return True if yes, false if not.
      * 
      */
-    public bool IsPlayingAnimationsType(AnimationType Type, bool Debug)
+    public bool IsPlayingAnimationsType(AnimationType Type, bool Debug = false)
     {
         // Each type counts as playing if any one of its named clips is playing.
         switch (Type)
@@ -1045,7 +1045,7 @@ public class PlayerAnimationController : MonoBehaviour
      * \return True if yes, false if not.
      * 
      */
-    public bool IsPlayingSpecificAnimation(string AnimationName, bool IsDebug)
+    public bool IsPlayingSpecificAnimation(string AnimationName, bool IsDebug = false)
     {
         return mAnimation.IsPlaying(AnimationName);
     }

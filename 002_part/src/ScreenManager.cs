@@ -150,7 +150,7 @@ public class ScreenManager : MonoBehaviour
 				{
 					// Going on from in-game or score means the next level, so the tip uses level +
 					// 1.
-					if( LoadingScreen.NextAction == LoadingScreen.Action.GoInGame )
+					if( LoadingScreen.NextAction == LoadingScreen.EnumNextAction.GoInGame )
 					{
 						PauseManager.Instance.ResumeGame();
 						level++;

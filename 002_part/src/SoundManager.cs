@@ -295,7 +295,7 @@ public class SoundManager : MonoBehaviour {
     }
 
 
-    public int PlaySound2D(string SoundName, bool IsLooping, bool IsFadeIn, float FadeDuration, float Volume)
+    public int PlaySound2D(string SoundName, bool IsLooping = false, bool IsFadeIn = false, float FadeDuration = 0.0f, float Volume = 1.0f)
     {
         int lResultID = 0;
         if (mySoundOn)
@@ -378,7 +378,7 @@ public class SoundManager : MonoBehaviour {
         return lResultID;
     }
 
-    public void StopSoundWithCallback(int InstanceID, float FadeOutDuration, GameObject Receiver, string CallbackName)
+    public void StopSoundWithCallback(int InstanceID, float FadeOutDuration, GameObject Receiver, string CallbackName = null)
     {
         if (mCurrentSoundTable.ContainsKey(InstanceID))
         {

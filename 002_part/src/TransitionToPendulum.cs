@@ -174,7 +174,7 @@ public class TransitionToPendulum : TransitionBase
 
         // Coming from a launcher enables the platform clearance checks in UpdateBehavior until the
         // platform is left.
-        if (mToPendulumData.TransitionFrom == PendulumTransitionFromState.Launcher)
+        if (mToPendulumData.TransitionFrom == BehaviorList.Grounded)
         {
             mIsLaunchingPlatformExited = false;
         }
@@ -484,7 +484,7 @@ public class TransitionToPendulum : TransitionBase
                         // along the grounded normal cap the rope length so the swing does not dig
                         // into that surface. Once none of them hit, the checks stop for the rest
                         // of this transition.
-                        if ((mToPendulumData.TransitionFrom == PendulumTransitionFromState.Launcher) && mIsLaunchingPlatformExited == false)
+                        if ((mToPendulumData.TransitionFrom == BehaviorList.Grounded) && mIsLaunchingPlatformExited == false)
 						{
 							float animationWeightComp = Mathf.Max(mOwner.GetController<PlayerAnimationController>(PlayerControllerList.Animation).GetAnimationWeight("PendulumLeft"), mOwner.GetController<PlayerAnimationController>(PlayerControllerList.Animation).GetAnimationWeight("PendulumRight"));
 

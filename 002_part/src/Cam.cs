@@ -1,0 +1,7 @@
+/// <summary>
+/// Camera modes of CamController.
+/// </summary>
+public enum Cam
+{
+    Intro, Follow, Outro
+}

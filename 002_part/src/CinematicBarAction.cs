@@ -1,0 +1,4 @@
+public enum CinematicBarAction
+{
+    Inactive, In, Active, Out
+}

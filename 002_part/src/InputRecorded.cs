@@ -1,0 +1,4 @@
+public enum InputRecorded
+{
+    None, Tap, Trace
+}

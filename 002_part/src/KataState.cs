@@ -1,0 +1,4 @@
+public enum KataState
+{
+    None, Intro, Kata, Outro
+}

@@ -1,0 +1,4 @@
+public enum LeapOfFateState
+{
+    Inactive, SlowDown, Slowed, SpeedUp
+}

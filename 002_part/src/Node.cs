@@ -1,0 +1,7 @@
+/// <summary>
+/// An entry of a config file read by ConfigManager.
+/// </summary>
+public class Node
+{
+    public string name;
+}

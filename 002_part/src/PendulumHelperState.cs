@@ -1,0 +1,4 @@
+public enum PendulumHelperState
+{
+    Inactive, OpportunityWindow, BestZone
+}

@@ -1,0 +1,4 @@
+public enum RayID
+{
+    Middle, Top, Bottom
+}

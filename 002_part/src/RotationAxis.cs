@@ -1,0 +1,4 @@
+public enum RotationAxis
+{
+    X, Y, Z
+}

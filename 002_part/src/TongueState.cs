@@ -1,0 +1,4 @@
+public enum TongueState
+{
+    Inactive, WaitingOpeningMouth, IncreasingLength, Active, DecreasingLength, WaitingClosingMouth, WaitingForReopeningMouth
+}
