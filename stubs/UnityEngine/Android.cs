@@ -1,0 +1,43 @@
+// Stand-in for the Unity engine (not Unity's code): the Android Java bridge. There is no Java here:
+// java.util.Locale.getDefault().getLanguage() answers this machine's language (LANG, else the current
+// culture); every other call is logged and answers the type's default, or a placeholder object when an
+// AndroidJavaObject is asked for, so that chained calls are logged too.
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+    public class AndroidJavaObject : IDisposable
+    {
+        readonly string className;
+        public AndroidJavaObject(string className, params object[] args) { this.className = className; }
+        T Answer<T>(string member, object[] args)
+        {
+            if (className == "java.util.Locale" && member == "getDefault" && typeof(T) == typeof(AndroidJavaObject)) return (T)(object)new AndroidJavaObject("java.util.Locale");
+            if (className == "java.util.Locale" && member == "getLanguage" && typeof(T) == typeof(string)) return (T)(object)Language();
+            Debug.Log("AndroidJava: " + className + "." + member + "(" + string.Join(", ", args ?? new object[0]) + ") is not available here");
+            return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(className + "." + member) : default(T);
+        }
+        static string Language()
+        {
+            var lang = Environment.GetEnvironmentVariable("LANG");
+            if (!string.IsNullOrEmpty(lang) && lang != "C" && lang != "POSIX" && char.IsLetter(lang[0])) return lang.Split('_', '.', '-')[0].ToLowerInvariant();
+            var two = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
+            return two == "iv" ? "en" : two;
+        }
+        public T Call<T>(string methodName, params object[] args) { return Answer<T>(methodName, args); }
+        public void Call(string methodName, params object[] args) { Answer<object>(methodName, args); }
+        public T CallStatic<T>(string methodName, params object[] args) { return Answer<T>(methodName, args); }
+        public void CallStatic(string methodName, params object[] args) { Answer<object>(methodName, args); }
+        public T Get<T>(string fieldName) { return Answer<T>(fieldName, null); }
+        public T GetStatic<T>(string fieldName) { return Answer<T>(fieldName, null); }
+        public void Set<T>(string fieldName, T value) { Answer<object>(fieldName, new object[] { value }); }
+        public void SetStatic<T>(string fieldName, T value) { Answer<object>(fieldName, new object[] { value }); }
+        public void Dispose() { }
+    }
+
+    public class AndroidJavaClass : AndroidJavaObject
+    {
+        public AndroidJavaClass(string className) : base(className) { }
+    }
+}
