@@ -20,8 +20,8 @@ namespace UnityEngine
         }
         static string Language()
         {
-            var lang = Environment.GetEnvironmentVariable("LANG");
-            if (!string.IsNullOrEmpty(lang) && lang != "C" && lang != "POSIX" && char.IsLetter(lang[0])) return lang.Split('_', '.', '-')[0].ToLowerInvariant();
+            var lang = (Environment.GetEnvironmentVariable("LANG") ?? "").Split('_', '.', '-', '@')[0];
+            if (lang.Length >= 2 && lang != "POSIX") return lang.ToLowerInvariant();
             var two = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
             return two == "iv" ? "en" : two;
         }

@@ -41,6 +41,7 @@ namespace UnityEngine
         static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
         static readonly Dictionary<KeyValuePair<Type, string>, MethodInfo[]> methods = new Dictionary<KeyValuePair<Type, string>, MethodInfo[]>();
         static int loading;
+        internal static bool BuildingAsset; // set while Resources builds a prefab: its objects stay out of the scene
 
         internal sealed class Routine
         {
@@ -75,7 +76,7 @@ namespace UnityEngine
                 foreach (var req in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
                     if (req != null && go.GetComponent(req) == null) AddComponent(go, req);
             var c = Create(go, type);
-            if (c is MonoBehaviour) Wake((MonoBehaviour)c);
+            if (c is MonoBehaviour && !go.isAsset) Wake((MonoBehaviour)c);
             return c;
         }
 
@@ -83,7 +84,7 @@ namespace UnityEngine
         {
             var c = (Component)Activator.CreateInstance(type, true);
             go.Attach(c);
-            if (c is MonoBehaviour) scripts.Add((MonoBehaviour)c);
+            if (c is MonoBehaviour && !go.isAsset) scripts.Add((MonoBehaviour)c);
             return c;
         }
 
@@ -110,6 +111,7 @@ namespace UnityEngine
             var before = new HashSet<GameObject>(go.Tree(false));
             go.activeSelfFlag = value;
             if (recursive) foreach (var g in go.Tree(true)) g.activeSelfFlag = value;
+            if (go.isAsset) return;
             foreach (var g in go.Tree(true).ToList())
             {
                 bool was = before.Contains(g), now = g.activeInHierarchy;

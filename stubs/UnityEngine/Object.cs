@@ -54,6 +54,7 @@ namespace UnityEngine
     {
         internal readonly List<Component> comps = new List<Component>();
         internal bool activeSelfFlag = true, keepOnLoad;
+        internal readonly bool isAsset = Engine.BuildingAsset;
         public Transform transform { get; private set; }
         public string tag = "Untagged";
         public int layer;
@@ -64,7 +65,7 @@ namespace UnityEngine
             this.name = name;
             transform = new Transform();
             Attach(transform);
-            Engine.Objects.Add(this);
+            if (!isAsset) Engine.Objects.Add(this);
             foreach (var t in components) AddComponent(t);
         }
         internal void Attach(Component c) { c.go = this; comps.Add(c); }
