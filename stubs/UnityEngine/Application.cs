@@ -53,7 +53,6 @@ namespace UnityEngine
         public static int frameCount { get; private set; }
         public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
         public static float smoothDeltaTime { get { return deltaTime; } }
-        public static float timeSinceLevelLoad { get { return time; } }
         internal static float unscaledTime { get { return (float)unscaled; } }
         internal static void BeginFrame()
         {

@@ -512,7 +512,7 @@ namespace UnityEngine
             Objects.Clear(); scripts.Clear(); sleeping.Clear(); routines.Clear(); invokes.Clear(); doomed.Clear();
             Scenes.Clear(); SceneOrder.Clear(); pendingLoads.Clear();
             Application.loadedLevelName = ""; Application.loadedLevel = -1;
-            Time.Reset(); Input.Reset(); GUI.BeginFrame(); PlayerPrefs.Reset(); Resources.Reset(); Physics.Reset(); Random.seed = 0;
+            Time.Reset(); Input.Reset(); GUI.Reset(); PlayerPrefs.Reset(); Resources.Reset(); Physics.Reset(); Random.seed = 0;
         }
     }
 }

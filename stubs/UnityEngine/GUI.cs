@@ -32,6 +32,7 @@ namespace UnityEngine
         public static int depth;
         internal static void Click(string text) { nextClicks.Add(text); }
         internal static void BeginFrame() { clicks = nextClicks; nextClicks = new HashSet<string>(); }
+        internal static void Reset() { clicks.Clear(); nextClicks.Clear(); }
         internal static bool Clicked(string text) { return text != null && clicks.Contains(text); }
         public static void Label(Rect position, string text) { }
         public static void Label(Rect position, string text, GUIStyle style) { }

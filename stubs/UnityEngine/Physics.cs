@@ -61,16 +61,7 @@ namespace UnityEngine
         internal bool Live { get { return enabled && !destroyed && gameObject.activeInHierarchy; } }
         // The collider as an oriented box (center, unit axes, half sizes) in world space.
         internal virtual Physics.Box Box() { return Physics.MakeBox(transform, Vector3.zero, Vector3.one); }
-        public Bounds bounds
-        {
-            get
-            {
-                var b = Box();
-                var e = new Vector3();
-                for (int i = 0; i < 3; i++) for (int k = 0; k < 3; k++) e[k] += b.h[i] * Mathf.Abs(b.u[i][k]);
-                return new Bounds(b.c, e * 2f);
-            }
-        }
+        public Bounds bounds { get { return Physics.Aabb(Box()); } }
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
         {
             hitInfo = new RaycastHit();
@@ -163,6 +154,13 @@ namespace UnityEngine
             return b;
         }
 
+        internal static Bounds Aabb(Box b)
+        {
+            var e = new Vector3();
+            for (int i = 0; i < 3; i++) for (int k = 0; k < 3; k++) e[k] += b.h[i] * Mathf.Abs(b.u[i][k]);
+            return new Bounds(b.c, e * 2f);
+        }
+
         static IEnumerable<Collider> Colliders(int mask)
         {
             return Engine.Objects.Where(g => g.activeInHierarchy && (mask & 1 << g.layer) != 0)
@@ -193,18 +191,18 @@ namespace UnityEngine
             return Colliders(layerMask).Where(c => { var b = c.bounds; var q = Vector3.Max(b.min, Vector3.Min(b.max, position)); return (q - position).sqrMagnitude <= radius * radius; }).ToArray();
         }
 
-        static bool Overlap(Collider a, Collider b)
+        // x and y are the colliders' boxes (a sphere's box is the cube around it).
+        static bool Overlap(Collider a, Box x, Collider b, Box y)
         {
             var sa = a as SphereCollider; var sb = b as SphereCollider;
-            if (sa != null && sb != null) { float r = sa.WorldRadius + sb.WorldRadius; return (sa.WorldCenter - sb.WorldCenter).sqrMagnitude < r * r; }
+            if (sa != null && sb != null) { float r = x.h[0] + y.h[0]; return (x.c - y.c).sqrMagnitude < r * r; }
             if (sa != null || sb != null)
             {
-                var s = sa ?? sb; var box = (sa != null ? b : a).Box();
-                var d = s.WorldCenter - box.c; var q = box.c;
+                Box s = sa != null ? x : y, box = sa != null ? y : x;
+                var d = s.c - box.c; var q = box.c;
                 for (int i = 0; i < 3; i++) q += box.u[i] * Mathf.Clamp(Vector3.Dot(d, box.u[i]), -box.h[i], box.h[i]);
-                return (q - s.WorldCenter).sqrMagnitude < s.WorldRadius * s.WorldRadius;
+                return (q - s.c).sqrMagnitude < s.h[0] * s.h[0];
             }
-            Box x = a.Box(), y = b.Box();
             var axes = x.u.Concat(y.u).Concat(x.u.SelectMany(p => y.u.Select(q => Vector3.Cross(p, q))));
             var tv = y.c - x.c;
             foreach (var ax in axes)
@@ -230,14 +228,16 @@ namespace UnityEngine
         internal static void StepTriggers()
         {
             var cols = Colliders(AllLayers).ToList();
+            var boxes = cols.Select(c => c.Box()).ToList();
+            var aabbs = boxes.Select(Aabb).ToList();
+            var bodies = cols.Select(c => c.attachedRigidbody).ToList();
             var now = new HashSet<KeyValuePair<Collider, Collider>>();
             for (int i = 0; i < cols.Count; i++)
                 for (int j = i + 1; j < cols.Count; j++)
                 {
                     Collider a = cols[i], b = cols[j];
-                    if (!a.isTrigger && !b.isTrigger) continue;
-                    Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
-                    if (ra == null && rb == null || ra != null && ra == rb || !Overlap(a, b)) continue;
+                    if (!a.isTrigger && !b.isTrigger || bodies[i] == null && bodies[j] == null || bodies[i] != null && bodies[i] == bodies[j]) continue;
+                    if (!aabbs[i].Intersects(aabbs[j]) || !Overlap(a, boxes[i], b, boxes[j])) continue;
                     var key = new KeyValuePair<Collider, Collider>(a, b);
                     now.Add(key);
                     string msg = touching.Contains(key) ? "OnTriggerStay" : "OnTriggerEnter";
