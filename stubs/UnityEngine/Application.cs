@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (not Unity's code): Application, Time, Screen, Random, Input, Debug,
 // SystemInfo and PlayerPrefs. What the host controls (folders, screen size, input, seed) is set through
-// EngineHost.
+// EngineHost. Game time advances 1/60 s a frame; Time.realtimeSinceStartup is the real clock.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -55,13 +55,20 @@ namespace UnityEngine
         static bool Alive(MonoBehaviour mb) { return !mb.destroyed && mb.go != null && mb.go.activeInHierarchy; }
 
         // ---- components and activation ----
+        // A class by name (full or short) in every loaded assembly; loads the game's assembly "Game" if needed.
         internal static Type FindType(string name)
         {
             Type t;
-            if (!types.TryGetValue(name, out t))
-                types[name] = t = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name, false))
-                    .Concat(AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null).ToArray(); } })
-                        .Where(x => x.Name == name && typeof(Object).IsAssignableFrom(x))).FirstOrDefault(x => x != null);
+            if (types.TryGetValue(name, out t)) return t;
+            for (int pass = 0; pass < 2 && t == null; pass++)
+            {
+                if (pass == 1) try { Assembly.Load("Game"); } catch (Exception) { }
+                var all = AppDomain.CurrentDomain.GetAssemblies();
+                t = all.Select(a => a.GetType(name, false)).FirstOrDefault(x => x != null)
+                    ?? all.SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null).ToArray(); } })
+                        .FirstOrDefault(x => x.Name == name && typeof(Object).IsAssignableFrom(x));
+            }
+            if (t != null) types[name] = t;
             return t;
         }
 

@@ -79,7 +79,12 @@ namespace UnityEngine
         public void SetActiveRecursively(bool state) { Engine.SetActive(this, state, true); }
 
         public Component AddComponent(Type type) { return Engine.AddComponent(this, type); }
-        public Component AddComponent(string className) { return AddComponent(Engine.FindType(className)); }
+        public Component AddComponent(string className)
+        {
+            var t = Engine.FindType(className);
+            if (t == null) Debug.LogError("AddComponent: no class named '" + className + "'");
+            return t == null ? null : AddComponent(t);
+        }
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component GetComponent(Type type) { return comps.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed); }
         public Component GetComponent(string type) { return comps.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed); }
