@@ -7,5 +7,7 @@ public static class Scenes
     // Registers every scene with the engine stand-in's scene loading.
     public static void Register()
     {
+        EngineHost.RegisterScene("MenuLoader", MenuScene.Build);
+        EngineHost.RegisterScene("InGame", () => { GameWorld.Build(); GameUi.Build(); });
     }
 }

@@ -1,0 +1,40 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+// Starts the game as the example does, on a clean engine, a clean profile folder and fresh singletons.
+public static class TestGame
+{
+    public static readonly string Root = FindRoot();
+
+    static string FindRoot()
+    {
+        var dir = AppDomain.CurrentDomain.BaseDirectory;
+        while (!File.Exists(Path.Combine(dir, "Game.sln"))) dir = Path.GetDirectoryName(dir);
+        return dir;
+    }
+
+    // A new persistent folder, an empty engine, no game singleton left from another test.
+    public static string Reset()
+    {
+        EngineHost.Reset();
+        foreach (var type in typeof(GameController).Assembly.GetTypes())
+            foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                if (field.FieldType == type && !field.IsLiteral && !field.IsInitOnly) field.SetValue(null, null);
+        var persistent = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(persistent);
+        EngineHost.SetFolders(Path.Combine(Root, "002_part"), persistent);
+        EngineHost.SetScreen(960, 640);
+        Scenes.Register();
+        return persistent;
+    }
+
+    // Loads a scene by name and runs its first frames.
+    public static void Load(string scene, int frames = 2)
+    {
+        Application.LoadLevel(scene);
+        EngineHost.Frames(frames);
+    }
+}
