@@ -86,6 +86,7 @@ public class MetricsManagerScript : MonoBehaviour
 	bool cachedConfig = true;
 	bool gotClientConfig;
 	HashSet<int> activeMetrics = new HashSet<int>();
+	List<Dictionary<string, string>> earlyMetrics = new List<Dictionary<string, string>>();
 	
 	Dictionary<string, int> coupons = new Dictionary<string, int>();
 	
@@ -188,6 +189,9 @@ public class MetricsManagerScript : MonoBehaviour
 					activeMetrics.Add((int)(long)metric);
 			}
 		}
+		foreach(var early in earlyMetrics)
+			if(activeMetrics.Contains(int.Parse(early["event"]))) DataEx.SendQueueableData(early);
+		earlyMetrics.Clear();
 		
 		if(config.ContainsKey("coupons") && !config.ContainsKey("couponFlags"))
 		{
@@ -263,7 +267,7 @@ public class MetricsManagerScript : MonoBehaviour
 	
 	void CreateMetricQuery(int metric, string val, int selector)
 	{
-		if(!activeMetrics.Contains(metric))
+		if(gotClientConfig && !activeMetrics.Contains(metric))
 			return;
 		
 		var dict = new Dictionary<string, string>();
@@ -276,7 +280,7 @@ public class MetricsManagerScript : MonoBehaviour
 		dict.Add("selector", selector.ToString(CultureInfo.InvariantCulture));
 		dict.Add("version", version.ToString(CultureInfo.InvariantCulture));
 		
-		DataEx.SendQueueableData(dict);
+		if(gotClientConfig) DataEx.SendQueueableData(dict); else earlyMetrics.Add(dict);
 	}
 	
 	public static void SendUserInfos(long facebookID, DateTime birthday, char gender)
