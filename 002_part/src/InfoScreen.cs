@@ -301,7 +301,7 @@ public class InfoScreen:PopupBase
             // The base close runs before switching so the popup is fully closed when the market
             // screen opens.
             base.ScaleDownCompleted();
-			ScreenManager.Instance.SwitchScreen("MarketScreen");
+			ScreenManager.Instance.SwitchScreen("BuyNowScreen");
 			mNeedToSwitchToMarket = false;
         }
         else

@@ -208,7 +208,7 @@ public class MarketScreen : ScreenBase {
 	void Update () {
 		// Back only reacts when this screen has focus and loading is done, so Escape does not
 		// leave the store while a modal is on top.
-		if (Input.GetKeyDown (KeyCode.Escape) && ScreenManager.Instance.HaveFocus ("MarketScreen") && ScreenManager.Instance.isLoadingCompleted) {
+		if (Input.GetKeyDown (KeyCode.Escape) && ScreenManager.Instance.HaveFocus ("BuyNowScreen") && ScreenManager.Instance.isLoadingCompleted) {
 			
 			BackClicked ();
 		}

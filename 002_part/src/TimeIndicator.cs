@@ -1,6 +1,6 @@
 /// <summary>
-/// The level timer of the in-game HUD; it runs once the intro's cinematic bars are gone.
-/// Declared from its callers; no behaviour yet.
+/// The state of the level timer of the in-game HUD: stopped until the intro's cinematic bars are
+/// gone, running after, stopped again by Reset when a level starts or ends.
 /// </summary>
 public class TimeIndicator
 {
@@ -16,11 +16,15 @@ public class TimeIndicator
         get { return mInstance ?? (mInstance = new TimeIndicator()); }
     }
 
+    public TimerState State { get; private set; }
+
     public void ChangeState(TimerState State)
     {
+        this.State = State;
     }
 
     public void Reset()
     {
+        State = TimerState.Stopped;
     }
 }
