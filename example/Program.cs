@@ -1,7 +1,118 @@
 // The host: sets the folders and the screen, registers the scenes, starts the game and runs its frames.
+// Usage: Example [--save FOLDER] [--metrics URL]
+//   --save     the persistent data folder (profile, preferences); default ~/.game-example
+//   --metrics  where the metrics queries go (the metrics stand-in); default MenuScene.MetricsUrl
+// Then one command a line on standard input; after each, the game runs half a second and the screen
+// that has focus is printed (the game's own log is printed as it comes):
+//   tap NAME | tap X Y         touch a button by its object's name, or a screen point (pixels, 0,0 bottom left)
+//   swipe X1 Y1 X2 Y2          drag a finger from one screen point to another
+//   key KEY                    press a key (Escape is the back key; Left, Right...)
+//   type TEXT                  type text (what a text prompt reads)
+//   wait N                     run N more frames (60 a second)
+//   quit                       quit the game (the profile is saved) and end
+using System;
+using System.IO;
+using UnityEngine;
+
 public static class Program
 {
     public static void Main(string[] args)
     {
+        string save = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".game-example");
+        for (int i = 0; i + 1 < args.Length; i += 2)
+        {
+            if (args[i] == "--save") save = args[i + 1];
+            else if (args[i] == "--metrics") MenuScene.MetricsUrl = args[i + 1];
+        }
+        string root = AppDomain.CurrentDomain.BaseDirectory;
+        while (root != null && !Directory.Exists(Path.Combine(root, "002_part"))) root = Path.GetDirectoryName(root);
+        Directory.CreateDirectory(save);
+        EngineHost.SetFolders(Path.Combine(root ?? ".", "002_part"), save);
+        EngineHost.SetScreen(960, 640);
+        Scenes.Register();
+        Application.LoadLevel("MenuLoader");
+        EngineHost.Frames(30);
+        Report();
+        for (string line; (line = Console.ReadLine()) != null;)
+        {
+            string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0) continue;
+            if (words[0] == "quit") break;
+            try
+            {
+                Run(words, line.Trim());
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("? " + e.Message);
+            }
+            EngineHost.Frames(30);
+            Report();
+        }
+        EngineHost.Quit();
+    }
+
+    static void Run(string[] words, string line)
+    {
+        switch (words[0])
+        {
+            case "tap":
+                Vector2 point = words.Length == 3 ? Point(words, 1) : Position(words[1]);
+                Drag(point, point, 0);
+                break;
+            case "swipe":
+                Drag(Point(words, 1), Point(words, 3), 10);
+                break;
+            case "key":
+                EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
+                EngineHost.Frame();
+                break;
+            case "type":
+                EngineHost.TypeText(line.Substring(4).Trim());
+                EngineHost.Frame();
+                break;
+            case "wait":
+                EngineHost.Frames(int.Parse(words[1]));
+                break;
+            default:
+                throw new ArgumentException("commands: tap NAME | tap X Y | swipe X1 Y1 X2 Y2 | key KEY | type TEXT | wait N | quit");
+        }
+    }
+
+    // A finger down at from, moved to to in steps frames, and lifted.
+    static void Drag(Vector2 from, Vector2 to, int steps)
+    {
+        EngineHost.Touch(TouchPhase.Began, from);
+        EngineHost.Frame();
+        for (int i = 1; i <= steps; i++)
+        {
+            EngineHost.Touch(TouchPhase.Moved, Vector2.Lerp(from, to, (float)i / steps));
+            EngineHost.Frame();
+        }
+        EngineHost.Touch(TouchPhase.Ended, to);
+        EngineHost.Frame();
+    }
+
+    static Vector2 Point(string[] words, int at)
+    {
+        return new Vector2(float.Parse(words[at]), float.Parse(words[at + 1]));
+    }
+
+    // Where a button is on the screen, through the camera that draws it: its own, a camera above it, or the main one.
+    static Vector2 Position(string name)
+    {
+        GameObject button = GameObject.Find(name);
+        if (button == null) throw new ArgumentException("no active object named " + name);
+        SpriteButton sprite = button.GetComponent<SpriteButton>();
+        SimpleButton simple = button.GetComponent<SimpleButton>();
+        Camera camera = sprite != null ? sprite.ActiveCamera : simple != null ? simple.ActiveCamera : null;
+        for (Transform above = button.transform; camera == null && above != null; above = above.parent) camera = above.GetComponent<Camera>();
+        return (camera ?? Camera.main).WorldToScreenPoint(button.transform.position);
+    }
+
+    static void Report()
+    {
+        ScreenManager screens = ScreenManager.Instance;
+        Console.WriteLine("> screen: " + (screens != null ? screens.GetCurrentScreenName() : "(none)"));
     }
 }
