@@ -29,15 +29,10 @@ public static class MenuScene
         Add<CameraSwitcher>(null, "CameraSwitcher");
         Sounds();
 
-        MainScreen();
-        ChaptersScreen();
-        LevelsScreen();
-        CutsceneScreen();
-        LoadingScreen loading = Add<LoadingScreen>(null, "LoadingScreen");
-        loading.TipTitle = Label(loading, "TipTitle", 0, 100);
-        loading.TipText = Label(loading, "TipText", 0, 0);
-        loading.LoadingText = Label(loading, "LoadingText", 0, -200);
-        MarketScreen();
+        // The popups first: they read the back key before the screens do, so that a key that takes a
+        // screen back to the main menu neither opens the exit dialog nor closes the reward popup that
+        // the switch opened.
+        Popup<ExitScreen>("ExitScreen", "ExitYesButton", "YesClicked", "ExitNoButton", "NoClicked", Tags.Text.T_EXIT_QUESTION);
         OptionsPopup();
         InfoScreen info = Popup<InfoScreen>("InfoScreen", "InfoCloseButton");
         info.infoText = Label(info.popupContainer, "InfoText", 0, 40);
@@ -50,8 +45,16 @@ public static class MenuScene
         Popup<PromptScreen>("PromptScreen", "PromptYesButton", "YesClicked", "PromptNoButton", "NoClicked").PromptStyle = new GUIStyle();
         Popup<RestorePurchaseScreen>("RestorePurchaseScreen", "RestoreYesButton", "YesClicked", "RestoreNoButton", "NoClicked",
                                      Tags.Text.T_CONFIRM_RESTORE_PURCHASE);
-        Popup<ExitScreen>("ExitScreen", "ExitYesButton", "YesClicked", "ExitNoButton", "NoClicked", Tags.Text.T_EXIT_QUESTION);
         Popup<ConfirmScreen>("ConfirmScreen", "ConfirmYesButton", "YesClicked", "ConfirmNoButton", "NoClicked", Tags.Text.T_PROFILE_RESET);
+        MainScreen();
+        ChaptersScreen();
+        LevelsScreen();
+        CutsceneScreen();
+        LoadingScreen loading = Add<LoadingScreen>(null, "LoadingScreen");
+        loading.TipTitle = Label(loading, "TipTitle", 0, 100);
+        loading.TipText = Label(loading, "TipText", 0, 0);
+        loading.LoadingText = Label(loading, "LoadingText", 0, -200);
+        MarketScreen();
         CreditScreen credits = Add<CreditScreen>(null, "CreditScreen");
         Button(credits, "CreditsBackButton", -450, 320, "BackClicked", Tags.Text.T_BUTTON_BACK);
         credits.Credits = Add<Credit>(credits, "Credit");

@@ -318,9 +318,9 @@ public class ScreenManager : MonoBehaviour
                     // or after any purchase.
                     if ((i-1) < ProjectConfig.FreeVersionLastChapter || Profile.HasPurchasedSomething() )
 					{
-						// Layout values for chapter rewards follow RewardUnlockChapter2 in order,
-						// one per chapter.
-						ShowModalScreen("RewardScreen", false, ScreenBase.ScreenLayout.RewardUnlockChapter2 + (i - 1));
+						// Chapter rewards are laid out from RewardUnlockChapterBaseIndex, one per
+						// chapter, as chapter 3 is RewardUnlockChapter1 above.
+						ShowModalScreen("RewardScreen", false, ScreenBase.ScreenLayout.RewardUnlockChapterBaseIndex + (i - 1));
 					}
                     Profile.Instance.SaveToDisk();
                 }

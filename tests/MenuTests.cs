@@ -1,0 +1,130 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The menu jobs, through the menu scene as the example builds it and the game's own scripts.
+public class MenuTests
+{
+    // The menu as the game starts it, with a new profile.
+    static string StartMenu()
+    {
+        string save = TestGame.Reset();
+        TestGame.Load("MenuLoader", 3);
+        return save;
+    }
+
+    // A finger down and up on the named button, where its camera shows it; then half a second passes.
+    static void Tap(string name)
+    {
+        GameObject button = GameObject.Find(name);
+        Assert.True(button != null, name + " is not shown");
+        Vector2 point = button.GetComponent<SpriteButton>().ActiveCamera.WorldToScreenPoint(button.transform.position);
+        EngineHost.Touch(TouchPhase.Began, point);
+        EngineHost.Frame();
+        EngineHost.Touch(TouchPhase.Ended, point);
+        EngineHost.Frames(30);
+    }
+
+    static void Back()
+    {
+        EngineHost.PressKey(KeyCode.Escape);
+        EngineHost.Frames(30);
+    }
+
+    static string Focus
+    {
+        get { return ScreenManager.Instance.GetCurrentScreenName(); }
+    }
+
+    static string Text(string name)
+    {
+        return GameObject.Find(name).GetComponent<TextMesh>().text;
+    }
+
+    [Fact]
+    public void AppStartReadsTheVersionAndQuitSavesTheProfileReadBackOnTheNextStart()
+    {
+        string save = StartMenu();
+        Assert.Equal(1, MetricsManagerScript.Version);
+        Assert.Equal("MainScreen", Focus);
+        Assert.True(Profile.NewPricePolicyDisplayed());
+        Assert.False(File.Exists(Path.Combine(save, "Profile.txt")));
+
+        EngineHost.Quit();
+        TestGame.Reset();
+        EngineHost.SetFolders(Path.Combine(TestGame.Root, "002_part"), save);
+        Assert.True(Profile.NewPricePolicyDisplayed());
+    }
+
+    [Fact]
+    public void ScreensAndPopupsOpenAndTheBackKeyClosesThem()
+    {
+        StartMenu();
+        Tap("OptionsButton");
+        Assert.Equal("OptionsPopup", Focus);
+        Back();
+        Assert.Equal("MainScreen", Focus);
+        Assert.False(GameObject.Find("OptionsPopup"));
+
+        Tap("MarketButton");
+        Assert.Equal("BuyNowScreen", Focus);
+        Back();
+        Assert.Equal("MainScreen", Focus);
+
+        Tap("EmailButton");
+        Assert.Equal("InfoScreen", Focus);
+        Assert.Equal("Get our news by e-mail.", Text("InfoText"));
+        Tap("InfoCloseButton");
+        Assert.Equal("MainScreen", Focus);
+    }
+
+    [Fact]
+    public void PlayFromTheMainMenuPicksChapterAndLevelThroughTheCutsceneIntoTheGame()
+    {
+        StartMenu();
+        Tap("PlayButton");
+        Assert.Equal("ChaptersScreen", Focus);
+        Assert.False(Profile.Instance.IsChapterLocked(2));
+        Tap("Chapter2");
+        Assert.Equal("LevelsScreen", Focus);
+        Assert.Equal("Tutorial", Text("LevelsTitle"));
+        Tap("Level1");
+        Assert.Equal("CutsceneScreen", Focus);
+
+        EngineHost.PressKey(KeyCode.Escape);
+        EngineHost.Frame();
+        Assert.Equal("InGame", Application.loadedLevelName);
+        Assert.True(TipsManager.Instance.IsShowing);
+        Assert.Equal("Swipe toward a hook to shoot your tongue.", TipsManager.Instance.Text);
+        Assert.Equal("2-1", DataLoader.GetOrCreateParamObject().LevelToLoad);
+    }
+
+    [Fact]
+    public void ReachingTheTutorialEndAndWinningGoldMedalsUnlockChaptersAndABonusLevelWithRewardPopups()
+    {
+        StartMenu();
+        Profile.Instance.SetLastUnlockedLevel(2, 10);
+        Tap("PlayButton");
+        Assert.Equal("RewardScreen", Focus);
+        Assert.Equal("Chapter 1 is now open.", Text("RewardText"));
+        Tap("RewardCloseButton");
+        Assert.Equal("ChaptersScreen", Focus);
+        Assert.False(Profile.Instance.IsChapterLocked(3));
+        EngineHost.Frames(30);
+        Assert.Equal("0 / 4", Text("Chapter3_Chapter_Point"));
+
+        for (int level = 1; level <= 3; level++)
+        {
+            Profile.Instance.SetLevelMedal("3-" + level, ScoreManager.Medal.Gold, GameMode.Easy);
+        }
+        StoreManager.Instance.MarkProductPaid("fenterastore.gobber.gameunlock");
+        Back();
+        Assert.Equal("RewardScreen", Focus);
+        Assert.Equal("Chapter 2 is now open.", Text("RewardText"));
+        Assert.False(Profile.Instance.IsChapterLocked(4));
+        Assert.True(Profile.Instance.GetBonusLevelUnlocked(1));
+        Assert.False(Profile.Instance.IsChapterLocked(1));
+    }
+}
