@@ -40,7 +40,28 @@ public class MenuTests
 
     static string Text(string name)
     {
-        return GameObject.Find(name).GetComponent<TextMesh>().text;
+        return GameObject.Find(name).GetComponentInChildren<TextMesh>().text;
+    }
+
+    // What the game logs while act runs.
+    static string Logged(Action act)
+    {
+        StringWriter log = new StringWriter();
+        EngineHost.Log = log;
+        try
+        {
+            act();
+        }
+        finally
+        {
+            EngineHost.Log = Console.Out;
+        }
+        return log.ToString();
+    }
+
+    static string[] CreditLines()
+    {
+        return GameObject.FindGameObjectsWithTag("Text").Select(line => line.GetComponent<TextMesh>().text).ToArray();
     }
 
     [Fact]
@@ -126,5 +147,105 @@ public class MenuTests
         Assert.False(Profile.Instance.IsChapterLocked(4));
         Assert.True(Profile.Instance.GetBonusLevelUnlocked(1));
         Assert.False(Profile.Instance.IsChapterLocked(1));
+    }
+
+    [Fact]
+    public void OptionsTurnMusicAndHandednessResetProgressOnConfirmAndOpenTheCredits()
+    {
+        string save = StartMenu();
+        Tap("PlayButton");
+        Back();
+        Tap("OptionsButton");
+        Tap("MusicButton");
+        EngineHost.Frames(60);
+        int music;
+        Assert.False(SoundManager.Instance.IsMusicPlaying("Menu", out music));
+        Assert.Contains("Music=0", File.ReadAllLines(Path.Combine(save, "Profile.txt")));
+        Tap("HandedButton");
+        Assert.Equal("Left-handed", Text("HandText"));
+
+        Tap("ResetButton");
+        Assert.Equal("ConfirmScreen", Focus);
+        Tap("ConfirmYesButton");
+        Assert.Equal("OptionsPopup", Focus);
+        Assert.True(Profile.Instance.IsChapterLocked(2));
+        Assert.True(Profile.Instance.GetLeftHandedOption());
+
+        Tap("CreditsButton");
+        Assert.Equal("CreditScreen", Focus);
+    }
+
+    [Fact]
+    public void TextsAreInTheDevicesLanguageFrenchOrEnglish()
+    {
+        string language = Environment.GetEnvironmentVariable("LANG");
+        try
+        {
+            Environment.SetEnvironmentVariable("LANG", "fr_FR.UTF-8");
+            StartMenu();
+            Assert.Equal("Boutique", Text("MarketButton"));
+            Back();
+            Assert.Equal("Voulez-vous quitter ?", Text("ExitScreenQuestion"));
+
+            Environment.SetEnvironmentVariable("LANG", "de_DE.UTF-8");
+            StartMenu();
+            Assert.Equal("Market", Text("MarketButton"));
+            Tap("PlayButton");
+            Tap("Chapter2");
+            Assert.Equal("Tutorial", Text("LevelsTitle"));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("LANG", language);
+        }
+    }
+
+    [Fact]
+    public void TheCreditsRollUpLineByLineWaitWhereToldAndStartOver()
+    {
+        StartMenu();
+        Tap("OptionsButton");
+        Tap("CreditsButton");
+        Assert.Equal(new[] { "Credits" }, CreditLines());
+        EngineHost.Frames(210);
+        Assert.Contains("Our players", CreditLines());
+        Assert.DoesNotContain("Copyright", CreditLines());
+        EngineHost.Frames(150);
+        Assert.Contains("Copyright", CreditLines());
+        Assert.DoesNotContain("Credits", CreditLines());
+        Assert.DoesNotContain("/Wait", CreditLines());
+        EngineHost.Frames(420);
+        Assert.Contains("Credits", CreditLines());
+        Back();
+        Assert.Equal("MainScreen", Focus);
+    }
+
+    [Fact]
+    public void TheBackKeyOnTheMainMenuAsksToExitAndYesSendsTheAppToTheBackground()
+    {
+        StartMenu();
+        Back();
+        Assert.Equal("ExitScreen", Focus);
+        Tap("ExitNoButton");
+        Assert.Equal("MainScreen", Focus);
+        Back();
+        Assert.Contains("moveTaskToBack", Logged(() => Tap("ExitYesButton")));
+        Assert.Equal("MainScreen", Focus);
+    }
+
+    [Fact]
+    public void TheMenuPlaysItsMusicAndButtonsClickUnlessSoundIsOff()
+    {
+        StartMenu();
+        int music;
+        Assert.True(SoundManager.Instance.IsMusicPlaying("Menu", out music));
+        Tap("OptionsButton");
+        Assert.True(SoundManager.Instance.IsSoundAlreadyPlayingInPool("click"));
+        EngineHost.Frames(60);
+        Tap("SoundButton");
+        Assert.False(Profile.Instance.GetSoundEnabled());
+        Assert.False(SoundManager.Instance.IsSoundAlreadyPlayingInPool("click"));
+        Tap("HandedButton");
+        Assert.False(SoundManager.Instance.IsSoundAlreadyPlayingInPool("click"));
     }
 }

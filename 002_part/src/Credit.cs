@@ -16,8 +16,8 @@ public class Credit: MonoBehaviour {
 	public Material NameFontMaterial;
 	public Font NameFont;
 
-	public float StartYPosition = 15; 
-	public float StopYPosition = -15;
+	public float StartYPosition = -15; 
+	public float StopYPosition = 15;
 	public Color backgroundColor = Color.grey;
 	public float speed = 5;
 	public float distance = 2;
@@ -87,13 +87,13 @@ public class Credit: MonoBehaviour {
 			try {
 				if (InstantiateImage) {
 					// After an image, the spawn threshold is the image's start height. With
-					// StartYPosition 15 and scaleY 2, that is 15 - 5*2 = 5.
+					// StartYPosition -15 and scaleY 2, that is -15 - 5*2 = -25.
 					if (GObject.transform.localPosition.y >= StartYPosition - (5 *  float.Parse(_textTmp[3]))) {
 						InstantiateText();
 					}
 				} else {
 					// After a text line, the next spawns once it is distance above the start. With
-					// the defaults 15 and 2, that is y 17.
+					// the defaults -15 and 2, that is y -13.
 					if (GObject.transform.localPosition.y >= StartYPosition + distance) {
 						InstantiateText();
 					}
@@ -108,13 +108,15 @@ public class Credit: MonoBehaviour {
 
 	void Wait(float time) {
 		waitTime = time;
-		StartCoroutine("Wait2");
+		IsRuning = false;
+		StartCoroutine("Wait2", time);
 	}
 	
 	IEnumerator Wait2(float time) {
 		float _time = time;
 		yield return new WaitForSeconds(_time);
-		i--;
+		i++;
+		IsRuning = true;
 		InstantiateText();
 	}
 
@@ -126,13 +128,14 @@ public class Credit: MonoBehaviour {
 
 		if (_text[0] == "/Wait") {
 			Wait(2);
+			return;
 		}
 		
 		if (_text[0] == "/Image") {
 			_textTmp = _text;
 			InstantiateImage = true;
 			// The image starts 5*scaleY below StartYPosition at z 4, behind the text plane at z 5.
-			// With scaleY 2, it starts at y 5.
+			// With scaleY 2, it starts at y -25.
 			GObject = Instantiate(ImagePrefab, new Vector3(0, StartYPosition - (5 * float.Parse(_text[3])), 4), transform.rotation) as GameObject;
 			GObject.transform.localScale = new Vector3(float.Parse(_text[2]), float.Parse(_text[3]), 1);
 			
