@@ -248,4 +248,110 @@ public class MenuTests
         Tap("HandedButton");
         Assert.False(SoundManager.Instance.IsSoundAlreadyPlayingInPool("click"));
     }
+
+    [Fact]
+    public void ALockedChapterTellsHowToOpenItAndAChapterPastTheFreeVersionOffersTheMarket()
+    {
+        StartMenu();
+        Tap("PlayButton");
+        EngineHost.PressKey(KeyCode.RightArrow);
+        EngineHost.Frames(60);
+        EngineHost.PressKey(KeyCode.RightArrow);
+        EngineHost.Frames(60);
+        Assert.Equal(4, DataLoader.GetOrCreateParamObject().CurrentChapter);
+        Tap("Chapter4");
+        Assert.Equal("Win gold medals to unlock chapter 2.", Text("InfoText"));
+        Tap("InfoCloseButton");
+
+        Profile.Instance.UnlockChapter(4);
+        Tap("Chapter4");
+        Assert.Equal("This chapter is in the full game.", Text("InfoText"));
+        Tap("InfoButton");
+        Assert.Equal("BuyNowScreen", Focus);
+
+        StoreManager.Instance.MarkProductPaid("fenterastore.gobber.levelpack1");
+        Back();
+        Tap("PlayButton");
+        Tap("Chapter4");
+        Assert.Equal("LevelsScreen", Focus);
+    }
+
+    [Fact]
+    public void OnlyTheChaptersOpenLevelsCanBeChosenAndTheBonusChapterOpensLevelByLevel()
+    {
+        StartMenu();
+        Profile.Instance.UnlockChapter(3);
+        Profile.Instance.UnlockBonusLevel(2);
+        Profile.Instance.SetLastSelectedChapter(3);
+        Tap("PlayButton");
+        Tap("Chapter3");
+        Assert.True(GameObject.Find("Level4"));
+        Assert.False(GameObject.Find("Level5"));
+        Tap("Level2");
+        Assert.Equal("LevelsScreen", Focus);
+
+        Back();
+        EngineHost.PressKey(KeyCode.LeftArrow);
+        EngineHost.Frames(60);
+        EngineHost.PressKey(KeyCode.LeftArrow);
+        EngineHost.Frames(60);
+        Tap("Chapter1");
+        Assert.Equal("Bonus", Text("LevelsTitle"));
+        Assert.False(GameObject.Find("Level4"));
+        Tap("Level1");
+        Assert.Equal("LevelsScreen", Focus);
+        Tap("Level2");
+        Assert.Equal("InGame", Application.loadedLevelName);
+        Assert.Equal("1-2", DataLoader.GetOrCreateParamObject().LevelToLoad);
+    }
+
+    [Fact]
+    public void TheProfileKeepsTheBestResultsNeverLocksALevelAgainAndRecordsOnlyPaidPurchases()
+    {
+        string save = StartMenu();
+        Profile profile = Profile.Instance;
+        profile.SetLevelScore("3-1", 500, GameMode.Easy);
+        profile.SetLevelScore("3-1", 300, GameMode.Easy);
+        profile.SetLevelMedal("3-1", ScoreManager.Medal.Gold, GameMode.Easy);
+        profile.SetLevelMedal("3-1", ScoreManager.Medal.Bronze, GameMode.Easy);
+        profile.SetLastUnlockedLevel(2, 5);
+        profile.SetLastUnlockedLevel(2, 2);
+        Assert.Equal(500, profile.GetLevelScore("3-1", GameMode.Easy));
+        Assert.Equal(0, profile.GetLevelScore("3-1", GameMode.Expert));
+        Assert.Equal(1, profile.GetPlayerPointsForChapter(3, GameMode.Easy));
+        Assert.Equal(5, profile.GetLastUnlockedLevel(2));
+
+        profile.SetLevelMedal("2-1", ScoreManager.Medal.Gold, GameMode.Easy);
+        profile.SetLevelMedal("2-2", ScoreManager.Medal.Gold, GameMode.Easy);
+        Assert.False(profile.IsChapterReadyToUnlock(4, GameMode.Easy));
+        profile.UnlockChapter(3);
+        Assert.True(profile.IsChapterReadyToUnlock(4, GameMode.Easy));
+        Assert.False(profile.IsChapterReadyToUnlock(4, GameMode.Expert));
+
+        StoreManager.Instance.PurchaseProduct("fenterastore.gobber.gameunlock", PurchaseType.ForceSuccessed);
+        StoreManager.Instance.RestorePurchases(RestoreType.Normal);
+        Assert.False(Profile.HasPurchasedSomething());
+        StoreManager.Instance.MarkProductPaid("fenterastore.gobber.levelpack2");
+        Assert.True(profile.IsItemPurchased("fenterastore.gobber.levelpack2"));
+        Assert.Contains("Purchase.fenterastore.gobber.levelpack2=1", File.ReadAllLines(Path.Combine(save, "Profile.txt")));
+    }
+
+    [Fact]
+    public void APopupOpenedAgainAnswersItsPromptOnce()
+    {
+        StartMenu();
+        Tap("EmailButton");
+        Tap("InfoCloseButton");
+        Tap("EmailButton");
+        GameObject button = GameObject.Find("InfoButton");
+        Vector2 point = button.GetComponent<SpriteButton>().ActiveCamera.WorldToScreenPoint(button.transform.position);
+        EngineHost.Touch(TouchPhase.Began, point);
+        EngineHost.Frame();
+        EngineHost.Touch(TouchPhase.Ended, point);
+        EngineHost.Frame();
+        EngineHost.TypeText("not an address");
+        string log = Logged(() => EngineHost.Frames(30));
+        Assert.Single(log.Split('\n').Where(line => line.Contains("This e-mail address is not valid.")));
+        Assert.Equal("MainScreen", Focus);
+    }
 }
