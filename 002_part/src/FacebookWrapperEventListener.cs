@@ -1,13 +1,22 @@
+using UnityEngine;
+
 /// <summary>
-/// Gives the reward of the end-of-chapter Facebook post: the post is recorded for the chapter just
-/// completed, which opens its bonus level (ProjectConfig.BonusLevelUnlockAfterChapterPost), and a
-/// reward popup tells so.
+/// Posts the end-of-chapter message on Facebook and gives its reward: the post is recorded for the
+/// chapter just completed, which opens its bonus level (ProjectConfig.BonusLevelUnlockAfterChapterPost),
+/// and a reward popup tells so. Both need a signed-in session, which only a completed Facebook login
+/// gives; the wrapper of this build never completes one (stubs/Plugins/FacebookWrapper.cs), so there
+/// the post is refused and logged, and nothing is rewarded.
 /// </summary>
 public static class FacebookWrapperEventListener
 {
     public static void PostFacebookMessageAndReward(ParamsObject Params)
     {
         int chapter = Params.LastChapterCompleted;
+        if (!FacebookWrapper.IsSessionValid())
+        {
+            Debug.Log("Facebook post for chapter " + chapter + " not sent: no Facebook session");
+            return;
+        }
         Profile.Instance.SetFacebookPostSent(chapter);
         int bonusLevel = ProjectConfig.BonusLevelUnlockAfterChapterPost[chapter - 1];
         if (bonusLevel != 0)
