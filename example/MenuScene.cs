@@ -46,15 +46,17 @@ public static class MenuScene
         Popup<RestorePurchaseScreen>("RestorePurchaseScreen", "RestoreYesButton", "YesClicked", "RestoreNoButton", "NoClicked",
                                      Tags.Text.T_CONFIRM_RESTORE_PURCHASE);
         Popup<ConfirmScreen>("ConfirmScreen", "ConfirmYesButton", "YesClicked", "ConfirmNoButton", "NoClicked", Tags.Text.T_PROFILE_RESET);
-        MainScreen();
+        // The screens with a swipe panel before those whose buttons open them: a panel reads the touch
+        // that ends on the frame its screen opens, and would take it for the end of a swipe.
         ChaptersScreen();
+        MarketScreen();
+        MainScreen();
         LevelsScreen();
         CutsceneScreen();
         LoadingScreen loading = Add<LoadingScreen>(null, "LoadingScreen");
         loading.TipTitle = Label(loading, "TipTitle", 0, 100);
         loading.TipText = Label(loading, "TipText", 0, 0);
         loading.LoadingText = Label(loading, "LoadingText", 0, -200);
-        MarketScreen();
         CreditScreen credits = Add<CreditScreen>(null, "CreditScreen");
         Button(credits, "CreditsBackButton", -450, 320, "BackClicked", Tags.Text.T_BUTTON_BACK);
         credits.Credits = Add<Credit>(credits, "Credit");
@@ -82,7 +84,7 @@ public static class MenuScene
     static void MainScreen()
     {
         MainScreen main = Add<MainScreen>(null, "MainScreen");
-        main.btnPlayTween = Button(main, "PlayButton", 0, 0, "OnPlayClicked", Tags.Text.T_TAP_TO_START).gameObject.AddComponent<UnityTween>();
+        main.btnPlayTween = Button(main, "PlayButton", 0, 0, "OnPlayClicked", null).gameObject.AddComponent<UnityTween>();
         Button(main, "OptionsButton", 450, -300, "OnOptionsClicked", null);
         Button(main, "CheckboxExpert", -450, -300, "ExpertClicked", Tags.Text.T_FREEFALL_MODE).Toggle = true;
         main.MarketButton = Button(main, "MarketButton", 450, 300, "OnMarketClicked", Tags.Text.T_MARKET_TITLE).gameObject;

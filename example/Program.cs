@@ -3,19 +3,23 @@
 //   --save     the persistent data folder (profile, preferences); default ~/.game-example
 //   --metrics  where the metrics queries go (the metrics stand-in); default MenuScene.MetricsUrl
 // Then one command a line on standard input; after each, the game runs half a second and the screen
-// that has focus is printed (the game's own log is printed as it comes):
+// that has focus is printed with the texts it shows (the game's own log is printed as it comes):
 //   tap NAME | tap X Y         touch a button by its object's name, or a screen point (pixels, 0,0 bottom left)
 //   swipe X1 Y1 X2 Y2          drag a finger from one screen point to another
-//   key KEY                    press a key (Escape is the back key; Left, Right...)
-//   type TEXT                  type text (what a text prompt reads)
+//   key KEY                    press a key (Escape is the back key; LeftArrow, RightArrow turn a panel)
+//   type TEXT                  type text: it is typed during this and the next command, so that a text prompt
+//                              already open, or opened by the next command, reads it
 //   wait N                     run N more frames (60 a second)
 //   quit                       quit the game (the profile is saved) and end
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 
 public static class Program
 {
+    static string typing;
+
     public static void Main(string[] args)
     {
         string save = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".game-example");
@@ -31,13 +35,14 @@ public static class Program
         EngineHost.SetScreen(960, 640);
         Scenes.Register();
         Application.LoadLevel("MenuLoader");
-        EngineHost.Frames(30);
+        Frames(30);
         Report();
         for (string line; (line = Console.ReadLine()) != null;)
         {
             string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0) continue;
             if (words[0] == "quit") break;
+            string typed = typing;
             try
             {
                 Run(words, line.Trim());
@@ -46,7 +51,8 @@ public static class Program
             {
                 Console.WriteLine("? " + e.Message);
             }
-            EngineHost.Frames(30);
+            Frames(30);
+            if (typed != null) typing = null;
             Report();
         }
         EngineHost.Quit();
@@ -65,14 +71,13 @@ public static class Program
                 break;
             case "key":
                 EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
-                EngineHost.Frame();
+                Frames(1);
                 break;
             case "type":
-                EngineHost.TypeText(line.Substring(4).Trim());
-                EngineHost.Frame();
+                typing = line.Substring(4).Trim();
                 break;
             case "wait":
-                EngineHost.Frames(int.Parse(words[1]));
+                Frames(int.Parse(words[1]));
                 break;
             default:
                 throw new ArgumentException("commands: tap NAME | tap X Y | swipe X1 Y1 X2 Y2 | key KEY | type TEXT | wait N | quit");
@@ -83,14 +88,23 @@ public static class Program
     static void Drag(Vector2 from, Vector2 to, int steps)
     {
         EngineHost.Touch(TouchPhase.Began, from);
-        EngineHost.Frame();
+        Frames(1);
         for (int i = 1; i <= steps; i++)
         {
             EngineHost.Touch(TouchPhase.Moved, Vector2.Lerp(from, to, (float)i / steps));
-            EngineHost.Frame();
+            Frames(1);
         }
         EngineHost.Touch(TouchPhase.Ended, to);
-        EngineHost.Frame();
+        Frames(1);
+    }
+
+    static void Frames(int count)
+    {
+        for (int i = 0; i < count; i++)
+        {
+            if (typing != null) EngineHost.TypeText(typing);
+            EngineHost.Frame();
+        }
     }
 
     static Vector2 Point(string[] words, int at)
@@ -110,9 +124,13 @@ public static class Program
         return (camera ?? Camera.main).WorldToScreenPoint(button.transform.position);
     }
 
+    // The screen that has focus, and the texts it shows.
     static void Report()
     {
         ScreenManager screens = ScreenManager.Instance;
-        Console.WriteLine("> screen: " + (screens != null ? screens.GetCurrentScreenName() : "(none)"));
+        GameObject screen = screens != null ? screens.GetCurrentScreen() : null;
+        string texts = screen == null ? "" : string.Join(" | ", screen.GetComponentsInChildren<TextMesh>()
+            .Select(text => text.text.Replace("\n", " ")).Where(text => text.Length > 0).Distinct().ToArray());
+        Console.WriteLine("> screen: " + (screens != null ? screens.GetCurrentScreenName() : "(none)") + (texts.Length > 0 ? ": " + texts : ""));
     }
 }
