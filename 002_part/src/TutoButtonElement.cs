@@ -79,7 +79,6 @@ public class TutoButtonElement : TutoBaseElement {
 		writer.WriteLine(myCollider.size.x);
 		writer.WriteLine(myCollider.size.y);
 		writer.WriteLine(myCollider.size.z);
-		writer.WriteLine(myCollider.size.z);
 		writer.WriteLine("</TutoTapElement>");
 	}
 	
