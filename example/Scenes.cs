@@ -7,12 +7,12 @@ public static class Scenes
     // Registers every scene with the engine stand-in's scene loading.
     public static void Register()
     {
-        EngineHost.RegisterScene("MenuLoader", MenuScene.Build);
-        EngineHost.RegisterScene("InGame", () => { GameWorld.Build(); GameUi.Build(); GameWorld.Link(); });
         // The backdrops LevelLoader loads additively: "Chapter_<c>-1..3" for chapters 2 to 7, "Chapter_8-1" for the bonus chapter 1.
         for (int chapter = 2; chapter <= 7; chapter++)
             for (int part = 1; part <= 3; part++) Backdrop("Chapter_" + chapter + "-" + part);
         Backdrop("Chapter_8-1");
+        EngineHost.RegisterScene("MenuLoader", MenuScene.Build);
+        EngineHost.RegisterScene("InGame", () => { GameWorld.Build(); GameUi.Build(); });
     }
 
     // A backdrop scene: one empty root under the name LevelLoader finds it by.
