@@ -9,5 +9,10 @@ public static class Scenes
     {
         EngineHost.RegisterScene("MenuLoader", MenuScene.Build);
         EngineHost.RegisterScene("InGame", () => { GameWorld.Build(); GameUi.Build(); });
+        // The store test harness (developer scenes): the loader opens its menu, whose STORE button opens the
+        // store screen; the watcher of owned products comes with the loader and stays.
+        EngineHost.RegisterScene("StoreTest", () => { new GameObject("StoreMainMenuLoader").AddComponent<StoreMainMenuLoader>(); new GameObject("ExampleGlobalFeatureWatcher").AddComponent<ExampleGlobalFeatureWatcher>(); });
+        EngineHost.RegisterScene("StoreTestMainMenu", () => new GameObject("StoreMainMenuGUI").AddComponent<StoreMainMenuGUI>());
+        EngineHost.RegisterScene("StoreTestGUI", () => new GameObject("StoreGUI").AddComponent<StoreGUI>());
     }
 }

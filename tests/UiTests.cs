@@ -1,0 +1,30 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The in-game interface, the store, social and ad jobs, through the scenes and the game's own scripts.
+public class UiTests
+{
+    // What the game logs from now on.
+    static StringWriter Log()
+    {
+        var log = new StringWriter();
+        EngineHost.Log = log;
+        return log;
+    }
+
+    [Fact]
+    public void StoreHarnessAsksTheUnpaidStoreAndGoesBackToItsMenu()
+    {
+        TestGame.Reset();
+        var log = Log();
+        TestGame.Load("StoreTest", 3);
+        EngineHost.ClickLabel("STORE"); EngineHost.Frames(3);
+        Assert.NotNull(Object.FindObjectOfType(typeof(StoreGUI)));
+        EngineHost.ClickLabel("Purchase Success"); EngineHost.Frames(2);
+        Assert.Contains("Purchase failed: SomeItem", log.ToString());
+        EngineHost.ClickLabel("Leave Store"); EngineHost.Frames(3);
+        Assert.Null(Object.FindObjectOfType(typeof(StoreGUI)));
+        Assert.NotNull(Object.FindObjectOfType(typeof(StoreMainMenuGUI)));
+    }
+}
