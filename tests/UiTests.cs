@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -11,6 +12,21 @@ public class UiTests
         var log = new StringWriter();
         EngineHost.Log = log;
         return log;
+    }
+
+    [Fact]
+    public void ScoreFeedbackRisesAndFadesAway()
+    {
+        TestGame.Reset();
+        TestGame.Load("InGame");
+        Assert.True(FeedbackManager.Instance.DisplayFeedback(new Vector2(3f, 4f), "+ 250"));
+        var text = Object.FindObjectsOfType(typeof(TextMesh)).Cast<TextMesh>().Single(t => t.text == "+ 250");
+        EngineHost.Frames(45);
+        Assert.True(text.renderer.enabled);
+        Assert.InRange(text.transform.position.y, 6f, 8f);
+        Assert.InRange(text.renderer.material.color.a, 0.1f, 0.9f);
+        EngineHost.Frames(50);
+        Assert.False(text.renderer.enabled);
     }
 
     [Fact]
