@@ -64,13 +64,10 @@ public class GobberAchievements : MonoBehaviour, AchievementSerializer
 
     public static void ReportScore(GameMode mode, ChapterID chapter)
     {
-        // LevelCountByChapter is indexed by the raw chapter value here, while
-        // UpdateChapterAchievements indexes it by chapter minus one.
-        int chapterLevelCount = ProjectConfig.LevelCountByChapter[(int) chapter];
+        int chapterLevelCount = ProjectConfig.LevelCountByChapter[(int) chapter - 1];
         long score = 0;
-        // Level numbers start at 1 and stop before chapterLevelCount, so with a count of 10 levels
-        // 1 to 9 are summed.
-        for( int level = 1; level < chapterLevelCount; ++level)
+        // Level numbers run from 1 to chapterLevelCount.
+        for( int level = 1; level <= chapterLevelCount; ++level)
         {
             // Builds the level key as "chapter-level", e.g. chapter 3, level 4 gives "3-4", the
             // same form DataManager.GetLevel splits on '-'.
