@@ -17,20 +17,45 @@ public class MetricsTests : IDisposable
         var persistent = TestGame.Reset();
         server = new MetricsServer(Path.Combine(persistent, "metrics")).Start();
         EngineHost.Log = log;
+        MenuScene.MetricsUrl = server.Url;
     }
+
+    // The remote tables overwrite these statics for the process: other tests get them back.
+    readonly string menuUrl = MenuScene.MetricsUrl, price = MainScreen.FullgamePrice;
+    readonly int lastChapter = ProjectConfig.FreeVersionLastChapter, lastLevel = ProjectConfig.FreeVersionLastLevel;
 
     public void Dispose()
     {
         server.Stop();
         EngineHost.Log = Console.Out;
+        MenuScene.MetricsUrl = menuUrl;
+        MainScreen.FullgamePrice = price;
+        ProjectConfig.FreeVersionLastChapter = lastChapter;
+        ProjectConfig.FreeVersionLastLevel = lastLevel;
     }
 
-    // The metrics manager as the game's first scene holds it, pointed at the server.
+    // The metrics manager alone, as the game's first scene makes it, pointed at the server.
     MetricsManagerScript StartMetrics()
     {
         var metrics = new GameObject("MetricsManager").AddComponent<MetricsManagerScript>();
         metrics.URL = server.Url;
         return metrics;
+    }
+
+    // A finger down and up on the named button; then half a second passes.
+    static void Tap(string name)
+    {
+        var button = GameObject.Find(name);
+        Vector2 point = button.GetComponent<SpriteButton>().ActiveCamera.WorldToScreenPoint(button.transform.position);
+        EngineHost.Touch(TouchPhase.Began, point);
+        EngineHost.Frame();
+        EngineHost.Touch(TouchPhase.Ended, point);
+        Frames(30);
+    }
+
+    static string Text(string name)
+    {
+        return GameObject.Find(name).GetComponent<TextMesh>().text;
     }
 
     // Started, with the keys exchanged and the client config in (the device info is sent after it).
@@ -65,10 +90,9 @@ public class MetricsTests : IDisposable
     }
 
     [Fact]
-    public void AppStartHandshakesThenSendsEventsAndDeviceEncryptedAndCachesTheConfig()
+    public void TheMenuHandshakesSendsEventsAndDeviceEncryptedCachesTheConfigAndTakesTheRemoteTables()
     {
-        StartMetrics();
-        new GameObject("ApplicationFlow").AddComponent<ApplicationFlow>();
+        TestGame.Load("MenuLoader", 3);
         FramesUntil(() => server.Received("device").Count == 1 && server.Received("event").Count == 1);
         var start = server.Received("event")[0];
         var device = server.Received("device")[0];
@@ -78,14 +102,51 @@ public class MetricsTests : IDisposable
         Assert.Equal(start["sid"], device["sid"]);
         Assert.Equal(Screen.currentResolution.width.ToString(), device["width"]);
         Assert.Contains("\"metrics\":[1,2,3,4,5,6,7]", PlayerPrefs.GetString("ClientConfig"));
+
+        Assert.Equal("1,99$", MainScreen.FullgamePrice);
+        Assert.Equal(new[] { 4, 2 }, new[] { ProjectConfig.FreeVersionLastChapter, ProjectConfig.FreeVersionLastLevel });
+        Tap("MarketButton");
+        Assert.Equal("1.99$", Text("Package2PriceText"));
+        Assert.Equal("25%", Text("Package2RebateText"));
+        FramesUntil(() => server.Received("event").Any(e => e["event"] == ((int)Metrics.Event.MM_DISPLAY_MARKET).ToString()));
     }
 
     [Fact]
-    public void TheClientConfigsCouponsAreApplied()
+    public void ACouponRedeemedFromTheOptionsIsAppliedNowAndWithTheClientConfigOfTheNextStart()
     {
-        StartMetrics();
-        new GameObject("ApplicationFlow").AddComponent<ApplicationFlow>();
+        TestGame.Load("MenuLoader", 3);
         FramesUntil(() => log.ToString().Contains("Coupon 'other' applied, val 0"));
+        Tap("OptionsButton");
+        GameObject.Find("OptionsPopup").GetComponent<OptionsPopup>().CouponClicked(); // its button is always hidden
+        Frames(30);
+        EngineHost.TypeText("welcome");
+        Frames(1);
+        Tap("PromptYesButton");
+        FramesUntil(() => log.ToString().Contains("Coupon 'regular' applied, val 1"));
+        Assert.Equal("OptionsPopup", ScreenManager.Instance.GetCurrentScreenName());
+
+        TestGame.Reset();
+        log.GetStringBuilder().Clear();
+        TestGame.Load("MenuLoader", 3);
+        FramesUntil(() => log.ToString().Contains("Coupon 'regular' applied, val 1"));
+    }
+
+    [Fact]
+    public void AnAddressTypedAtTheNewsletterPromptIsRegistered()
+    {
+        TestGame.Load("MenuLoader", 3);
+        Tap("EmailButton");
+        var button = GameObject.Find("InfoButton");
+        Vector2 point = button.GetComponent<SpriteButton>().ActiveCamera.WorldToScreenPoint(button.transform.position);
+        EngineHost.Touch(TouchPhase.Began, point);
+        EngineHost.Frame();
+        EngineHost.Touch(TouchPhase.Ended, point);
+        EngineHost.Frame();
+        EngineHost.TypeText("player@example.com");
+        FramesUntil(() => server.Received("newsletter").Count == 1);
+        Assert.Equal("player@example.com", server.Received("newsletter")[0]["email"]);
+        Assert.Equal("YOUR_NEWSLETTER_APP_ID", server.Received("newsletter")[0]["appid"]);
+        Assert.True(Profile.Instance.GetNewsletterSubscription());
     }
 
     [Fact]
