@@ -123,6 +123,7 @@ public class MetricsTests : IDisposable
         Frames(1);
         Tap("PromptYesButton");
         FramesUntil(() => log.ToString().Contains("Coupon 'regular' applied, val 1"));
+        Frames(30);
         Assert.Equal("OptionsPopup", ScreenManager.Instance.GetCurrentScreenName());
 
         TestGame.Reset();
