@@ -148,6 +148,8 @@ public class MetricsTests : IDisposable
         Assert.Equal("player@example.com", server.Received("newsletter")[0]["email"]);
         Assert.Equal("YOUR_NEWSLETTER_APP_ID", server.Received("newsletter")[0]["appid"]);
         Assert.True(Profile.Instance.GetNewsletterSubscription());
+        Frames(30);
+        Assert.Equal("MainScreen", ScreenManager.Instance.GetCurrentScreenName());
     }
 
     [Fact]

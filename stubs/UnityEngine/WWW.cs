@@ -30,7 +30,7 @@ namespace UnityEngine
         {
             this.url = url;
             responseHeaders = new Dictionary<string, string>();
-            ThreadPool.QueueUserWorkItem(_ => Fetch(postData, headers));
+            new Thread(() => Fetch(postData, headers)) { IsBackground = true }.Start();
         }
 
         void Fetch(byte[] post, Dictionary<string, string> headers)
