@@ -1,0 +1,357 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The menu jobs, through the menu scene as the example builds it and the game's own scripts.
+public class MenuTests
+{
+    // The menu as the game starts it, with a new profile.
+    static string StartMenu()
+    {
+        string save = TestGame.Reset();
+        TestGame.Load("MenuLoader", 3);
+        return save;
+    }
+
+    // A finger down and up on the named button, where its camera shows it; then half a second passes.
+    static void Tap(string name)
+    {
+        GameObject button = GameObject.Find(name);
+        Assert.True(button != null, name + " is not shown");
+        Vector2 point = button.GetComponent<SpriteButton>().ActiveCamera.WorldToScreenPoint(button.transform.position);
+        EngineHost.Touch(TouchPhase.Began, point);
+        EngineHost.Frame();
+        EngineHost.Touch(TouchPhase.Ended, point);
+        EngineHost.Frames(30);
+    }
+
+    static void Back()
+    {
+        EngineHost.PressKey(KeyCode.Escape);
+        EngineHost.Frames(30);
+    }
+
+    static string Focus
+    {
+        get { return ScreenManager.Instance.GetCurrentScreenName(); }
+    }
+
+    static string Text(string name)
+    {
+        return GameObject.Find(name).GetComponentInChildren<TextMesh>().text;
+    }
+
+    // What the game logs while act runs.
+    static string Logged(Action act)
+    {
+        StringWriter log = new StringWriter();
+        EngineHost.Log = log;
+        try
+        {
+            act();
+        }
+        finally
+        {
+            EngineHost.Log = Console.Out;
+        }
+        return log.ToString();
+    }
+
+    static string[] CreditLines()
+    {
+        return GameObject.FindGameObjectsWithTag("Text").Select(line => line.GetComponent<TextMesh>().text).ToArray();
+    }
+
+    [Fact]
+    public void AppStartReadsTheVersionAndQuitSavesTheProfileReadBackOnTheNextStart()
+    {
+        string save = StartMenu();
+        Assert.Equal(1, MetricsManagerScript.Version);
+        Assert.Equal("MainScreen", Focus);
+        Assert.True(Profile.NewPricePolicyDisplayed());
+        Assert.False(File.Exists(Path.Combine(save, "Profile.txt")));
+
+        EngineHost.Quit();
+        TestGame.Reset();
+        EngineHost.SetFolders(Path.Combine(TestGame.Root, "002_part"), save);
+        Assert.True(Profile.NewPricePolicyDisplayed());
+    }
+
+    [Fact]
+    public void ScreensAndPopupsOpenAndTheBackKeyClosesThem()
+    {
+        StartMenu();
+        Tap("OptionsButton");
+        Assert.Equal("OptionsPopup", Focus);
+        Back();
+        Assert.Equal("MainScreen", Focus);
+        Assert.False(GameObject.Find("OptionsPopup"));
+
+        Tap("MarketButton");
+        Assert.Equal("BuyNowScreen", Focus);
+        Back();
+        Assert.Equal("MainScreen", Focus);
+
+        Tap("EmailButton");
+        Assert.Equal("InfoScreen", Focus);
+        Assert.Equal("Get our news by e-mail.", Text("InfoText"));
+        Tap("InfoCloseButton");
+        Assert.Equal("MainScreen", Focus);
+    }
+
+    [Fact]
+    public void PlayFromTheMainMenuPicksChapterAndLevelThroughTheCutsceneIntoTheGame()
+    {
+        StartMenu();
+        Tap("PlayButton");
+        Assert.Equal("ChaptersScreen", Focus);
+        Assert.False(Profile.Instance.IsChapterLocked(2));
+        Tap("Chapter2");
+        Assert.Equal("LevelsScreen", Focus);
+        Assert.Equal("Tutorial", Text("LevelsTitle"));
+        Tap("Level1");
+        Assert.Equal("CutsceneScreen", Focus);
+
+        EngineHost.PressKey(KeyCode.Escape);
+        EngineHost.Frame();
+        Assert.Equal("InGame", Application.loadedLevelName);
+        Assert.True(TipsManager.Instance.IsShowing);
+        Assert.Equal("Swipe toward a hook to shoot your tongue.", TipsManager.Instance.Text);
+        Assert.Equal("2-1", DataLoader.GetOrCreateParamObject().LevelToLoad);
+    }
+
+    [Fact]
+    public void ReachingTheTutorialEndAndWinningGoldMedalsUnlockChaptersAndABonusLevelWithRewardPopups()
+    {
+        StartMenu();
+        Profile.Instance.SetLastUnlockedLevel(2, 10);
+        Tap("PlayButton");
+        Assert.Equal("RewardScreen", Focus);
+        Assert.Equal("Chapter 1 is now open.", Text("RewardText"));
+        Tap("RewardCloseButton");
+        Assert.Equal("ChaptersScreen", Focus);
+        Assert.False(Profile.Instance.IsChapterLocked(3));
+        EngineHost.Frames(30);
+        Assert.Equal("0 / 4", Text("Chapter3_Chapter_Point"));
+
+        for (int level = 1; level <= 3; level++)
+        {
+            Profile.Instance.SetLevelMedal("3-" + level, ScoreManager.Medal.Gold, GameMode.Easy);
+        }
+        StoreManager.Instance.MarkProductPaid("fenterastore.gobber.gameunlock");
+        Back();
+        Assert.Equal("RewardScreen", Focus);
+        Assert.Equal("Chapter 2 is now open.", Text("RewardText"));
+        Assert.False(Profile.Instance.IsChapterLocked(4));
+        Assert.True(Profile.Instance.GetBonusLevelUnlocked(1));
+        Assert.False(Profile.Instance.IsChapterLocked(1));
+    }
+
+    [Fact]
+    public void OptionsTurnMusicAndHandednessResetProgressOnConfirmAndOpenTheCredits()
+    {
+        string save = StartMenu();
+        Tap("PlayButton");
+        Back();
+        Tap("OptionsButton");
+        Tap("MusicButton");
+        EngineHost.Frames(60);
+        int music;
+        Assert.False(SoundManager.Instance.IsMusicPlaying("Menu", out music));
+        Assert.Contains("Music=0", File.ReadAllLines(Path.Combine(save, "Profile.txt")));
+        Tap("HandedButton");
+        Assert.Equal("Left-handed", Text("HandText"));
+
+        Tap("ResetButton");
+        Assert.Equal("ConfirmScreen", Focus);
+        Tap("ConfirmYesButton");
+        Assert.Equal("OptionsPopup", Focus);
+        Assert.True(Profile.Instance.IsChapterLocked(2));
+        Assert.True(Profile.Instance.GetLeftHandedOption());
+
+        Tap("CreditsButton");
+        Assert.Equal("CreditScreen", Focus);
+    }
+
+    [Fact]
+    public void TextsAreInTheDevicesLanguageFrenchOrEnglish()
+    {
+        string language = Environment.GetEnvironmentVariable("LANG");
+        try
+        {
+            Environment.SetEnvironmentVariable("LANG", "fr_FR.UTF-8");
+            StartMenu();
+            Assert.Equal("Boutique", Text("MarketButton"));
+            Back();
+            Assert.Equal("Voulez-vous quitter ?", Text("ExitScreenQuestion"));
+
+            Environment.SetEnvironmentVariable("LANG", "de_DE.UTF-8");
+            StartMenu();
+            Assert.Equal("Market", Text("MarketButton"));
+            Tap("PlayButton");
+            Tap("Chapter2");
+            Assert.Equal("Tutorial", Text("LevelsTitle"));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("LANG", language);
+        }
+    }
+
+    [Fact]
+    public void TheCreditsRollUpLineByLineWaitWhereToldAndStartOver()
+    {
+        StartMenu();
+        Tap("OptionsButton");
+        Tap("CreditsButton");
+        Assert.Equal(new[] { "Credits" }, CreditLines());
+        EngineHost.Frames(210);
+        Assert.Contains("Our players", CreditLines());
+        Assert.DoesNotContain("Copyright", CreditLines());
+        EngineHost.Frames(150);
+        Assert.Contains("Copyright", CreditLines());
+        Assert.DoesNotContain("Credits", CreditLines());
+        Assert.DoesNotContain("/Wait", CreditLines());
+        EngineHost.Frames(420);
+        Assert.Contains("Credits", CreditLines());
+        Back();
+        Assert.Equal("MainScreen", Focus);
+    }
+
+    [Fact]
+    public void TheBackKeyOnTheMainMenuAsksToExitAndYesSendsTheAppToTheBackground()
+    {
+        StartMenu();
+        Back();
+        Assert.Equal("ExitScreen", Focus);
+        Tap("ExitNoButton");
+        Assert.Equal("MainScreen", Focus);
+        Back();
+        Assert.Contains("moveTaskToBack", Logged(() => Tap("ExitYesButton")));
+        Assert.Equal("MainScreen", Focus);
+    }
+
+    [Fact]
+    public void TheMenuPlaysItsMusicAndButtonsClickUnlessSoundIsOff()
+    {
+        StartMenu();
+        int music;
+        Assert.True(SoundManager.Instance.IsMusicPlaying("Menu", out music));
+        Tap("OptionsButton");
+        Assert.True(SoundManager.Instance.IsSoundAlreadyPlayingInPool("click"));
+        EngineHost.Frames(60);
+        Tap("SoundButton");
+        Assert.False(Profile.Instance.GetSoundEnabled());
+        Assert.False(SoundManager.Instance.IsSoundAlreadyPlayingInPool("click"));
+        Tap("HandedButton");
+        Assert.False(SoundManager.Instance.IsSoundAlreadyPlayingInPool("click"));
+    }
+
+    [Fact]
+    public void ALockedChapterTellsHowToOpenItAndAChapterPastTheFreeVersionOffersTheMarket()
+    {
+        StartMenu();
+        Tap("PlayButton");
+        EngineHost.PressKey(KeyCode.RightArrow);
+        EngineHost.Frames(60);
+        EngineHost.PressKey(KeyCode.RightArrow);
+        EngineHost.Frames(60);
+        Assert.Equal(4, DataLoader.GetOrCreateParamObject().CurrentChapter);
+        Tap("Chapter4");
+        Assert.Equal("Win gold medals to unlock chapter 2.", Text("InfoText"));
+        Tap("InfoCloseButton");
+
+        Profile.Instance.UnlockChapter(4);
+        Tap("Chapter4");
+        Assert.Equal("This chapter is in the full game.", Text("InfoText"));
+        Tap("InfoButton");
+        Assert.Equal("BuyNowScreen", Focus);
+
+        StoreManager.Instance.MarkProductPaid("fenterastore.gobber.levelpack1");
+        Back();
+        Tap("PlayButton");
+        Tap("Chapter4");
+        Assert.Equal("LevelsScreen", Focus);
+    }
+
+    [Fact]
+    public void OnlyTheChaptersOpenLevelsCanBeChosenAndTheBonusChapterOpensLevelByLevel()
+    {
+        StartMenu();
+        Profile.Instance.UnlockChapter(3);
+        Profile.Instance.UnlockBonusLevel(2);
+        Profile.Instance.SetLastSelectedChapter(3);
+        Tap("PlayButton");
+        Tap("Chapter3");
+        Assert.True(GameObject.Find("Level4"));
+        Assert.False(GameObject.Find("Level5"));
+        Tap("Level2");
+        Assert.Equal("LevelsScreen", Focus);
+
+        Back();
+        EngineHost.PressKey(KeyCode.LeftArrow);
+        EngineHost.Frames(60);
+        EngineHost.PressKey(KeyCode.LeftArrow);
+        EngineHost.Frames(60);
+        Tap("Chapter1");
+        Assert.Equal("Bonus", Text("LevelsTitle"));
+        Assert.False(GameObject.Find("Level4"));
+        Tap("Level1");
+        Assert.Equal("LevelsScreen", Focus);
+        Tap("Level2");
+        Assert.Equal("InGame", Application.loadedLevelName);
+        Assert.Equal("1-2", DataLoader.GetOrCreateParamObject().LevelToLoad);
+    }
+
+    [Fact]
+    public void TheProfileKeepsTheBestResultsNeverLocksALevelAgainAndRecordsOnlyPaidPurchases()
+    {
+        string save = StartMenu();
+        Profile profile = Profile.Instance;
+        profile.SetLevelScore("3-1", 500, GameMode.Easy);
+        profile.SetLevelScore("3-1", 300, GameMode.Easy);
+        profile.SetLevelMedal("3-1", ScoreManager.Medal.Gold, GameMode.Easy);
+        profile.SetLevelMedal("3-1", ScoreManager.Medal.Bronze, GameMode.Easy);
+        profile.SetLastUnlockedLevel(2, 5);
+        profile.SetLastUnlockedLevel(2, 2);
+        Assert.Equal(500, profile.GetLevelScore("3-1", GameMode.Easy));
+        Assert.Equal(0, profile.GetLevelScore("3-1", GameMode.Expert));
+        Assert.Equal(1, profile.GetPlayerPointsForChapter(3, GameMode.Easy));
+        Assert.Equal(5, profile.GetLastUnlockedLevel(2));
+
+        profile.SetLevelMedal("2-1", ScoreManager.Medal.Gold, GameMode.Easy);
+        profile.SetLevelMedal("2-2", ScoreManager.Medal.Gold, GameMode.Easy);
+        Assert.False(profile.IsChapterReadyToUnlock(4, GameMode.Easy));
+        profile.UnlockChapter(3);
+        Assert.True(profile.IsChapterReadyToUnlock(4, GameMode.Easy));
+        Assert.False(profile.IsChapterReadyToUnlock(4, GameMode.Expert));
+
+        StoreManager.Instance.PurchaseProduct("fenterastore.gobber.gameunlock", PurchaseType.ForceSuccessed);
+        StoreManager.Instance.RestorePurchases(RestoreType.Normal);
+        Assert.False(Profile.HasPurchasedSomething());
+        StoreManager.Instance.MarkProductPaid("fenterastore.gobber.levelpack2");
+        Assert.True(profile.IsItemPurchased("fenterastore.gobber.levelpack2"));
+        Assert.Contains("Purchase.fenterastore.gobber.levelpack2=1", File.ReadAllLines(Path.Combine(save, "Profile.txt")));
+    }
+
+    [Fact]
+    public void APopupOpenedAgainAnswersItsPromptOnce()
+    {
+        StartMenu();
+        Tap("EmailButton");
+        Tap("InfoCloseButton");
+        Tap("EmailButton");
+        GameObject button = GameObject.Find("InfoButton");
+        Vector2 point = button.GetComponent<SpriteButton>().ActiveCamera.WorldToScreenPoint(button.transform.position);
+        EngineHost.Touch(TouchPhase.Began, point);
+        EngineHost.Frame();
+        EngineHost.Touch(TouchPhase.Ended, point);
+        EngineHost.Frame();
+        EngineHost.TypeText("not an address");
+        string log = Logged(() => EngineHost.Frames(30));
+        Assert.Single(log.Split('\n').Where(line => line.Contains("This e-mail address is not valid.")));
+        Assert.Equal("MainScreen", Focus);
+    }
+}
