@@ -1,0 +1,191 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+// Metrics, coupons and newsletter against the metrics server stand-in, started in-process.
+public class MetricsTests : IDisposable
+{
+    readonly MetricsServer server;
+    readonly StringWriter log = new StringWriter();
+
+    public MetricsTests()
+    {
+        var persistent = TestGame.Reset();
+        server = new MetricsServer(Path.Combine(persistent, "metrics")).Start();
+        EngineHost.Log = log;
+        MenuScene.MetricsUrl = server.Url;
+    }
+
+    // The remote tables overwrite these statics for the process: other tests get them back.
+    readonly string menuUrl = MenuScene.MetricsUrl, price = MainScreen.FullgamePrice;
+    readonly int lastChapter = ProjectConfig.FreeVersionLastChapter, lastLevel = ProjectConfig.FreeVersionLastLevel;
+
+    public void Dispose()
+    {
+        server.Stop();
+        EngineHost.Log = Console.Out;
+        MenuScene.MetricsUrl = menuUrl;
+        MainScreen.FullgamePrice = price;
+        ProjectConfig.FreeVersionLastChapter = lastChapter;
+        ProjectConfig.FreeVersionLastLevel = lastLevel;
+    }
+
+    // The metrics manager alone, as the game's first scene makes it, pointed at the server.
+    MetricsManagerScript StartMetrics()
+    {
+        var metrics = new GameObject("MetricsManager").AddComponent<MetricsManagerScript>();
+        metrics.URL = server.Url;
+        return metrics;
+    }
+
+    // A finger down and up on the named button; then half a second passes.
+    static void Tap(string name)
+    {
+        var button = GameObject.Find(name);
+        Vector2 point = button.GetComponent<SpriteButton>().ActiveCamera.WorldToScreenPoint(button.transform.position);
+        EngineHost.Touch(TouchPhase.Began, point);
+        EngineHost.Frame();
+        EngineHost.Touch(TouchPhase.Ended, point);
+        Frames(30);
+    }
+
+    static string Text(string name)
+    {
+        return GameObject.Find(name).GetComponent<TextMesh>().text;
+    }
+
+    // Started, with the keys exchanged and the client config in (the device info is sent after it).
+    MetricsManagerScript StartedMetrics()
+    {
+        var metrics = StartMetrics();
+        FramesUntil(() => server.Received("device").Count == 1);
+        return metrics;
+    }
+
+    // The values of the Page events the server received, in order.
+    List<string> Pages()
+    {
+        return server.Received("event").Where(e => e["event"] == ((int)Metrics.String.Page).ToString()).Select(e => e["value"]).ToList();
+    }
+
+    // Runs frames, letting the server answer, until the condition holds.
+    static void FramesUntil(Func<bool> condition, int maxFrames = 3000)
+    {
+        for (int i = 0; i < maxFrames && !condition(); i++)
+            Frames(1);
+        Assert.True(condition());
+    }
+
+    static void Frames(int count)
+    {
+        for (int i = 0; i < count; i++)
+        {
+            EngineHost.Frame();
+            Thread.Sleep(1);
+        }
+    }
+
+    [Fact]
+    public void TheMenuHandshakesSendsEventsAndDeviceEncryptedCachesTheConfigAndTakesTheRemoteTables()
+    {
+        TestGame.Load("MenuLoader", 3);
+        FramesUntil(() => server.Received("device").Count == 1 && server.Received("event").Count == 1);
+        var start = server.Received("event")[0];
+        var device = server.Received("device")[0];
+        Assert.Equal(((int)Metrics.Event.ApplicationStart).ToString(), start["event"]);
+        Assert.Equal(PlayerPrefs.GetString("GUID"), start["device"]);
+        Assert.NotNull(start["sid"]);
+        Assert.Equal(start["sid"], device["sid"]);
+        Assert.Equal(Screen.currentResolution.width.ToString(), device["width"]);
+        Assert.Contains("\"metrics\":[1,2,3,4,5,6,7]", PlayerPrefs.GetString("ClientConfig"));
+
+        Assert.Equal("1,99$", MainScreen.FullgamePrice);
+        Assert.Equal(new[] { 4, 2 }, new[] { ProjectConfig.FreeVersionLastChapter, ProjectConfig.FreeVersionLastLevel });
+        Tap("MarketButton");
+        Assert.Equal("1.99$", Text("Package2PriceText"));
+        Assert.Equal("25%", Text("Package2RebateText"));
+        FramesUntil(() => server.Received("event").Any(e => e["event"] == ((int)Metrics.Event.MM_DISPLAY_MARKET).ToString()));
+    }
+
+    [Fact]
+    public void ACouponRedeemedFromTheOptionsIsAppliedNowAndWithTheClientConfigOfTheNextStart()
+    {
+        TestGame.Load("MenuLoader", 3);
+        FramesUntil(() => log.ToString().Contains("Coupon 'other' applied, val 0"));
+        Tap("OptionsButton");
+        GameObject.Find("OptionsPopup").GetComponent<OptionsPopup>().CouponClicked(); // its button is always hidden
+        Frames(30);
+        EngineHost.TypeText("welcome");
+        Frames(1);
+        Tap("PromptYesButton");
+        FramesUntil(() => log.ToString().Contains("Coupon 'regular' applied, val 1"));
+        Frames(30);
+        Assert.Equal("OptionsPopup", ScreenManager.Instance.GetCurrentScreenName());
+
+        TestGame.Reset();
+        log.GetStringBuilder().Clear();
+        TestGame.Load("MenuLoader", 3);
+        FramesUntil(() => log.ToString().Contains("Coupon 'regular' applied, val 1"));
+    }
+
+    [Fact]
+    public void AnAddressTypedAtTheNewsletterPromptIsRegistered()
+    {
+        TestGame.Load("MenuLoader", 3);
+        Tap("EmailButton");
+        var button = GameObject.Find("InfoButton");
+        Vector2 point = button.GetComponent<SpriteButton>().ActiveCamera.WorldToScreenPoint(button.transform.position);
+        EngineHost.Touch(TouchPhase.Began, point);
+        EngineHost.Frame();
+        EngineHost.Touch(TouchPhase.Ended, point);
+        EngineHost.Frame();
+        EngineHost.TypeText("player@example.com");
+        FramesUntil(() => server.Received("newsletter").Count == 1);
+        Assert.Equal("player@example.com", server.Received("newsletter")[0]["email"]);
+        Assert.Equal("YOUR_NEWSLETTER_APP_ID", server.Received("newsletter")[0]["appid"]);
+        Assert.True(Profile.Instance.GetNewsletterSubscription());
+    }
+
+    [Fact]
+    public void TheQueueSendsOneQueryPerIntervalAndTakesNoMoreThanItsSize()
+    {
+        var metrics = StartedMetrics();
+        metrics.maxQueueSize = 2;
+        foreach (var page in new[] { "a", "b", "c" })
+            MetricsManagerScript.Trigger(Metrics.String.Page, page);
+        FramesUntil(() => Pages().Count == 1);
+        int first = Time.frameCount;
+        FramesUntil(() => Pages().Count == 2);
+        Assert.True(Time.frameCount - first >= metrics.netQueryLimiterInFrames);
+        Frames(3 * metrics.netQueryLimiterInFrames);
+        Assert.Equal(new[] { "a", "b" }, Pages());
+    }
+
+    [Fact]
+    public void AFailedQueryIsSentAgainFirstAfterTheErrorInterval()
+    {
+        var metrics = StartedMetrics();
+        server.Stop();
+        MetricsManagerScript.Trigger(Metrics.String.Page, "a");
+        MetricsManagerScript.Trigger(Metrics.String.Page, "b");
+        Frames(200);
+        server.Start(server.Port);
+        Frames(metrics.netQueryErrorLimiterInFrames - 600);
+        Assert.Empty(Pages());
+        FramesUntil(() => Pages().Count == 2);
+        Assert.Equal(new[] { "a", "b" }, Pages());
+    }
+
+    [Fact]
+    public void TextOutsideAsciiSurvivesTheEncryptedChannel()
+    {
+        StartedMetrics();
+        MetricsManagerScript.Trigger(Metrics.String.Page, "Écran – menu");
+        FramesUntil(() => Pages().Count == 1);
+        Assert.Equal("Écran – menu", Pages()[0]);
+    }
+}
