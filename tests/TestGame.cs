@@ -16,13 +16,14 @@ public static class TestGame
         return dir;
     }
 
-    // A new persistent folder, an empty engine, no game singleton left from another test.
+    // A new persistent folder, an empty engine, no game singleton or static event handler left from another test.
     public static string Reset()
     {
         EngineHost.Reset();
         foreach (var type in typeof(GameController).Assembly.GetTypes())
             foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                if (field.FieldType == type && !field.IsLiteral && !field.IsInitOnly) field.SetValue(null, null);
+                if ((field.FieldType == type || typeof(Delegate).IsAssignableFrom(field.FieldType)) && !field.IsLiteral && !field.IsInitOnly)
+                    field.SetValue(null, null);
         var persistent = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(persistent);
         EngineHost.SetFolders(Path.Combine(Root, "002_part"), persistent);
