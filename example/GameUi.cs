@@ -15,10 +15,15 @@ public static class GameUi
         new GameObject("ScreenManager").AddComponent<ScreenManager>();
         hud = MakeCamera("InGameMenuCamera", null, new Vector3(10000f, 0f, -10f));
         new GameObject("FeedbackManager").AddComponent<FeedbackManager>();
-        new GameObject("MANGEMOI").AddComponent<EndTriggerIndicator>();
+        var marker = Node("MANGEMOI", null, 0, 0);
+        Plane("Marker", marker, 0, 0, 64, 64);
+        Dock(marker, global::Dock.DockPosition.top_right).gameObject.AddComponent<EndTriggerIndicator>();
         BuildInGameScreen();
         BuildScoreScreen();
-        new GameObject("LoadingScreen").AddComponent<ScreenBase>();
+        var loading = Node("LoadingScreen", null, 0, 0).AddComponent<LoadingScreen>();
+        loading.TipTitle = Label("TipTitle", loading.gameObject, 0, 100, "");
+        loading.TipText = Label("TipText", loading.gameObject, 0, 0, "");
+        loading.LoadingText = Label("LoadingText", loading.gameObject, 0, -200, "");
         // The level camera shows the score screen's end and the end marker.
         var gameCamera = GameObject.Find("Game Camera");
         if (gameCamera == null) return;
@@ -33,7 +38,7 @@ public static class GameUi
         Plane("MaskPlane", root, 0, 0, Screen.width, Screen.height);
         Plane("ResetPlane", root, 0, 0, Screen.width, Screen.height);
         var level = Node("LevelIndicator", root, 0, 0);
-        level.AddComponent<TextMesh>(); level.AddComponent<MeshRenderer>(); level.AddComponent<BoxCollider>();
+        level.AddComponent<TextMesh>(); level.AddComponent<MeshRenderer>();
         Dock(level, global::Dock.DockPosition.top_center);
         level.AddComponent<LevelIndicator>();
 
@@ -207,7 +212,6 @@ public static class GameUi
         sprite.transform.localScale = new Vector3(64f, 64f, 1f);
         sprite.AddComponent<MeshRenderer>();
         go.AddComponent<SpriteSetter>().mySpriteToSet = sprite.AddComponent<OTSprite>();
-        go.AddComponent<BoxCollider>().size = new Vector3(64f, 64f, 1f);
         var button = go.AddComponent<T>();
         button.mySpriteMeshRenderer = sprite.GetComponent<MeshRenderer>();
         button.ActiveCamera = hud;
@@ -215,11 +219,13 @@ public static class GameUi
         return button;
     }
 
-    static void Dock(GameObject go, Dock.DockPosition position)
+    static Dock Dock(GameObject go, Dock.DockPosition position)
     {
+        go.AddComponent<BoxCollider>().size = new Vector3(64f, 64f, 1f);
         var dock = go.AddComponent<Dock>();
         dock.DockCamera = hud;
         dock.DockingPosition = position;
         dock.leftPadding = dock.rightPadding = dock.topPadding = dock.bottomPadding = 20f;
+        return dock;
     }
 }

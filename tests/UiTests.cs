@@ -14,6 +14,73 @@ public class UiTests
         return log;
     }
 
+    // A finger down and up on the named button, where its camera shows it; then half a second passes.
+    static void Tap(string name)
+    {
+        var button = GameObject.Find(name);
+        Assert.True(button != null, name + " is not shown");
+        var simple = button.GetComponent<SimpleButton>();
+        Vector2 point = (simple != null ? simple.ActiveCamera : button.GetComponent<SpriteButton>().ActiveCamera).WorldToScreenPoint(button.transform.position);
+        EngineHost.Touch(TouchPhase.Began, point); EngineHost.Frame();
+        EngineHost.Touch(TouchPhase.Ended, point); EngineHost.Frames(30);
+    }
+
+    static string Text(string name)
+    {
+        return GameObject.Find(name).GetComponentInChildren<TextMesh>().text;
+    }
+
+    static string Focus { get { return ScreenManager.Instance.GetCurrentScreenName(); } }
+
+    [Fact]
+    public void TheStoreSellsNothingUnpaidUpsellsExpertModeKeepsThePackOrderAndShowsAPaidPackUnlocked()
+    {
+        TestGame.Reset();
+        var log = Log();
+        TestGame.Load("MenuLoader", 3);
+        Tap("CheckboxExpert");
+        Assert.Equal("Unlock the full game to play in free fall mode.", Text("InfoText"));
+        Tap("InfoButton");
+        Assert.Equal("The purchase failed.", Text("InfoText"));
+        Tap("InfoCloseButton");
+        Assert.Equal(GameMode.Easy, Profile.Instance.GetGameMode());
+
+        Tap("MarketButton");
+        Assert.Equal("BuyNowScreen", Focus);
+        Tap("Package1");
+        Assert.Equal("The purchase failed.", Text("InfoText"));
+        Tap("InfoCloseButton");
+        Tap("Package2");
+        Assert.Equal("Buy level pack 1 first.", Text("InfoText"));
+        Tap("InfoCloseButton");
+        Assert.False(Profile.HasPurchasedSomething());
+        Assert.NotEqual("Unlocked", Text("Package1PriceText"));
+
+        StoreManager.Instance.MarkProductPaid("fenterastore.gobber.levelpack1");
+        Assert.Equal("Unlocked", Text("Package1PriceText"));
+        Tap("Package2");
+        Assert.Equal("The purchase failed.", Text("InfoText"));
+    }
+
+    [Fact]
+    public void TheAdBannerShowsInTheMarketHidesOnLeavingItAndRefreshesFromTheDebugMenu()
+    {
+        TestGame.Reset();
+        var log = Log();
+        TestGame.Load("MenuLoader", 3);
+        Tap("MarketButton");
+        Assert.Equal(AdMobAndroidAd.phone320x50, AdMobAndroid.banner);
+        Tap("MarketBackButton");
+        Assert.Null(AdMobAndroid.banner);
+        Tap("MarketButton");
+        TestGame.Load("InGame");
+        EngineHost.ClickLabel("Debug"); EngineHost.Frame();
+        EngineHost.ClickLabel("Refresh Ad"); EngineHost.Frame();
+        Assert.Contains("AdMobAndroid.refreshAd: phone320x50", log.ToString());
+        EngineHost.ClickLabel("Hide Ad"); EngineHost.Frame();
+        Assert.Null(AdMobAndroid.banner);
+    }
+
     [Fact]
     public void ScoreFeedbackRisesAndFadesAway()
     {
@@ -30,7 +97,7 @@ public class UiTests
     }
 
     [Fact]
-    public void StoreHarnessAsksTheUnpaidStoreAndGoesBackToItsMenu()
+    public void StoreHarnessBuysNothingRestoresAndGoesBackToItsMenu()
     {
         TestGame.Reset();
         var log = Log();
@@ -39,6 +106,8 @@ public class UiTests
         Assert.NotNull(Object.FindObjectOfType(typeof(StoreGUI)));
         EngineHost.ClickLabel("Purchase Success"); EngineHost.Frames(2);
         Assert.Contains("Purchase failed: SomeItem", log.ToString());
+        EngineHost.ClickLabel("RestorePurchases"); EngineHost.Frames(2);
+        Assert.Contains("Restore succeeded.", log.ToString());
         EngineHost.ClickLabel("Leave Store"); EngineHost.Frames(3);
         Assert.Null(Object.FindObjectOfType(typeof(StoreGUI)));
         Assert.NotNull(Object.FindObjectOfType(typeof(StoreMainMenuGUI)));
