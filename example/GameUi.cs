@@ -37,7 +37,8 @@ public static class GameUi
         var screen = root.AddComponent<InGameScreen>();
         Plane("MaskPlane", root, 0, 0, Screen.width, Screen.height);
         Plane("ResetPlane", root, 0, 0, Screen.width, Screen.height);
-        var level = Node("LevelIndicator", root, 0, 0);
+        // Out of the screen: the level camera finds it while the loading screen has hidden the others.
+        var level = Node("LevelIndicator", null, 0, 0);
         level.AddComponent<TextMesh>(); level.AddComponent<MeshRenderer>();
         Dock(level, global::Dock.DockPosition.top_center);
         level.AddComponent<LevelIndicator>();
@@ -53,9 +54,9 @@ public static class GameUi
         HelperButton(SpriteButton<PendulumHelper>("PendulumHelper", menu, 0, 0, "PendulumHelperClicked"));
 
         var panel = Node("PausePanel", root, 0, 0);
-        string[] names = { "ContinueButton", "PauseRestartButton", "SkipButton", "HomeButton", "LevelSelectButton" };
-        string[] calls = { "ContinueClicked", "ResetClicked", "SkipLevelClicked", "HomeClicked", "LevelSelectClicked" };
-        for (int i = 0; i < names.Length; i++) Button(names[i], panel, 0, 180f - 90f * i, calls[i]);
+        string[] names = { "ContinueButton", "SkipButton", "HomeButton", "LevelSelectButton" };
+        string[] calls = { "ContinueClicked", "SkipLevelClicked", "HomeClicked", "LevelSelectClicked" };
+        for (int i = 0; i < names.Length; i++) Button(names[i], panel, 0, 135f - 90f * i, calls[i]);
         screen.myPausePanel = panel;
         screen.mySkipLevelButton = panel.transform.Find("SkipButton").GetComponent<SimpleButton>();
     }

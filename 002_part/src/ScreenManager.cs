@@ -150,7 +150,7 @@ public class ScreenManager : MonoBehaviour
 				{
 					// Going on from in-game or score means the next level, so the tip uses level +
 					// 1.
-					if( LoadingScreen.NextAction == LoadingScreen.EnumNextAction.GoInGame )
+					if( LoadingScreen.NextAction == LoadingScreen.EnumNextAction.SkipLevel )
 					{
 						PauseManager.Instance.ResumeGame();
 						level++;
