@@ -60,6 +60,7 @@ public class UiTests
         Assert.Equal("Unlocked", Text("Package1PriceText"));
         Tap("Package2");
         Assert.Equal("The purchase failed.", Text("InfoText"));
+        Tap("InfoCloseButton");
     }
 
     [Fact]
