@@ -20,7 +20,7 @@ public static class TestGame
     public static string Reset()
     {
         EngineHost.Reset();
-        foreach (var type in typeof(GameController).Assembly.GetTypes())
+        foreach (var type in typeof(GameController).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
             foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
                 if ((field.FieldType == type || typeof(Delegate).IsAssignableFrom(field.FieldType)) && !field.IsLiteral && !field.IsInitOnly)
                     field.SetValue(null, null);
