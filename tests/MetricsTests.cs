@@ -34,14 +34,6 @@ public class MetricsTests : IDisposable
         ProjectConfig.FreeVersionLastLevel = lastLevel;
     }
 
-    // The metrics manager alone, as the game's first scene makes it, pointed at the server.
-    MetricsManagerScript StartMetrics()
-    {
-        var metrics = new GameObject("MetricsManager").AddComponent<MetricsManagerScript>();
-        metrics.URL = server.Url;
-        return metrics;
-    }
-
     // A finger down and up on the named button; then half a second passes.
     static void Tap(string name)
     {
@@ -58,10 +50,12 @@ public class MetricsTests : IDisposable
         return GameObject.Find(name).GetComponent<TextMesh>().text;
     }
 
-    // Started, with the keys exchanged and the client config in (the device info is sent after it).
+    // The metrics manager alone, as the game's first scene makes it, pointed at the server; started, with the
+    // keys exchanged and the client config in (the device info is sent after it).
     MetricsManagerScript StartedMetrics()
     {
-        var metrics = StartMetrics();
+        var metrics = new GameObject("MetricsManager").AddComponent<MetricsManagerScript>();
+        metrics.URL = server.Url;
         FramesUntil(() => server.Received("device").Count == 1);
         return metrics;
     }
