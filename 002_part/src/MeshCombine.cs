@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Merges the colour trigger shapes of a group into one mesh. Declared from its callers; no
-/// behaviour yet.
+/// Merges the colour trigger shapes of a group into one mesh.
 /// </summary>
 public static class MeshCombine
 {
@@ -11,6 +10,13 @@ public static class MeshCombine
     /// </summary>
     public static CombineInstance[] CombineColorShapes(GameObject Group)
     {
-        return new CombineInstance[0];
+        MeshFilter[] filters = Group.GetComponentsInChildren<MeshFilter>();
+        CombineInstance[] combine = new CombineInstance[filters.Length];
+        for (int i = 0; i < filters.Length; ++i)
+        {
+            combine[i].mesh = filters[i].sharedMesh;
+            combine[i].transform = filters[i].transform.localToWorldMatrix;
+        }
+        return combine;
     }
 }

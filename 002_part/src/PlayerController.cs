@@ -1,9 +1,11 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The player: owns the behaviour state machine (BHV* and Transition* components), the
-/// sub-controllers (animation, tongue, colour), the caught bugs and the tuning values.
-/// Declared from its callers; the methods have no behaviour yet.
+/// The player: owns the behaviour state machine (BHV* and Transition* components, one of them
+/// enabled and updated each frame by GameController), the sub-controllers (animation, tongue,
+/// colour), the eaten bugs, the tuning values and the level's end: touching the object named
+/// "EndTrigger" starts the outro, then the score screen.
 /// </summary>
 public class PlayerController : MonoBehaviour
 {
@@ -78,28 +80,181 @@ public class PlayerController : MonoBehaviour
     public int BigBugCount { get; private set; }
     #endregion
 
+    private BHVBase[] mBehaviors;
+    private readonly Component[] mControllers = new Component[3];
+    private readonly List<BugElement> mEatenBugs = new List<BugElement>();
+    private BigJuicyBugElement mJuicyBug;
+    private Vector3 mSpawnPosition;
+    private Quaternion mSpawnRotation;
+    private string mEndingAnimation;
+    private bool mIsScoreShown;
+    private bool mIsPaused;
+
+    /// <summary>
+    /// Registers before the behaviours start, as they take their owner from GameController.
+    /// </summary>
+    void Awake()
+    {
+        GameController.Instance.Player = this;
+        GameController.Instance.PlayerTransform = transform;
+        // In BehaviorList order.
+        mBehaviors = new BHVBase[] { null, GetComponent<BHVGrounded>(), GetComponent<BHVInAir>(), GetComponent<BHVPendulum>(),
+            GetComponent<BHVRebound>(), GetComponent<BHVSlide>(), GetComponent<TransitionToPendulum>(), GetComponent<TransitionToSurface>() };
+    }
+
+    /// <summary>
+    /// Called once the level is loaded: the loaded position is the spawn point, and the player drops
+    /// from it.
+    /// </summary>
+    public void Spawn()
+    {
+        mSpawnPosition = transform.position;
+        mSpawnRotation = transform.rotation;
+        myZOrder = mSpawnPosition.z;
+        ColorManager.Instance.SetPlayerMaterial(mySkinnedRenderer.material);
+        SwitchBehavior(BehaviorList.InAir, new TransitionToInAirData(Vector3.down, 0f));
+    }
+
+    /// <summary>
+    /// Back to the spawn point with nothing eaten and the controllers reset, for a restart.
+    /// </summary>
+    public void ResetPlayer()
+    {
+        while (BugCount + BigBugCount > 0)
+        {
+            ReleaseAnykindOfBug(true);
+        }
+        IsLevelOutroStarted = IsLevelIntroFinished = SkipEndAnimation = mIsScoreShown = mIsPaused = false;
+        GetController<TongueController>(PlayerControllerList.Tongue).Reset();
+        GetController<PlayerAnimationController>(PlayerControllerList.Animation).Reset();
+        GetController<PlayerColorController>(PlayerControllerList.Color).Reset();
+        SetPlayerVisible(true);
+        transform.position = mSpawnPosition;
+        transform.rotation = mSpawnRotation;
+        Time.timeScale = 1f;
+        SwitchBehavior(BehaviorList.InAir, new TransitionToInAirData(Vector3.down, 0f));
+    }
+
+    /// <summary>
+    /// One frame: the current behaviour, then the outro once the level is over.
+    /// </summary>
+    public void UpdateController()
+    {
+        if (mIsPaused)
+        {
+            return;
+        }
+        GetCurrentBehavior().UpdateBehavior();
+        // The score screen comes when the ending clip is over, or at once on a tap.
+        if (IsLevelOutroStarted && !mIsScoreShown && (SkipEndAnimation || !GetController<PlayerAnimationController>(PlayerControllerList.Animation).AnimationContainer.IsPlaying(mEndingAnimation)))
+        {
+            mIsScoreShown = true;
+            ScreenManager.Instance.SwitchScreen("ScoreScreen");
+        }
+    }
+
+    public void OnTriggerEnter(Collider Other)
+    {
+        if (Other.name == "EndTrigger" && !IsLevelOutroStarted)
+        {
+            StartOutro();
+        }
+    }
+
+    /// <summary>
+    /// The level is won: the clock stops, the ending clip plays, the bars come in and the camera
+    /// zooms on the player.
+    /// </summary>
+    private void StartOutro()
+    {
+        PlayerAnimationController animation = GetController<PlayerAnimationController>(PlayerControllerList.Animation);
+        mEndingAnimation = "EndingEasyRight";
+        if (Profile.Instance.GetGameMode() != GameMode.Easy)
+        {
+            // The clip of the surface the player stands on, in the way it faces.
+            float up = Vector3.Dot(transform.up, Vector3.up);
+            mEndingAnimation = (up > 0.75f ? "EndingGround" : up < -0.75f ? "EndingCeiling" : "EndingWall") + (animation.IsLookingLeft ? "Left" : "Right") + (Mathf.Abs(up) > 0.75f ? "" : "Up");
+        }
+        animation.StopTongueAnimation();
+        animation.AnimationContainer.CrossFade(mEndingAnimation, 0.15f);
+        GetController<TongueController>(PlayerControllerList.Tongue).ClearTongue();
+        IsLevelOutroStarted = true;
+        ScoreManager.Instance.StopTimer();
+        GameController.Instance.GameCamera.SwitchCamTo(Cam.Outro);
+        GameController.Instance.CinematicPlaneController.StartIntro();
+    }
+
     public T GetController<T>(PlayerControllerList Controller) where T : Component
     {
-        return null;
+        Component controller = mControllers[(int)Controller];
+        if (controller == null)
+        {
+            mControllers[(int)Controller] = controller = GetComponentInChildren<T>();
+        }
+        return (T)controller;
     }
 
     public BHVBase GetCurrentBehavior()
     {
-        return null;
+        return mBehaviors[(int)myCurrentBehavior];
     }
 
     /// <summary>
-    /// Leaves the current behaviour for NewBehavior, handing it Data.
+    /// Leaves the current behaviour for NewBehavior, handing it Data. Leaving a rope for the air
+    /// slows time down for a moment; any other switch ends that.
     /// </summary>
     public void SwitchBehavior(BehaviorList NewBehavior, TransitionData Data)
     {
+        BehaviorList previous = myCurrentBehavior;
+        BHVBase current = GetCurrentBehavior();
+        Data.TransitionFrom = previous;
+        if (current != null)
+        {
+            current.ExitState(NewBehavior);
+            current.enabled = false;
+        }
+        myCurrentBehavior = NewBehavior;
+        current = GetCurrentBehavior();
+        current.SetTransitionData(Data);
+        current.enabled = true;
+        current.EnterState();
+        GetComponent<LeapOfFateEffectController>().InitLeapOfFate(NewBehavior == BehaviorList.InAir &&
+            (previous == BehaviorList.Pendulum || previous == BehaviorList.ToPendulum || previous == BehaviorList.ToSurface));
     }
 
     /// <summary>
-    /// Called when the tongue latches: the tag and normal of the target decide the next behaviour.
+    /// Called when the tongue latches: a pendulum hook (or a flying bug) gives a swing, any other
+    /// target (a surface, a slingshot hook, a resting bug) a pull toward it.
     /// </summary>
     public void ApplyTongueTransition(string ObjectTag, Vector3 Normal)
     {
+        AnchorData anchor = GetController<TongueController>(PlayerControllerList.Tongue).mTargetAnchor.Clone();
+        Vector3 direction;
+        float speed;
+        GetCurrentBehavior().GetSpeedAndDirection(out direction, out speed);
+        HookPointElement hook = ObjectTag == "Groundable" ? null : anchor.GetHook();
+        if (hook != null)
+        {
+            hook.HookingStart();
+        }
+        if (hook != null && !hook.IsSlingShotable())
+        {
+            TransitionToPendulumData data = new TransitionToPendulumData(direction, speed);
+            data.AnchorData = anchor;
+            data.CurrentPendulumRopeLength = data.WantedPendulumRopeLength = Vector3.Distance(anchor.GetAnchorPosition(), GetPlayerPosition());
+            data.GroundedInitPosition = GetPlayerPosition();
+            if (myCurrentBehavior == BehaviorList.Grounded)
+            {
+                data.GroundedInitNormal = ((BHVGrounded)GetCurrentBehavior()).GetGroundNormal();
+            }
+            SwitchBehavior(BehaviorList.ToPendulum, data);
+        }
+        else
+        {
+            TransitionToGroundData data = new TransitionToGroundData(direction, speed);
+            data.AnchorData = anchor;
+            SwitchBehavior(BehaviorList.ToSurface, data);
+        }
     }
 
     public Vector3 GetPlayerPosition()
@@ -122,56 +277,148 @@ public class PlayerController : MonoBehaviour
         transform.rotation = Rotation;
     }
 
+    /// <summary>
+    /// Velocity cut down to myMaxSpeed; Speed is its length.
+    /// </summary>
     public Vector3 ClampVelocity(Vector3 Velocity, out float Speed)
     {
-        Speed = Velocity.magnitude;
+        Speed = Mathf.Min(Velocity.magnitude, myMaxSpeed);
+        Velocity = Velocity.normalized * Speed;
         return Velocity;
     }
 
+    /// <summary>
+    /// The intro is over: taps and swipes are read from now on, and the bars leave, showing the
+    /// buttons.
+    /// </summary>
     public void ActivatePlayerControl()
     {
+        IsPlayerControlActivated = IsLevelIntroFinished = true;
+        GameController.Instance.CinematicPlaneController.StartOutro(true);
     }
 
     public void DeactivatePlayerControl()
     {
+        IsPlayerControlActivated = false;
     }
 
     public void ActivateColliders(bool Active)
     {
+        foreach (Collider collider in GetComponentsInChildren<Collider>())
+        {
+            collider.enabled = Active;
+        }
     }
 
     public void SetPlayerVisible(bool Visible)
     {
+        mySkinnedRenderer.enabled = myBandennaRenderer.enabled = Visible;
+        foreach (SkinnedMeshRenderer renderer in myPikeRenderers)
+        {
+            renderer.enabled = Visible;
+        }
     }
 
+    /// <summary>
+    /// While paused (the kata), neither the behaviours nor the outro run.
+    /// </summary>
     public void OnGamePause(bool Paused)
     {
+        mIsPaused = Paused;
     }
 
     public bool IsJuicyBugInMouth()
     {
-        return false;
+        return mJuicyBug != null;
     }
 
+    /// <summary>
+    /// Eats the bug: it leaves the level until released, and counts for the score.
+    /// </summary>
     public bool TrapBug(BugElement Bug)
     {
-        return false;
+        if (IsLevelOutroStarted || mEatenBugs.Contains(Bug))
+        {
+            return false;
+        }
+        mEatenBugs.Add(Bug);
+        BugCount++;
+        Swallow(Bug);
+        return true;
     }
 
+    /// <summary>
+    /// The big juicy bug stays in the mouth (no tongue until it is spat); one at a time.
+    /// </summary>
     public bool TrapJuicyBug(BigJuicyBugElement Bug)
     {
-        return false;
+        if (IsLevelOutroStarted || mJuicyBug != null)
+        {
+            return false;
+        }
+        mJuicyBug = Bug;
+        BigBugCount++;
+        myBigBugInMouth.gameObject.SetActiveRecursively(true);
+        Swallow(Bug);
+        return true;
     }
 
+    private void Swallow(BugElement Bug)
+    {
+        Bug.gameObject.SetActiveRecursively(false);
+        MultipleTriggers achievement = AchievementManager.Instance.Get<MultipleTriggers>("bugfighterace");
+        achievement.Trigger();
+        achievement.ReportProgress();
+        ReleaseBugButton.Instance.UpdateBugButton(IsJuicyBugInMouth(), BugCount + BigBugCount);
+    }
+
+    /// <summary>
+    /// Spits the big juicy bug, else the last bug eaten: it flies back home from the mouth.
+    /// </summary>
     public void ReleaseAnykindOfBug(bool IsForced)
     {
+        BugElement bug = mJuicyBug;
+        if (bug != null)
+        {
+            mJuicyBug = null;
+            BigBugCount--;
+            myBigBugInMouth.gameObject.SetActiveRecursively(false);
+        }
+        else if (mEatenBugs.Count > 0)
+        {
+            bug = mEatenBugs[mEatenBugs.Count - 1];
+            mEatenBugs.Remove(bug);
+            BugCount--;
+        }
+        else
+        {
+            return;
+        }
+        bug.transform.position = GetPlayerPosition();
+        bug.gameObject.SetActiveRecursively(true);
+        bug.ReturnHomeBug();
+        GetController<PlayerAnimationController>(PlayerControllerList.Animation).AddSpitAnimation();
+        ReleaseBugButton.Instance.UpdateBugButton(IsJuicyBugInMouth(), BugCount + BigBugCount);
     }
 
+    /// <summary>
+    /// A hazard restarts the level.
+    /// </summary>
     public void EnterDangerTrigger()
     {
+        if (!IsLevelOutroStarted)
+        {
+            GameController.Instance.ResetLevel();
+        }
     }
 
+    /// <summary>
+    /// Star sparkles follow the player for a second.
+    /// </summary>
     public void DisplayStarTrail()
     {
+        GameObject trail = (GameObject)Instantiate(Resources.Load("GameElements/StarParticles"), transform.position, Quaternion.identity);
+        trail.transform.parent = transform;
+        Destroy(trail, 1f);
     }
 }
