@@ -17,6 +17,11 @@ public class GameController
         get { return mInstance ?? (mInstance = new GameController()); }
     }
 
+    /// <summary>
+    /// The grid step of the platforms (a cube's side).
+    /// </summary>
+    private const float PlatformSize = 1.5f;
+
     private struct Entry
     {
         public ElementType Type;
@@ -204,12 +209,11 @@ public class GameController
         }
         foreach (PlatformBaseElement platform in platforms)
         {
-            Vector3 size = platform.GetComponent<Collider>().bounds.size;
             foreach (PlatformBaseElement other in platforms)
             {
-                Vector3 delta = other.transform.position - platform.transform.position;
-                int x = Mathf.RoundToInt(delta.x / size.x), y = Mathf.RoundToInt(delta.y / size.y);
-                if (other != platform && Mathf.Abs(x) <= 1 && Mathf.Abs(y) <= 1 && Mathf.Abs(delta.x - x * size.x) < 0.1f && Mathf.Abs(delta.y - y * size.y) < 0.1f)
+                Vector3 delta = (other.transform.position - platform.transform.position) / PlatformSize;
+                int x = Mathf.RoundToInt(delta.x), y = Mathf.RoundToInt(delta.y);
+                if (other != platform && Mathf.Abs(x) <= 1 && Mathf.Abs(y) <= 1 && Mathf.Abs(delta.x - x) < 0.1f && Mathf.Abs(delta.y - y) < 0.1f)
                 {
                     platform.myNeighborhood[(int)NeighborhoodOf(x, y)] = other;
                 }
