@@ -35,6 +35,10 @@ public class PlayerController : MonoBehaviour
     public float myReboundImpulseBonus;
     public int myReboundSequenceCount;
     public bool myPendulumUseInternalSpeed;
+    /// <summary>
+    /// Length the rope eases to once latched on a pendulum hook, when the tongue is longer.
+    /// </summary>
+    public float myPendulumRopeLength = 4.5f;
     public float myPendulumSlerpRopeLength;
     public float myPendulumSlerpRotationSpeed;
     public float myPendulumMinAnimSpeed;
@@ -241,7 +245,8 @@ public class PlayerController : MonoBehaviour
         {
             TransitionToPendulumData data = new TransitionToPendulumData(direction, speed);
             data.AnchorData = anchor;
-            data.CurrentPendulumRopeLength = data.WantedPendulumRopeLength = Vector3.Distance(anchor.GetAnchorPosition(), GetPlayerPosition());
+            data.CurrentPendulumRopeLength = Vector3.Distance(anchor.GetAnchorPosition(), GetPlayerPosition());
+            data.WantedPendulumRopeLength = Mathf.Min(data.CurrentPendulumRopeLength, myPendulumRopeLength);
             data.GroundedInitPosition = GetPlayerPosition();
             if (myCurrentBehavior == BehaviorList.Grounded)
             {
