@@ -240,7 +240,10 @@ public class ScreenManager : MonoBehaviour
     public void HideModalScreen(bool deactivateScreen)
     {
         if (deactivateScreen)
+        {
             ((GameObject)mScreensRoot[mCurrentScreen]).SetActiveRecursively(false);
+            ((GameObject)mScreensRoot[mCurrentScreen]).GetComponent<ScreenBase>().OnDeactivate();
+        }
 
         // Popping with more entries below means the popped item was a queued popup to show next;
         // the last entry is the base screen, which is only refreshed.
@@ -318,9 +321,9 @@ public class ScreenManager : MonoBehaviour
                     // or after any purchase.
                     if ((i-1) < ProjectConfig.FreeVersionLastChapter || Profile.HasPurchasedSomething() )
 					{
-						// Layout values for chapter rewards follow RewardUnlockChapter2 in order,
-						// one per chapter.
-						ShowModalScreen("RewardScreen", false, ScreenBase.ScreenLayout.RewardUnlockChapter2 + (i - 1));
+						// Chapter rewards are laid out from RewardUnlockChapterBaseIndex, one per
+						// chapter, as chapter 3 is RewardUnlockChapter1 above.
+						ShowModalScreen("RewardScreen", false, ScreenBase.ScreenLayout.RewardUnlockChapterBaseIndex + (i - 1));
 					}
                     Profile.Instance.SaveToDisk();
                 }
