@@ -55,9 +55,11 @@ public static class GameUi
         screen.mySkipLevelButton = panel.transform.Find("SkipButton").GetComponent<SimpleButton>();
     }
 
-    // The release-bug and swing buttons dock to a lower corner and pulse a ring.
+    // The release-bug and swing buttons dock to a lower corner and pulse a ring; they act on touch down and take the
+    // touch from the gameplay, so a press is not also read as a tap.
     static void HelperButton(SpriteButton button)
     {
+        button.IsOnPushed = button.myButtonResetGameplayInput = true;
         var pulse = Plane("Pulse", button.gameObject, 0, 0, 80, 80);
         Dock(button.gameObject, global::Dock.DockPosition.bottom_left);
         var release = button as ReleaseBugButton;

@@ -121,7 +121,7 @@ public class BHVRebound : BHVBase
 		}
 		
 		
-		Quaternion rot = Quaternion.FromToRotation(validDirs[(int)finalDir], validDirs[(int)finalDir]);
+		Quaternion rot = Quaternion.FromToRotation(validDirs[(int)finalDir], normal);
 		mFinalRotation = mInitRotation * rot;
 		mOwner.myReboundDirection = finalDir;
 		// Zero or less means no sequence is running (BHVSlide resets it to 0 on entry); start one

@@ -72,6 +72,11 @@ public class CinematicPlaneController : MonoBehaviour
         else
         {
             mTimer = myCinematicDuration - mTimer;
+            // Bars still coming in turn back.
+            if (myCurrentCinematicState == CinematicBarAction.In)
+            {
+                myCurrentCinematicState = CinematicBarAction.Out;
+            }
         }
     }
 

@@ -32,6 +32,7 @@ public class GameController
     private readonly List<BaseElement> mElements = new List<BaseElement>();
     private bool mInitialized;
     private bool mLevelInitialized;
+    private bool mIntroStarted;
 
     public PlayerController Player { get; set; }
     public Transform PlayerTransform { get; set; }
@@ -57,6 +58,13 @@ public class GameController
         if (!mLevelInitialized)
         {
             return;
+        }
+        // The intro starts once the level and the colour textures are ready; until then the camera stays as it is.
+        if (!mIntroStarted && LevelLoader.mLoadingCompleted && ColorManager.Instance.myIsTexturesReady)
+        {
+            mIntroStarted = true;
+            GameCamera.Init(Player);
+            StartLevel();
         }
         Player.UpdateController();
         foreach (BaseElement element in mElements.ToArray())
@@ -133,7 +141,7 @@ public class GameController
         }
         mElementsByID.Clear();
         mElements.Clear();
-        mLevelInitialized = false;
+        mLevelInitialized = mIntroStarted = false;
         Player = null;
         PlayerTransform = null;
         if (IsQuitting)
@@ -180,10 +188,8 @@ public class GameController
         }
         LinkNeighbours();
         LinkStarGroups();
-        GameCamera.Init(Player);
         Player.Spawn();
         mLevelInitialized = true;
-        StartLevel();
     }
 
     private void StartLevel()

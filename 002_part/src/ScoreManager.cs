@@ -180,9 +180,8 @@ public class ScoreManager : MonoBehaviour
     public int CalculateTotalScore()
     {
         mLevelStarted = false;
-        // Big bug points are added here on top of those already in CalculateBugPoint. Also stops
-        // the timer.
-        return CalculateBugPoint() + CalculateStarPoint() + CalculateTimePoint() + BigBugPoint;
+        // Also stops the timer.
+        return CalculateBugPoint() + CalculateStarPoint() + CalculateTimePoint();
     }
 
     public int TotalStarCount()
@@ -232,7 +231,7 @@ public class ScoreManager : MonoBehaviour
 
     public int CalculateBugPoint()
     {
-        return GameController.Instance.Player.BugCount * SmallBugPoint + BigBugPoint;
+        return GameController.Instance.Player.BugCount * SmallBugPoint + GameController.Instance.Player.BigBugCount * BigBugPoint;
     }
 
     public int CalculateStarPoint()

@@ -1,0 +1,504 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The in-level jobs, each through a level loaded from its file with the real scripts: the player's gestures are
+// touches on the screen, a button is pressed where its camera shows it. Chapter 9 is a small test level
+// (LevelsData/Chap9/Level1) for what the game's levels don't hold: a sticky ceiling, an icy slope, a hazard, a
+// big bug within reach.
+public class GameplayTests
+{
+    // The level as the menu starts it (the services kept across scenes come with the first menu), up to the end
+    // of its intro when WaitIntro, the player standing on the floor.
+    static PlayerController Play(int chapter, int level, bool WaitIntro = true)
+    {
+        TestGame.Reset();
+        TestGame.Load("MenuLoader");
+        ParamsObject parameters = DataLoader.GetOrCreateParamObject();
+        parameters.CurrentChapter = chapter;
+        parameters.CurrentLevel = level;
+        TestGame.Load("InGame");
+        Until(() => GameController.Instance.Player != null && GameController.Instance.Player.myCurrentBehavior != BehaviorList.None);
+        PlayerController player = GameController.Instance.Player;
+        if (WaitIntro)
+        {
+            Until(() => player.IsPlayerControlActivated && player.myCurrentBehavior == BehaviorList.Grounded);
+            EngineHost.Frame();
+        }
+        return player;
+    }
+
+    // Frames until the condition holds (at most 20 s of game).
+    static void Until(Func<bool> condition, int frames = 1200)
+    {
+        for (int i = 0; i < frames && !condition(); i++) EngineHost.Frame();
+        Assert.True(condition());
+    }
+
+    // A finger moved across the screen toward a world direction (the camera is orthographic and upright).
+    static void Swipe(Vector2 direction)
+    {
+        Vector2 start = new Vector2(480, 320);
+        EngineHost.Touch(TouchPhase.Began, start);
+        EngineHost.Frame();
+        EngineHost.Touch(TouchPhase.Ended, start + direction.normalized * 200);
+        EngineHost.Frame();
+    }
+
+    static void Tap()
+    {
+        Vector2 point = new Vector2(480, 320);
+        EngineHost.Touch(TouchPhase.Began, point);
+        EngineHost.Frame();
+        EngineHost.Touch(TouchPhase.Ended, point + new Vector2(10, 0));
+        EngineHost.Frame();
+    }
+
+    // A touch on a button, where its camera shows it.
+    static void Press(SpriteButton button)
+    {
+        Vector2 point = button.ActiveCamera.WorldToScreenPoint(button.transform.position);
+        EngineHost.Touch(TouchPhase.Began, point);
+        EngineHost.Frame();
+        EngineHost.Touch(TouchPhase.Ended, point);
+        EngineHost.Frame();
+    }
+
+    static TongueController Tongue(PlayerController player)
+    {
+        return player.GetController<TongueController>(PlayerControllerList.Tongue);
+    }
+
+    static float Speed(PlayerController player)
+    {
+        Vector3 direction;
+        float speed;
+        player.GetCurrentBehavior().GetSpeedAndDirection(out direction, out speed);
+        return speed;
+    }
+
+    static Vector2 Toward(PlayerController player, string name)
+    {
+        return GameObject.Find(name).transform.position - player.GetPlayerPosition();
+    }
+
+    static Transform Camera()
+    {
+        return GameObject.Find("Game Camera").transform;
+    }
+
+    // Job "frame tick": once the level is loaded, each frame updates the player's behaviour and the elements.
+    [Fact]
+    public void TheLevelIsSetUpThenEachFrameMovesThePlayerAndTheElements()
+    {
+        PlayerController player = Play(3, 2, false);
+
+        // The player drops from its spawn point and sticks to the floor.
+        Assert.Equal(BehaviorList.InAir, player.myCurrentBehavior);
+        Until(() => player.myCurrentBehavior == BehaviorList.Grounded);
+        Assert.Equal(1.5f, player.GetPlayerPosition().y, 2);
+        // The platforms know their neighbours.
+        CubeElement floor = GameObject.Find("PlatformsContainer").GetComponentsInChildren<CubeElement>().First(c => c.transform.position == new Vector3(3f, 0f, 0f));
+        Assert.NotNull(floor.myNeighborhood[(int)Neighborhood.Left]);
+        Assert.NotNull(floor.myNeighborhood[(int)Neighborhood.Right]);
+        Assert.Null(floor.myNeighborhood[(int)Neighborhood.Top]);
+        // The moving hook goes along its path.
+        Vector3 hook = GameObject.Find("SphereHook").transform.position;
+        EngineHost.Frames(30);
+        Assert.NotEqual(hook, GameObject.Find("SphereHook").transform.position);
+    }
+
+    // Job "intro and hand-over of control": the camera shows the level between cinematic bars, then gives the
+    // player control and follows it; the bars leave showing the buttons. A tap skips the intro.
+    [Fact]
+    public void TheIntroShowsTheLevelThenHandsControlToThePlayer()
+    {
+        PlayerController player = Play(3, 1, false);
+        GameObject camera = Camera().gameObject;
+
+        Until(() => GameController.Instance.CinematicPlaneController.IsActive());
+        Assert.False(player.IsPlayerControlActivated);
+        Assert.True(camera.GetComponent<CamIntro>().enabled);
+        Assert.True(GameController.Instance.CinematicPlaneController.IsActive());
+        Assert.False(ReleaseBugButton.Instance.Displayed);
+        Until(() => player.IsPlayerControlActivated);
+        Assert.True(camera.GetComponent<CamFollow>().enabled);
+        Assert.False(camera.GetComponent<CamIntro>().enabled);
+        Until(() => !GameController.Instance.CinematicPlaneController.IsActive());
+        Assert.True(ReleaseBugButton.Instance.Displayed);
+        Assert.True(PendulumHelper.Instance.Displayed);
+
+        // The restart starts the intro over; a tap ends it at once.
+        GameController.Instance.ResetLevel();
+        EngineHost.Frames(2);
+        Assert.False(player.IsPlayerControlActivated);
+        Assert.True(camera.GetComponent<CamIntro>().enabled);
+        EngineHost.Touch(TouchPhase.Began, new Vector2(480, 320));
+        EngineHost.Frame();
+        Assert.True(player.IsPlayerControlActivated);
+        Assert.True(camera.GetComponent<CamFollow>().enabled);
+        // The bars, still coming in, turn back.
+        Until(() => !GameController.Instance.CinematicPlaneController.IsActive(), 60);
+    }
+
+    // Job "tap and swipe": a touch that moves 50 pixels or less is a tap, a longer one a swipe, which shoots the
+    // tongue and starts the level's clock.
+    [Fact]
+    public void ATouchIsATapUpTo50PixelsAndASwipeBeyond()
+    {
+        PlayerController player = Play(3, 1);
+
+        Vector2 start = new Vector2(480, 320);
+        EngineHost.Touch(TouchPhase.Began, start);
+        EngineHost.Frame();
+        EngineHost.Touch(TouchPhase.Ended, start + new Vector2(0, 50));
+        EngineHost.Frames(10);
+        Assert.Equal(TongueState.Inactive, Tongue(player).myCurrentTongueState);
+        Assert.False(ScoreManager.Instance.IsLevelStarted);
+
+        EngineHost.Touch(TouchPhase.Began, start);
+        EngineHost.Frame();
+        EngineHost.Touch(TouchPhase.Ended, start + new Vector2(0, 51));
+        EngineHost.Frame();
+        Assert.NotEqual(TongueState.Inactive, Tongue(player).myCurrentTongueState);
+        Assert.True(ScoreManager.Instance.IsLevelStarted);
+        Assert.Equal(1, player.mTongueThrow);
+    }
+
+    // Job "tongue shoot, latch, retract": the tongue bounces off a plain platform, goes its full length and back on
+    // a miss, and latches onto a hook, handing the player over to the swing.
+    [Fact]
+    public void TheTongueRetractsFromAPlainPlatformOrAMissAndLatchesOntoAHook()
+    {
+        PlayerController player = Play(4, 2);
+        TongueController tongue = Tongue(player);
+
+        // The underside of the floating platform.
+        Swipe(new Vector2(7.5f, 3.75f) - (Vector2)tongue.myTongueTransform.position);
+        Until(() => tongue.myCurrentTongueState == TongueState.DecreasingLength);
+        Assert.Equal("Groundable", tongue.mTargetAnchor.ObjectTag);
+        Until(() => tongue.myCurrentTongueState == TongueState.Inactive);
+        Assert.Equal(BehaviorList.Grounded, player.myCurrentBehavior);
+
+        // Over the low wall on the left.
+        Swipe(new Vector2(-1f, 1f));
+        Until(() => tongue.myCurrentTongueState == TongueState.DecreasingLength);
+        Assert.False(tongue.mTargetAnchor.IsValidTarget);
+        Assert.Equal(player.myTongueLength, Vector3.Distance(tongue.mTargetAnchor.GetAnchorPosition(), tongue.myTongueTransform.position), 1);
+        Until(() => tongue.myCurrentTongueState == TongueState.Inactive);
+
+        Swipe(Toward(player, "SphereHook"));
+        Until(() => tongue.myCurrentTongueState == TongueState.Active);
+        Assert.Equal(BehaviorList.ToPendulum, player.myCurrentBehavior);
+        Assert.Equal(GameObject.Find("SphereHook").transform, tongue.mTargetAnchor.TransformTarget);
+    }
+
+    // Job "pulled to a slingshot": the tongue pulls the player to a slingshot hook, which flings it on at the
+    // speed of the pull.
+    [Fact]
+    public void ASlingshotHookFlingsThePlayerOnAtTheSpeedOfThePull()
+    {
+        PlayerController player = Play(2, 4);
+        Vector3 hook = GameObject.Find("SphereHookSlingshot").transform.position;
+
+        Swipe(Toward(player, "SphereHookSlingshot"));
+        Until(() => player.myCurrentBehavior == BehaviorList.ToSurface);
+        float speed = 0f;
+        while (player.myCurrentBehavior == BehaviorList.ToSurface)
+        {
+            speed = Speed(player);
+            EngineHost.Frame();
+        }
+        Assert.Equal(BehaviorList.InAir, player.myCurrentBehavior);
+        Assert.True(Vector2.Distance(hook, player.GetPlayerPosition()) < 1f);
+        Assert.True(speed > player.myTongueWithCameleonInitSpeed);
+        Assert.Equal(speed, Speed(player), 0);
+        Assert.NotEqual(TongueState.Active, Tongue(player).myCurrentTongueState);
+    }
+
+    // Job "pendulum swing and push": latched on a hook the player swings around it on a rope eased to its
+    // length; the swing button, in its window, pushes the swing faster.
+    [Fact]
+    public void ThePlayerSwingsAroundTheHookAndThePushMakesItFaster()
+    {
+        PlayerController player = Play(2, 8);
+        Vector3 hook = GameObject.Find("SphereHook").transform.position;
+
+        Swipe(Toward(player, "SphereHook"));
+        Until(() => player.myCurrentBehavior == BehaviorList.ToPendulum);
+        float unpushed = 0f;
+        while (player.myCurrentBehavior == BehaviorList.ToPendulum)
+        {
+            unpushed = Mathf.Max(unpushed, Speed(player));
+            EngineHost.Frame();
+        }
+        Assert.Equal(BehaviorList.Pendulum, player.myCurrentBehavior);
+        Assert.Equal(player.myPendulumRopeLength, Vector3.Distance(hook, player.GetPlayerPosition()), 1);
+
+        Until(() => PendulumHelper.Instance.IsAvailable);
+        Press(PendulumHelper.Instance);
+        Animation animation = player.GetController<PlayerAnimationController>(PlayerControllerList.Animation).AnimationContainer;
+        Assert.True(animation.IsPlaying("PendulumLeftBoost") || animation.IsPlaying("PendulumRightBoost"));
+        float pushed = 0f;
+        for (int i = 0; i < 30; i++)
+        {
+            pushed = Mathf.Max(pushed, Speed(player));
+            EngineHost.Frame();
+        }
+        Assert.True(pushed > unpushed + 0.5f);
+    }
+
+    // Job "fly, fall, land, rebound": thrown against a platform the player rebounds, its body turning to the
+    // surface, flies, falls and lands on the floor.
+    [Fact]
+    public void ThePlayerReboundsOffASurfaceFliesFallsAndLands()
+    {
+        PlayerController player = Play(4, 2);
+
+        Swipe(Toward(player, "SphereHook"));
+        Until(() => player.myCurrentBehavior == BehaviorList.Rebound);
+        EngineHost.Frames(6);
+        // One of the body's eight directions faces the surface it bounced off.
+        float angle = Vector3.Angle(Vector3.up, player.transform.up);
+        Assert.True(Mathf.Abs(angle - Mathf.Round(angle / 45f) * 45f) < 1f);
+        Until(() => player.myCurrentBehavior == BehaviorList.InAir);
+        Until(() => player.myCurrentBehavior == BehaviorList.Grounded);
+        Assert.Equal(1.5f, player.GetPlayerPosition().y, 2);
+    }
+
+    // Job "stick and drop": pulled to a sticky ceiling the player sticks to it head down; a tap drops it off in an
+    // arc, and it falls back to the floor.
+    [Fact]
+    public void ThePlayerSticksToAStickyCeilingAndATapDropsIt()
+    {
+        PlayerController player = Play(9, 1);
+
+        Swipe(new Vector2(0f, 1f));
+        Until(() => player.myCurrentBehavior == BehaviorList.ToSurface);
+        Until(() => player.myCurrentBehavior == BehaviorList.Grounded);
+        Assert.Equal(4.5f, player.GetPlayerPosition().y, 2);
+        Assert.Equal(-1f, player.transform.up.y, 2);
+        EngineHost.Frames(10);
+        Assert.Equal(BehaviorList.Grounded, player.myCurrentBehavior);
+
+        Tap();
+        Until(() => player.myCurrentBehavior == BehaviorList.InAir);
+        Until(() => player.myCurrentBehavior == BehaviorList.Grounded);
+        Assert.Equal(1.5f, player.GetPlayerPosition().y, 2);
+    }
+
+    // Job "slide on ice": landing on an icy slope the player slides along it until it leaves the slope.
+    [Fact]
+    public void ThePlayerSlidesAlongAnIcySlope()
+    {
+        PlayerController player = Play(9, 1);
+
+        Swipe(new Vector2(-1.5f, 1f));
+        Until(() => player.myCurrentBehavior == BehaviorList.Slide);
+        Vector3 start = player.GetPlayerPosition();
+        EngineHost.Frames(5);
+        Vector3 moved = player.GetPlayerPosition() - start;
+        // Along the slope (its normal is up and to the right).
+        Assert.True(moved.magnitude > 0.5f);
+        Assert.Equal(0f, Vector3.Dot(moved.normalized, new Vector3(1f, 1f, 0f).normalized), 1);
+        Until(() => player.myCurrentBehavior != BehaviorList.Slide);
+    }
+
+    // Job "eat, spit and release bugs": the big juicy bug, eaten, fills the mouth (no tongue then); the release
+    // button spits it, and it flies back home.
+    [Fact]
+    public void TheBigBugFillsTheMouthUntilTheReleaseButtonSpitsItHome()
+    {
+        PlayerController player = Play(9, 1);
+        BigJuicyBugElement bug = GameObject.Find("BigBug").GetComponent<BigJuicyBugElement>();
+        Vector3 home = bug.transform.position;
+
+        Swipe(Toward(player, "BigBug"));
+        Until(() => player.IsJuicyBugInMouth());
+        Assert.Equal(1, player.BigBugCount);
+        Assert.False(bug.gameObject.active);
+        Until(() => player.myCurrentBehavior == BehaviorList.InAir && Tongue(player).myCurrentTongueState == TongueState.Inactive);
+        Swipe(new Vector2(1f, 0f));
+        Assert.Equal(TongueState.Inactive, Tongue(player).myCurrentTongueState);
+
+        Press(ReleaseBugButton.Instance);
+        Assert.False(player.IsJuicyBugInMouth());
+        Assert.Equal(0, player.BigBugCount);
+        Assert.True(bug.gameObject.active);
+        Assert.True(bug.IsReturningHome());
+        Until(() => !bug.IsReturningHome());
+        Assert.Equal(home, bug.transform.position);
+    }
+
+    // Job "collect stars": passing through a star scores it; a star of a group moves up a layer and stays faint
+    // and closed until every star of the group has passed that layer.
+    [Fact]
+    public void AGroupedStarMovesUpALayerAndWaitsForItsGroup()
+    {
+        PlayerController player = Play(6, 2);
+        StarElement star = GameObject.Find("PlatformsContainer").GetComponentsInChildren<StarElement>().First(s => s.transform.position == new Vector3(4.5f, 4.5f, 0f));
+
+        Swipe(Toward(player, "SphereHook"));
+        Until(() => ScoreManager.Instance.GetStarCatched(StarElement.StarLayer.Layer1) == 1);
+        Assert.Equal(StarElement.StarLayer.Layer2, star.GetCurrentStarLayer());
+        Assert.True(star.gameObject.active);
+        Assert.Equal(0.25f, star.myAnimatedSprite.alpha, 2);
+        // Swinging back through it scores nothing while the group waits for its lowest star.
+        Until(() => player.myCurrentBehavior == BehaviorList.Pendulum);
+        Until(() => player.GetPlayerPosition().x < 4f);
+        Assert.Equal(0, ScoreManager.Instance.GetStarCatched(StarElement.StarLayer.Layer2));
+        Assert.Equal(StarElement.StarLayer.Layer2, star.GetCurrentStarLayer());
+    }
+
+    // Job "colour change": landing on a coloured platform gives the player its colour, which opens the bugs of
+    // that colour to the tongue and closes the others.
+    [Fact]
+    public void LandingOnAColouredPlatformGivesThePlayerItsColour()
+    {
+        PlayerController player = Play(4, 2);
+        PlayerColorController colour = player.GetController<PlayerColorController>(PlayerControllerList.Color);
+        BugElement bug = GameObject.Find("Bug").GetComponent<BugElement>();
+
+        Assert.Equal(CameleonColor.Default, colour.CurrentColor);
+        Assert.False(bug.IsColorActive);
+        Swipe(Toward(player, "SphereHook"));
+        Until(() => colour.CurrentColor == CameleonColor.StickyType);
+        Assert.True(bug.IsColorActive);
+        Assert.True(GameController.Instance.GetElementScript<PhysicElement>(ElementType.PhysicElement, bug.gameObject.GetInstanceID()).IsColliderActive);
+    }
+
+    // Job "hazards": touching a hazard restarts the level: the player back at its spawn, the clock reset, the
+    // intro again.
+    [Fact]
+    public void TouchingAHazardRestartsTheLevel()
+    {
+        PlayerController player = Play(9, 1);
+
+        Swipe(new Vector2(1f, 0f));
+        Until(() => player.myCurrentBehavior == BehaviorList.ToSurface);
+        Assert.True(ScoreManager.Instance.IsLevelStarted);
+        Until(() => !player.IsPlayerControlActivated);
+        Assert.Equal(new Vector3(0f, 1.5f, 0f), player.GetPlayerPosition());
+        Assert.Equal(BehaviorList.InAir, player.myCurrentBehavior);
+        Assert.False(ScoreManager.Instance.IsLevelStarted);
+        Assert.True(Camera().GetComponent<CamIntro>().enabled);
+    }
+
+    // Job "camera follow and clamp": the camera follows the player across the level, widening its view in a fast
+    // flight, and never shows past the level's ends.
+    [Fact]
+    public void TheCameraFollowsThePlayerInsideTheLevel()
+    {
+        PlayerController player = Play(3, 4);
+        CamController camera = GameController.Instance.GameCamera;
+        float x = Camera().position.x;
+
+        Swipe(Toward(player, "SphereHook"));
+        Until(() => player.myCurrentBehavior == BehaviorList.Pendulum);
+        Until(() => player.GetPlayerPosition().x > 8f);
+        Tap();
+        float size = 0f;
+        for (int i = 0; i < 60; i++)
+        {
+            EngineHost.Frame();
+            size = Mathf.Max(size, Camera().camera.orthographicSize);
+            Assert.True(CamController.myCameraToWorldMinPosition.x >= camera.GetMinPos().x - 0.01f);
+            Assert.True(CamController.myCameraToWorldMaxPosition.x <= camera.GetMaxPos().x + 0.01f);
+        }
+        Assert.True(Camera().position.x > x + 2f);
+        Assert.True(size > Camera().GetComponent<CamFollow>().myCameraMinOrthoSize + 0.5f);
+    }
+
+    // Job "moving and rotating elements": a hook and a bug go along their paths; a hazard's sprite spins.
+    [Fact]
+    public void MovingElementsFollowTheirPathsAndRotatingOnesSpin()
+    {
+        Play(3, 2, false);
+        MovingElement hook = GameObject.Find("SphereHook").GetComponent<MovingElement>();
+        MovingElement bug = GameObject.Find("Bug").GetComponent<MovingElement>();
+        // The hook goes from (6, 9) to (12, 9) and back.
+        Until(() => hook.transform.position.x > 11.9f);
+        Until(() => hook.transform.position.x < 6.1f);
+        Assert.Equal(9f, hook.transform.position.y, 3);
+        Vector3 start = bug.transform.position;
+        EngineHost.Frames(20);
+        Assert.NotEqual(start, bug.transform.position);
+
+        Play(5, 3, false);
+        Transform sprite = GameObject.Find("Aubergine").GetComponent<RotatingElement>().myRotationTransform;
+        Quaternion rotation = sprite.rotation;
+        EngineHost.Frames(10);
+        Assert.Equal(30f, Quaternion.Angle(rotation, sprite.rotation), 0);
+    }
+
+    // Job "tutorial prompts": a prompt shows its hand only while the player is inside its area in one of its
+    // behaviours (here: swinging).
+    [Fact]
+    public void ATutorialPromptShowsWhileThePlayerSwingsInItsArea()
+    {
+        PlayerController player = Play(2, 2);
+        TutoTapElement prompt = GameObject.Find("TutoTap").GetComponent<TutoTapElement>();
+
+        Assert.Equal(GameObject.Find("SphereHook").GetComponent<HookPointElement>(), prompt.myTutorialLinkedElement);
+        Assert.False(prompt.mySprite.gameObject.active);
+        Swipe(Toward(player, "SphereHook"));
+        Until(() => player.myCurrentBehavior == BehaviorList.ToPendulum && prompt.mySprite.gameObject.active);
+        Until(() => player.myCurrentBehavior == BehaviorList.Pendulum);
+        Assert.True(prompt.mySprite.gameObject.active);
+        Tap();
+        Until(() => player.myCurrentBehavior == BehaviorList.InAir);
+        EngineHost.Frame();
+        Assert.False(prompt.mySprite.gameObject.active);
+    }
+
+    // Job "level end": reaching the end trigger starts the outro (clock stopped, camera zooming on the player,
+    // bars), then the score screen; a gold medal plays the kata before the score box.
+    [Fact]
+    public void TheEndTriggerEndsTheLevelWithTheScoreAndTheKataOnGold()
+    {
+        PlayerController player = Play(2, 1);
+
+        // Through the star on the swing, down, then the bug; its slingshot throws the player into the end.
+        Swipe(Toward(player, "SphereHook"));
+        Until(() => player.myCurrentBehavior == BehaviorList.Pendulum);
+        Until(() => Speed(player) < 1f);
+        Tap();
+        Until(() => player.myCurrentBehavior == BehaviorList.Grounded);
+        Swipe(new Vector2(1f, 0f));
+        Until(() => player.IsLevelOutroStarted);
+        Assert.Equal(1, player.BugCount);
+        Assert.Equal(1, ScoreManager.Instance.GetStarCatched());
+        Assert.False(ScoreManager.Instance.IsLevelStarted);
+        Assert.True(Camera().GetComponent<CamOutro>().enabled);
+        Assert.True(GameController.Instance.CinematicPlaneController.IsActive());
+        float time = ScoreManager.Instance.GetRealTime();
+        Until(() => Camera().camera.orthographicSize == Camera().GetComponent<CamOutro>().myTargetOrthoSize);
+        Assert.Equal(time, ScoreManager.Instance.GetRealTime());
+
+        Until(() => ScreenManager.Instance.GetCurrentScreenName() == "ScoreScreen");
+        Assert.Equal(ScoreManager.Medal.Gold, ScoreManager.Instance.GetMedal());
+        // No big bug was eaten: the bugs score the small one only.
+        Assert.Equal(ScoreManager.Instance.SmallBugPoint, ScoreManager.Instance.CalculateBugPoint());
+        Assert.Equal(ScoreManager.Instance.CalculateBugPoint() + ScoreManager.Instance.CalculateStarPoint() + ScoreManager.Instance.CalculateTimePoint(),
+                     ScoreManager.Instance.CalculateTotalScore());
+        Assert.NotEqual(KataState.None, KataController.Instance.myCurrentState);
+        Until(() => KataController.Instance.myCurrentState == KataState.None);
+        Assert.True(GameObject.Find("ScoreScreen").GetComponent<ScoreScreen>().scorePanel.active);
+    }
+
+    // Job "slow motion": leaving a rope for the air slows time down for a moment.
+    [Fact]
+    public void LeavingTheRopeSlowsTimeForAMoment()
+    {
+        PlayerController player = Play(2, 1);
+
+        Swipe(Toward(player, "SphereHook"));
+        Until(() => player.myCurrentBehavior == BehaviorList.Pendulum);
+        Assert.Equal(1f, Time.timeScale);
+        Tap();
+        Until(() => Time.timeScale <= 0.75f);
+        Until(() => Time.timeScale == 1f);
+        Assert.Equal(BehaviorList.InAir, player.myCurrentBehavior);
+    }
+}
