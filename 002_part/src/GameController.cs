@@ -5,8 +5,8 @@ using UnityEngine;
 /// The level manager, ticked by GameControllerUpdater: keeps the registry of element scripts (by
 /// ElementType and instance id), the player and the cameras. Once the level is loaded (InitSprites)
 /// it initialises the elements, links platforms to their neighbours and star groups to their stars,
-/// and starts the player and the intro camera; then each frame it updates the player, the elements
-/// and the camera, and it resets and clears the level.
+/// and drops the player; once the textures are ready too, it starts the intro. Each frame it updates
+/// the player, the elements and the camera; it resets and clears the level.
 /// </summary>
 public class GameController
 {
