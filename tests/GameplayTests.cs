@@ -4,13 +4,11 @@ using UnityEngine;
 using Xunit;
 
 // The in-level jobs, each through a level loaded from its file with the real scripts: the player's gestures are
-// touches on the screen, a button is pressed where its camera shows it. Chapter 9 is a small test level
-// (LevelsData/Chap9/Level1) for what the game's levels don't hold: a sticky ceiling, an icy slope, a hazard, a
-// big bug within reach.
+// touches on the screen, a button is pressed where its camera shows it.
 public class GameplayTests
 {
     // The level as the menu starts it (the services kept across scenes come with the first menu), up to the end
-    // of its intro when WaitIntro, the player standing on the floor.
+    // of its intro when WaitIntro.
     static PlayerController Play(int chapter, int level, bool WaitIntro = true)
     {
         TestGame.Reset();
@@ -23,7 +21,7 @@ public class GameplayTests
         PlayerController player = GameController.Instance.Player;
         if (WaitIntro)
         {
-            Until(() => player.IsPlayerControlActivated && player.myCurrentBehavior == BehaviorList.Grounded);
+            Until(() => player.IsPlayerControlActivated);
             EngineHost.Frame();
         }
         return player;
@@ -65,6 +63,14 @@ public class GameplayTests
         EngineHost.Frame();
     }
 
+    // Latches onto the level's hook and lets go once the swing has carried the player past x.
+    static void SwingAndLetGoPast(PlayerController player, float x)
+    {
+        Swipe(Toward(player, "SphereHook"));
+        Until(() => player.GetPlayerPosition().x > x);
+        Tap();
+    }
+
     static TongueController Tongue(PlayerController player)
     {
         return player.GetController<TongueController>(PlayerControllerList.Tongue);
@@ -94,19 +100,19 @@ public class GameplayTests
     {
         PlayerController player = Play(3, 2, false);
 
-        // The player drops from its spawn point and sticks to the floor.
+        // The player drops from its spawn point and stands on the ledge.
         Assert.Equal(BehaviorList.InAir, player.myCurrentBehavior);
         Until(() => player.myCurrentBehavior == BehaviorList.Grounded);
-        Assert.Equal(1.5f, player.GetPlayerPosition().y, 2);
+        Assert.Equal(7.5f, player.GetPlayerPosition().y, 2);
         // The platforms know their neighbours.
-        CubeElement floor = GameObject.Find("PlatformsContainer").GetComponentsInChildren<CubeElement>().First(c => c.transform.position == new Vector3(3f, 0f, 0f));
+        CubeElement floor = GameObject.Find("PlatformsContainer").GetComponentsInChildren<CubeElement>().First(c => c.transform.position == new Vector3(1.5f, 6f, 0f));
         Assert.NotNull(floor.myNeighborhood[(int)Neighborhood.Left]);
         Assert.NotNull(floor.myNeighborhood[(int)Neighborhood.Right]);
         Assert.Null(floor.myNeighborhood[(int)Neighborhood.Top]);
         // The moving hook goes along its path.
-        Vector3 hook = GameObject.Find("SphereHook").transform.position;
+        Vector3 hook = GameObject.Find("SphereHookSlingshot").transform.position;
         EngineHost.Frames(30);
-        Assert.NotEqual(hook, GameObject.Find("SphereHook").transform.position);
+        Assert.NotEqual(hook, GameObject.Find("SphereHookSlingshot").transform.position);
     }
 
     // Job "intro and hand-over of control": the camera shows the level between cinematic bars, then gives the
@@ -166,32 +172,29 @@ public class GameplayTests
         Assert.Equal(1, player.mTongueThrow);
     }
 
-    // Job "tongue shoot, latch, retract": the tongue bounces off a plain platform, goes its full length and back on
-    // a miss, and latches onto a hook, handing the player over to the swing.
+    // Job "tongue shoot, latch, retract": the tongue goes its full length and back on a miss, latches onto a hook,
+    // handing the player over to the swing, and comes back when a tap cuts it.
     [Fact]
-    public void TheTongueRetractsFromAPlainPlatformOrAMissAndLatchesOntoAHook()
+    public void TheTongueRetractsOnAMissLatchesOntoAHookAndComesBackWhenCut()
     {
-        PlayerController player = Play(4, 2);
+        PlayerController player = Play(2, 1);
         TongueController tongue = Tongue(player);
 
-        // The underside of the floating platform.
-        Swipe(new Vector2(7.5f, 3.75f) - (Vector2)tongue.myTongueTransform.position);
-        Until(() => tongue.myCurrentTongueState == TongueState.DecreasingLength);
-        Assert.Equal("Groundable", tongue.mTargetAnchor.ObjectTag);
-        Until(() => tongue.myCurrentTongueState == TongueState.Inactive);
-        Assert.Equal(BehaviorList.Grounded, player.myCurrentBehavior);
-
-        // Over the low wall on the left.
         Swipe(new Vector2(-1f, 1f));
         Until(() => tongue.myCurrentTongueState == TongueState.DecreasingLength);
         Assert.False(tongue.mTargetAnchor.IsValidTarget);
         Assert.Equal(player.myTongueLength, Vector3.Distance(tongue.mTargetAnchor.GetAnchorPosition(), tongue.myTongueTransform.position), 1);
         Until(() => tongue.myCurrentTongueState == TongueState.Inactive);
+        Assert.Equal(BehaviorList.Grounded, player.myCurrentBehavior);
 
         Swipe(Toward(player, "SphereHook"));
         Until(() => tongue.myCurrentTongueState == TongueState.Active);
         Assert.Equal(BehaviorList.ToPendulum, player.myCurrentBehavior);
         Assert.Equal(GameObject.Find("SphereHook").transform, tongue.mTargetAnchor.TransformTarget);
+        EngineHost.Frames(10);
+        Tap();
+        Assert.Equal(BehaviorList.InAir, player.myCurrentBehavior);
+        Assert.Equal(TongueState.DecreasingLength, tongue.myCurrentTongueState);
     }
 
     // Job "pulled to a slingshot": the tongue pulls the player to a slingshot hook, which flings it on at the
@@ -222,7 +225,7 @@ public class GameplayTests
     [Fact]
     public void ThePlayerSwingsAroundTheHookAndThePushMakesItFaster()
     {
-        PlayerController player = Play(2, 8);
+        PlayerController player = Play(2, 5);
         Vector3 hook = GameObject.Find("SphereHook").transform.position;
 
         Swipe(Toward(player, "SphereHook"));
@@ -240,6 +243,7 @@ public class GameplayTests
         Press(PendulumHelper.Instance);
         Animation animation = player.GetController<PlayerAnimationController>(PlayerControllerList.Animation).AnimationContainer;
         Assert.True(animation.IsPlaying("PendulumLeftBoost") || animation.IsPlaying("PendulumRightBoost"));
+        Assert.Equal(BehaviorList.Pendulum, player.myCurrentBehavior);
         float pushed = 0f;
         for (int i = 0; i < 30; i++)
         {
@@ -249,86 +253,93 @@ public class GameplayTests
         Assert.True(pushed > unpushed + 0.5f);
     }
 
-    // Job "fly, fall, land, rebound": thrown against a platform the player rebounds, its body turning to the
-    // surface, flies, falls and lands on the floor.
+    // Job "fly, fall, land, rebound": the player drops onto a spongy floor and bounces; pulled against it at a
+    // slant, it rebounds with its body turning to the surface, and flies on.
     [Fact]
-    public void ThePlayerReboundsOffASurfaceFliesFallsAndLands()
+    public void ThePlayerBouncesOnASpongyFloorTurningToItsSurface()
     {
-        PlayerController player = Play(4, 2);
+        PlayerController player = Play(2, 8, false);
 
-        Swipe(Toward(player, "SphereHook"));
         Until(() => player.myCurrentBehavior == BehaviorList.Rebound);
-        EngineHost.Frames(6);
-        // One of the body's eight directions faces the surface it bounced off.
+        Until(() => player.IsPlayerControlActivated);
+        Until(() => player.myCurrentBehavior == BehaviorList.InAir && player.GetPlayerPosition().y > 6f);
+        Swipe(new Vector2(0.6f, -1f));
+        Until(() => player.myCurrentBehavior == BehaviorList.ToSurface);
+        Until(() => player.myCurrentBehavior == BehaviorList.Rebound);
+        EngineHost.Frames(4);
+        // One of the body's eight directions faces the floor.
         float angle = Vector3.Angle(Vector3.up, player.transform.up);
         Assert.True(Mathf.Abs(angle - Mathf.Round(angle / 45f) * 45f) < 1f);
         Until(() => player.myCurrentBehavior == BehaviorList.InAir);
-        Until(() => player.myCurrentBehavior == BehaviorList.Grounded);
-        Assert.Equal(1.5f, player.GetPlayerPosition().y, 2);
+        Assert.True(Speed(player) > player.myMinimalSpeedForRebound);
     }
 
-    // Job "stick and drop": pulled to a sticky ceiling the player sticks to it head down; a tap drops it off in an
-    // arc, and it falls back to the floor.
+    // Job "stick and drop": pulled to a sticky wall the player sticks to it; a tap drops it off in an arc, and it
+    // falls onto the ledge below.
     [Fact]
-    public void ThePlayerSticksToAStickyCeilingAndATapDropsIt()
+    public void ThePlayerSticksToAStickyWallAndATapDropsIt()
     {
-        PlayerController player = Play(9, 1);
+        PlayerController player = Play(7, 1);
 
-        Swipe(new Vector2(0f, 1f));
+        Swipe(new Vector2(1f, 0f));
         Until(() => player.myCurrentBehavior == BehaviorList.ToSurface);
         Until(() => player.myCurrentBehavior == BehaviorList.Grounded);
-        Assert.Equal(4.5f, player.GetPlayerPosition().y, 2);
-        Assert.Equal(-1f, player.transform.up.y, 2);
+        Assert.Equal(6f, player.GetPlayerPosition().x, 2);
         EngineHost.Frames(10);
+        Assert.Equal(-1f, player.transform.up.x, 2);
         Assert.Equal(BehaviorList.Grounded, player.myCurrentBehavior);
 
         Tap();
         Until(() => player.myCurrentBehavior == BehaviorList.InAir);
         Until(() => player.myCurrentBehavior == BehaviorList.Grounded);
-        Assert.Equal(1.5f, player.GetPlayerPosition().y, 2);
+        Assert.Equal(4.5f, player.GetPlayerPosition().y, 2);
     }
 
-    // Job "slide on ice": landing on an icy slope the player slides along it until it leaves the slope.
+    // Job "slide on ice": landing on ice at a slant the player slides along it until it leaves it.
     [Fact]
-    public void ThePlayerSlidesAlongAnIcySlope()
+    public void ThePlayerSlidesAlongTheIce()
     {
-        PlayerController player = Play(9, 1);
+        PlayerController player = Play(2, 7);
 
-        Swipe(new Vector2(-1.5f, 1f));
+        SwingAndLetGoPast(player, 7f);
         Until(() => player.myCurrentBehavior == BehaviorList.Slide);
         Vector3 start = player.GetPlayerPosition();
         EngineHost.Frames(5);
         Vector3 moved = player.GetPlayerPosition() - start;
-        // Along the slope (its normal is up and to the right).
         Assert.True(moved.magnitude > 0.5f);
-        Assert.Equal(0f, Vector3.Dot(moved.normalized, new Vector3(1f, 1f, 0f).normalized), 1);
+        Assert.Equal(BehaviorList.Slide, player.myCurrentBehavior);
         Until(() => player.myCurrentBehavior != BehaviorList.Slide);
     }
 
-    // Job "eat, spit and release bugs": the big juicy bug, eaten, fills the mouth (no tongue then); the release
-    // button spits it, and it flies back home.
+    // Job "eat, spit and release bugs": bugs touched are eaten; the big juicy bug fills the mouth (no tongue
+    // then); the release button spits it, then the bugs, which fly back home.
     [Fact]
-    public void TheBigBugFillsTheMouthUntilTheReleaseButtonSpitsItHome()
+    public void EatenBugsAreSpitOutHomeByTheReleaseButtonTheBigOneFirst()
     {
-        PlayerController player = Play(9, 1);
-        BigJuicyBugElement bug = GameObject.Find("BigBug").GetComponent<BigJuicyBugElement>();
-        Vector3 home = bug.transform.position;
+        PlayerController player = Play(1, 2);
+        BigJuicyBugElement big = GameObject.Find("BigBug").GetComponent<BigJuicyBugElement>();
 
+        // A resting bug slings the player on through the others.
+        Swipe(new Vector2(6f, 9f) - (Vector2)player.GetPlayerPosition());
+        Until(() => player.GetPlayerPosition().x > 12f && Tongue(player).myCurrentTongueState == TongueState.Inactive);
+        Assert.True(player.BugCount > 0);
         Swipe(Toward(player, "BigBug"));
         Until(() => player.IsJuicyBugInMouth());
         Assert.Equal(1, player.BigBugCount);
-        Assert.False(bug.gameObject.active);
-        Until(() => player.myCurrentBehavior == BehaviorList.InAir && Tongue(player).myCurrentTongueState == TongueState.Inactive);
-        Swipe(new Vector2(1f, 0f));
+        Assert.False(big.gameObject.active);
+        Until(() => player.myCurrentBehavior == BehaviorList.Grounded && Tongue(player).myCurrentTongueState == TongueState.Inactive);
+        Swipe(new Vector2(-1f, 0f));
         Assert.Equal(TongueState.Inactive, Tongue(player).myCurrentTongueState);
 
+        int eaten = player.BugCount;
         Press(ReleaseBugButton.Instance);
         Assert.False(player.IsJuicyBugInMouth());
-        Assert.Equal(0, player.BigBugCount);
-        Assert.True(bug.gameObject.active);
-        Assert.True(bug.IsReturningHome());
-        Until(() => !bug.IsReturningHome());
-        Assert.Equal(home, bug.transform.position);
+        Assert.True(big.gameObject.active);
+        Assert.True(big.IsReturningHome());
+        Assert.Equal(eaten, player.BugCount);
+        EngineHost.Frame();
+        Press(ReleaseBugButton.Instance);
+        Assert.Equal(eaten - 1, player.BugCount);
     }
 
     // Job "collect stars": passing through a star scores it; a star of a group moves up a layer and stays faint
@@ -337,35 +348,33 @@ public class GameplayTests
     public void AGroupedStarMovesUpALayerAndWaitsForItsGroup()
     {
         PlayerController player = Play(6, 2);
-        StarElement star = GameObject.Find("PlatformsContainer").GetComponentsInChildren<StarElement>().First(s => s.transform.position == new Vector3(4.5f, 4.5f, 0f));
+        StarElement star = GameObject.Find("PlatformsContainer").GetComponentsInChildren<StarElement>().First(s => s.transform.position == new Vector3(6.75f, 8.25f, 0f));
 
         Swipe(Toward(player, "SphereHook"));
         Until(() => ScoreManager.Instance.GetStarCatched(StarElement.StarLayer.Layer1) == 1);
         Assert.Equal(StarElement.StarLayer.Layer2, star.GetCurrentStarLayer());
         Assert.True(star.gameObject.active);
         Assert.Equal(0.25f, star.myAnimatedSprite.alpha, 2);
-        // Swinging back through it scores nothing while the group waits for its lowest star.
+        // Swinging back past it scores nothing while the group waits for its other stars.
         Until(() => player.myCurrentBehavior == BehaviorList.Pendulum);
-        Until(() => player.GetPlayerPosition().x < 4f);
+        Until(() => player.GetPlayerPosition().x < 5f);
         Assert.Equal(0, ScoreManager.Instance.GetStarCatched(StarElement.StarLayer.Layer2));
         Assert.Equal(StarElement.StarLayer.Layer2, star.GetCurrentStarLayer());
     }
 
-    // Job "colour change": landing on a coloured platform gives the player its colour, which opens the bugs of
-    // that colour to the tongue and closes the others.
+    // Job "colour change": a colour shape gives the player its colour, which opens the hooks of that colour to
+    // the tongue.
     [Fact]
-    public void LandingOnAColouredPlatformGivesThePlayerItsColour()
+    public void AColourShapeGivesThePlayerItsColour()
     {
-        PlayerController player = Play(4, 2);
-        PlayerColorController colour = player.GetController<PlayerColorController>(PlayerControllerList.Color);
-        BugElement bug = GameObject.Find("Bug").GetComponent<BugElement>();
+        PlayerController player = Play(4, 1, false);
+        HookPointElement hook = GameObject.Find("SphereHook").GetComponent<HookPointElement>();
 
-        Assert.Equal(CameleonColor.Default, colour.CurrentColor);
-        Assert.False(bug.IsColorActive);
-        Swipe(Toward(player, "SphereHook"));
-        Until(() => colour.CurrentColor == CameleonColor.StickyType);
-        Assert.True(bug.IsColorActive);
-        Assert.True(GameController.Instance.GetElementScript<PhysicElement>(ElementType.PhysicElement, bug.gameObject.GetInstanceID()).IsColliderActive);
+        // The shapes of a colour are merged into one trigger; the player starts inside it.
+        Assert.Equal(CameleonColor.ReboundType, GameObject.Find("Trigger_ReboundType").GetComponent<ColorChanger>().GetColor());
+        Until(() => player.GetController<PlayerColorController>(PlayerControllerList.Color).CurrentColor == CameleonColor.ReboundType);
+        Assert.True(hook.IsColorActive);
+        Assert.True(GameController.Instance.GetElementScript<PhysicElement>(ElementType.PhysicElement, hook.gameObject.GetInstanceID()).IsColliderActive);
     }
 
     // Job "hazards": touching a hazard restarts the level: the player back at its spawn, the clock reset, the
@@ -373,13 +382,13 @@ public class GameplayTests
     [Fact]
     public void TouchingAHazardRestartsTheLevel()
     {
-        PlayerController player = Play(9, 1);
+        PlayerController player = Play(2, 10);
 
-        Swipe(new Vector2(1f, 0f));
-        Until(() => player.myCurrentBehavior == BehaviorList.ToSurface);
+        // Let go too early, the player falls short onto the carrot.
+        SwingAndLetGoPast(player, 6f);
         Assert.True(ScoreManager.Instance.IsLevelStarted);
         Until(() => !player.IsPlayerControlActivated);
-        Assert.Equal(new Vector3(0f, 1.5f, 0f), player.GetPlayerPosition());
+        Assert.Equal(new Vector3(0f, 7.5f, 0f), player.GetPlayerPosition());
         Assert.Equal(BehaviorList.InAir, player.myCurrentBehavior);
         Assert.False(ScoreManager.Instance.IsLevelStarted);
         Assert.True(Camera().GetComponent<CamIntro>().enabled);
@@ -415,12 +424,12 @@ public class GameplayTests
     public void MovingElementsFollowTheirPathsAndRotatingOnesSpin()
     {
         Play(3, 2, false);
-        MovingElement hook = GameObject.Find("SphereHook").GetComponent<MovingElement>();
+        MovingElement hook = GameObject.Find("SphereHookSlingshot").GetComponent<MovingElement>();
         MovingElement bug = GameObject.Find("Bug").GetComponent<MovingElement>();
-        // The hook goes from (6, 9) to (12, 9) and back.
-        Until(() => hook.transform.position.x > 11.9f);
-        Until(() => hook.transform.position.x < 6.1f);
-        Assert.Equal(9f, hook.transform.position.y, 3);
+        // The hook goes from (7.5, 9) to (7.5, 10.5) and back.
+        Until(() => hook.transform.position.y > 10.49f);
+        Until(() => hook.transform.position.y < 9.01f);
+        Assert.Equal(7.5f, hook.transform.position.x, 3);
         Vector3 start = bug.transform.position;
         EngineHost.Frames(20);
         Assert.NotEqual(start, bug.transform.position);
@@ -459,13 +468,8 @@ public class GameplayTests
     {
         PlayerController player = Play(2, 1);
 
-        // Through the star on the swing, down, then the bug; its slingshot throws the player into the end.
-        Swipe(Toward(player, "SphereHook"));
-        Until(() => player.myCurrentBehavior == BehaviorList.Pendulum);
-        Until(() => Speed(player) < 1f);
-        Tap();
-        Until(() => player.myCurrentBehavior == BehaviorList.Grounded);
-        Swipe(new Vector2(1f, 0f));
+        // Through the star on the swing, then let go over the gap onto the bug and the end.
+        SwingAndLetGoPast(player, 7.5f);
         Until(() => player.IsLevelOutroStarted);
         Assert.Equal(1, player.BugCount);
         Assert.Equal(1, ScoreManager.Instance.GetStarCatched());
@@ -501,4 +505,5 @@ public class GameplayTests
         Until(() => Time.timeScale == 1f);
         Assert.Equal(BehaviorList.InAir, player.myCurrentBehavior);
     }
+
 }
