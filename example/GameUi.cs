@@ -15,10 +15,15 @@ public static class GameUi
         new GameObject("ScreenManager").AddComponent<ScreenManager>();
         hud = MakeCamera("InGameMenuCamera", null, new Vector3(10000f, 0f, -10f));
         new GameObject("FeedbackManager").AddComponent<FeedbackManager>();
-        new GameObject("MANGEMOI").AddComponent<EndTriggerIndicator>();
+        var marker = Node("MANGEMOI", null, 0, 0);
+        Plane("Marker", marker, 0, 0, 64, 64);
+        Dock(marker, global::Dock.DockPosition.top_right).gameObject.AddComponent<EndTriggerIndicator>();
         BuildInGameScreen();
         BuildScoreScreen();
-        new GameObject("LoadingScreen").AddComponent<ScreenBase>();
+        var loading = Node("LoadingScreen", null, 0, 0).AddComponent<LoadingScreen>();
+        loading.TipTitle = Label("TipTitle", loading.gameObject, 0, 100, "");
+        loading.TipText = Label("TipText", loading.gameObject, 0, 0, "");
+        loading.LoadingText = Label("LoadingText", loading.gameObject, 0, -200, "");
         // The level camera shows the score screen's end and the end marker.
         var gameCamera = GameObject.Find("Game Camera");
         if (gameCamera == null) return;
@@ -32,8 +37,9 @@ public static class GameUi
         var screen = root.AddComponent<InGameScreen>();
         Plane("MaskPlane", root, 0, 0, Screen.width, Screen.height);
         Plane("ResetPlane", root, 0, 0, Screen.width, Screen.height);
-        var level = Node("LevelIndicator", root, 0, 0);
-        level.AddComponent<TextMesh>(); level.AddComponent<MeshRenderer>(); level.AddComponent<BoxCollider>();
+        // Out of the screen: the level camera finds it while the loading screen has hidden the others.
+        var level = Node("LevelIndicator", null, 0, 0);
+        level.AddComponent<TextMesh>(); level.AddComponent<MeshRenderer>();
         Dock(level, global::Dock.DockPosition.top_center);
         level.AddComponent<LevelIndicator>();
 
@@ -48,9 +54,9 @@ public static class GameUi
         HelperButton(SpriteButton<PendulumHelper>("PendulumHelper", menu, 0, 0, "PendulumHelperClicked"));
 
         var panel = Node("PausePanel", root, 0, 0);
-        string[] names = { "ContinueButton", "PauseRestartButton", "SkipButton", "HomeButton", "LevelSelectButton" };
-        string[] calls = { "ContinueClicked", "ResetClicked", "SkipLevelClicked", "HomeClicked", "LevelSelectClicked" };
-        for (int i = 0; i < names.Length; i++) Button(names[i], panel, 0, 180f - 90f * i, calls[i]);
+        string[] names = { "ContinueButton", "SkipButton", "HomeButton", "LevelSelectButton" };
+        string[] calls = { "ContinueClicked", "SkipLevelClicked", "HomeClicked", "LevelSelectClicked" };
+        for (int i = 0; i < names.Length; i++) Button(names[i], panel, 0, 135f - 90f * i, calls[i]);
         screen.myPausePanel = panel;
         screen.mySkipLevelButton = panel.transform.Find("SkipButton").GetComponent<SimpleButton>();
     }
@@ -209,7 +215,6 @@ public static class GameUi
         sprite.transform.localScale = new Vector3(64f, 64f, 1f);
         sprite.AddComponent<MeshRenderer>();
         go.AddComponent<SpriteSetter>().mySpriteToSet = sprite.AddComponent<OTSprite>();
-        go.AddComponent<BoxCollider>().size = new Vector3(64f, 64f, 1f);
         var button = go.AddComponent<T>();
         button.mySpriteMeshRenderer = sprite.GetComponent<MeshRenderer>();
         button.ActiveCamera = hud;
@@ -217,11 +222,13 @@ public static class GameUi
         return button;
     }
 
-    static void Dock(GameObject go, Dock.DockPosition position)
+    static Dock Dock(GameObject go, Dock.DockPosition position)
     {
+        go.AddComponent<BoxCollider>().size = new Vector3(64f, 64f, 1f);
         var dock = go.AddComponent<Dock>();
         dock.DockCamera = hud;
         dock.DockingPosition = position;
         dock.leftPadding = dock.rightPadding = dock.topPadding = dock.bottomPadding = 20f;
+        return dock;
     }
 }
