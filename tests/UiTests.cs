@@ -1,7 +1,9 @@
+using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 // The in-game interface, the store, social and ad jobs, through the scenes and the game's own scripts.
 public class UiTests
@@ -32,11 +34,92 @@ public class UiTests
 
     static string Focus { get { return ScreenManager.Instance.GetCurrentScreenName(); } }
 
+    // Frames until the condition holds (at most 20 s of game).
+    static void Until(Func<bool> condition)
+    {
+        for (int i = 0; i < 1200 && !condition(); i++) EngineHost.Frame();
+        Assert.True(condition());
+    }
+
+    // A level as the menu starts it, up to the end of its intro, when the player takes control.
+    static ParamsObject Play(int chapter, int level)
+    {
+        TestGame.Reset();
+        TestGame.Load("MenuLoader");
+        var parameters = DataLoader.GetOrCreateParamObject();
+        parameters.CurrentChapter = chapter;
+        parameters.CurrentLevel = level;
+        TestGame.Load("InGame");
+        Until(() => GameController.Instance.Player != null && GameController.Instance.Player.IsPlayerControlActivated);
+        EngineHost.Frame();
+        return parameters;
+    }
+
+    // A finger moved from the middle of the screen toward the named object of the level, and lifted.
+    static void SwipeToward(string name)
+    {
+        Vector2 middle = new Vector2(Screen.width / 2f, Screen.height / 2f);
+        Vector2 direction = GameObject.Find(name).transform.position - GameController.Instance.Player.GetPlayerPosition();
+        EngineHost.Touch(TouchPhase.Began, middle); EngineHost.Frame();
+        EngineHost.Touch(TouchPhase.Ended, middle + direction.normalized * 200f); EngineHost.Frame();
+    }
+
+    [Fact]
+    public void ThePauseMenuPausesContinuesSkipsAndGoesHomeAndTheCameraButtonRestarts()
+    {
+        var parameters = Play(2, 3);
+        Assert.Equal("InGameScreen", Focus);
+        Tap("PauseButton");
+        Assert.True(PauseManager.Instance.IsGamePaused());
+        Assert.NotNull(GameObject.Find("ContinueButton"));
+        Assert.Null(GameObject.Find("RestartButton"));
+        Tap("ContinueButton");
+        Assert.False(PauseManager.Instance.IsGamePaused());
+        Assert.Null(GameObject.Find("ContinueButton"));
+
+        Tap("RestartButton");
+        Assert.Equal(1, GameController.Instance.Player.mResetCount);
+        Assert.True(GameObject.Find("ResetPlane").renderer.enabled);
+        EngineHost.Frames(40);
+        Tap("PauseButton");
+        Tap("SkipButton");
+        Assert.Equal("LoadingScreen", Focus);
+        Assert.Equal("2-4", parameters.LevelToLoad);
+        Assert.Equal(4, Profile.Instance.GetLastUnlockedLevel(2));
+        Assert.False(PauseManager.Instance.IsGamePaused());
+        EngineHost.Touch(TouchPhase.Began, new Vector2(10f, 10f)); EngineHost.Frames(30);
+        Assert.Equal("InGameScreen", Focus);
+
+        Tap("PauseButton");
+        Tap("HomeButton");
+        Assert.Equal("MenuLoader", Application.loadedLevelName);
+        Assert.Equal("MainScreen", Focus);
+    }
+
+    [Fact]
+    public void AFinishedLevelShowsItsMedalAndScoreLinesAndGoesOnToTheNextLevelNowOpen()
+    {
+        var parameters = Play(2, 1);
+        SwipeToward("SphereHook");
+        Until(() => GameController.Instance.Player.GetPlayerPosition().x > 7.5f);
+        EngineHost.Touch(TouchPhase.Began, new Vector2(480f, 320f)); EngineHost.Frame();
+        EngineHost.Touch(TouchPhase.Ended, new Vector2(490f, 320f)); EngineHost.Frame();
+        Until(() => Focus == "ScoreScreen" && GameObject.Find("NextLevelButton") != null);
+        Until(() => Text("Congrats") == "Perfect!");
+        Assert.Equal("Tutorial #1", Text("LevelLabel"));
+        Assert.NotNull(GameObject.Find("MedalGold"));
+        Assert.Equal(new[] { "1 / 1", "1 / 1" }, new[] { "BugLine", "StarLine" }.Select(line => GameObject.Find(line).GetComponent<ScoreLine>().CounterLabel.text));
+        Assert.Equal(ScoreManager.Instance.CalculateTotalScore().ToString(), Text("TotalScore"));
+
+        Tap("NextLevelButton");
+        Assert.Equal("2-2", parameters.LevelToLoad);
+        Assert.Equal(2, Profile.Instance.GetLastUnlockedLevel(2));
+    }
+
     [Fact]
     public void TheStoreSellsNothingUnpaidUpsellsExpertModeKeepsThePackOrderAndShowsAPaidPackUnlocked()
     {
         TestGame.Reset();
-        var log = Log();
         TestGame.Load("MenuLoader", 3);
         Tap("CheckboxExpert");
         Assert.Equal("Unlock the full game to play in free fall mode.", Text("InfoText"));
@@ -83,18 +166,47 @@ public class UiTests
     }
 
     [Fact]
-    public void ScoreFeedbackRisesAndFadesAway()
+    public void AtTheEndOfAChapterTheGameOffersAFacebookPostWhoseLoginNeverCompletesAndTheMainMenuOpensItsPage()
     {
-        TestGame.Reset();
-        TestGame.Load("InGame");
-        Assert.True(FeedbackManager.Instance.DisplayFeedback(new Vector2(3f, 4f), "+ 250"));
-        var text = Object.FindObjectsOfType(typeof(TextMesh)).Cast<TextMesh>().Single(t => t.text == "+ 250");
+        var log = Log();
+        Play(3, 4);
+        StoreManager.Instance.MarkProductPaid("fenterastore.gobber.gameunlock");
+        Tap("PauseButton");
+        Tap("SkipButton");
+        EngineHost.Frames(30);
+        Assert.Equal("Log in to Facebook to share your progress and open a bonus level.", Text("InfoText"));
+        Tap("InfoButton");
+        Assert.Contains("FacebookWrapper.LoginWithRequestedPermissions: publish_stream, user_birthday", log.ToString());
+        Assert.False(Profile.Instance.IsFacebookPostSent(3));
+        Assert.False(Profile.Instance.GetBonusLevelUnlocked(1));
+        Tap("ChaptersBackButton");
+        Tap("FacebookButton");
+        Assert.Contains("EtceteraAndroid.showWebView: Facebook: " + ProjectConfig.URL_FACEBOOK_FENTERA, log.ToString());
+    }
+
+    [Fact]
+    public void TheScoreOfTheSecondLevelOfChapterThreeAsksForAReview()
+    {
+        var log = Log();
+        Play(3, 2);
+        SwipeToward("SphereHookSlingshot");
+        Until(() => Focus == "ScoreScreen");
+        Until(() => log.ToString().Contains("EtceteraAndroid.askForReviewNow: Do you like the game?"));
+    }
+
+    [Fact]
+    public void ATakenStarShowsItsPointsRisingAndFadingAway()
+    {
+        Play(2, 1);
+        SwipeToward("SphereHook");
+        TextMesh points = null;
+        Until(() => (points = Object.FindObjectsOfType(typeof(TextMesh)).Cast<TextMesh>().FirstOrDefault(t => t.text == "+ 250" && t.renderer.enabled)) != null);
+        float start = points.transform.position.y;
         EngineHost.Frames(45);
-        Assert.True(text.renderer.enabled);
-        Assert.InRange(text.transform.position.y, 6f, 8f);
-        Assert.InRange(text.renderer.material.color.a, 0.1f, 0.9f);
+        Assert.InRange(points.transform.position.y - start, 2f, 3.5f);
+        Assert.InRange(points.renderer.material.color.a, 0.2f, 0.8f);
         EngineHost.Frames(50);
-        Assert.False(text.renderer.enabled);
+        Assert.False(points.renderer.enabled);
     }
 
     [Fact]
