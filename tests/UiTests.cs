@@ -97,7 +97,7 @@ public class UiTests
     }
 
     [Fact]
-    public void AFinishedLevelShowsItsMedalAndScoreLinesAndGoesOnToTheNextLevelNowOpen()
+    public void AFinishedLevelShowsAndKeepsItsMedalAndScoreAndGoesOnToTheNextLevelNowOpen()
     {
         var parameters = Play(2, 1);
         SwipeToward("SphereHook");
@@ -110,6 +110,8 @@ public class UiTests
         Assert.NotNull(GameObject.Find("MedalGold"));
         Assert.Equal(new[] { "1 / 1", "1 / 1" }, new[] { "BugLine", "StarLine" }.Select(line => GameObject.Find(line).GetComponent<ScoreLine>().CounterLabel.text));
         Assert.Equal(ScoreManager.Instance.CalculateTotalScore().ToString(), Text("TotalScore"));
+        Assert.Equal(ScoreManager.Instance.CalculateTotalScore(), Profile.Instance.GetLevelScore("2-1", GameMode.Easy));
+        Assert.Equal(1, Profile.Instance.GetPlayerPointsForChapter(2, GameMode.Easy));
 
         Tap("NextLevelButton");
         Assert.Equal("2-2", parameters.LevelToLoad);

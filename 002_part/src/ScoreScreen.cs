@@ -91,6 +91,14 @@ public class ScoreScreen : ScreenBase
 		}
 		
 		ShowScoreScreen();
+		
+		// The level's result goes into the profile as the pass-gold cheat writes it (the best score
+		// and medal are kept), then the chapter achievements are checked.
+		ParamsObject result = DataLoader.GetOrCreateParamObject();
+		Profile.Instance.SetLevelScore(result.LevelToLoad, ScoreManager.Instance.CalculateTotalScore(), Profile.Instance.GetGameMode());
+		Profile.Instance.SetLevelMedal(result.LevelToLoad, ScoreManager.Instance.GetMedal(), Profile.Instance.GetGameMode());
+		Profile.Instance.SaveToDisk();
+		GobberAchievements.UpdateChapterAchievements();
 	}
 	
 	void Update()
