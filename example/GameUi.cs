@@ -24,7 +24,7 @@ public static class GameUi
         loading.TipTitle = Label("TipTitle", loading.gameObject, 0, 100, "");
         loading.TipText = Label("TipText", loading.gameObject, 0, 0, "");
         loading.LoadingText = Label("LoadingText", loading.gameObject, 0, -200, "");
-        // The level camera shows the score screen's end and the end marker.
+        // The level camera hides the score screen as a level starts and shows the end marker after its intro.
         var gameCamera = GameObject.Find("Game Camera");
         if (gameCamera == null) return;
         gameCamera.GetComponent<CamController>().MyScoreScreen = GameObject.Find("ScoreScreen");
