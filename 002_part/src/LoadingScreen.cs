@@ -13,7 +13,7 @@ public class LoadingScreen : ScreenBase
 {
     public enum EnumNextAction
     {
-        None, GoInGame, SkipLevel
+        None, SkipLevel
     }
 
     public static EnumNextAction NextAction = EnumNextAction.None;
