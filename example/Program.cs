@@ -2,23 +2,26 @@
 // Usage: Example [--save FOLDER] [--metrics URL]
 //   --save     the persistent data folder (profile, preferences); default ~/.game-example
 //   --metrics  where the metrics queries go (the metrics stand-in); default MenuScene.MetricsUrl
-// Then one command a line on standard input; after each, the game runs half a second and the screen
-// that has focus is printed with the texts it shows (the game's own log is printed as it comes):
+// Then one command a line on standard input; after each (but wait), the game runs half a second and the screen
+// that has focus is printed with the texts it shows (the game's own log is printed as it comes, and in a
+// level each change of the player's state). Frames run at 60 a second of real time.
 //   tap NAME | tap X Y         touch a button by its object's name, or a screen point (pixels, 0,0 bottom left)
 //   swipe X1 Y1 X2 Y2          drag a finger from one screen point to another
 //   key KEY                    press a key (Escape is the back key; LeftArrow, RightArrow turn a panel)
 //   type TEXT                  type text: it is typed during this and the next command, so that a text prompt
 //                              already open, or opened by the next command, reads it
-//   wait N                     run N more frames (60 a second)
+//   wait N                     run N frames (60 a second), then print the screen
 //   quit                       quit the game (the profile is saved) and end
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 
 public static class Program
 {
-    static string typing;
+    static string typing, watched;
 
     public static void Main(string[] args)
     {
@@ -51,11 +54,12 @@ public static class Program
             {
                 Console.WriteLine("? " + e.Message);
             }
-            Frames(30);
+            if (words[0] != "wait") Frames(30);
             if (typed != null) typing = null;
             Report();
         }
         EngineHost.Quit();
+        Console.WriteLine("> quit: the profile is saved in " + save);
     }
 
     static void Run(string[] words, string line)
@@ -98,12 +102,18 @@ public static class Program
         Frames(1);
     }
 
+    // Frames at 60 a second of real time, so that web answers (the metrics server's) come in the same frames
+    // whether the commands are typed or piped.
     static void Frames(int count)
     {
+        Stopwatch clock = Stopwatch.StartNew();
         for (int i = 0; i < count; i++)
         {
             if (typing != null) EngineHost.TypeText(typing);
             EngineHost.Frame();
+            Watch();
+            int ahead = (i + 1) * 1000 / 60 - (int)clock.ElapsedMilliseconds;
+            if (ahead > 0) Thread.Sleep(ahead);
         }
     }
 
@@ -122,6 +132,17 @@ public static class Program
         Camera camera = sprite != null ? sprite.ActiveCamera : simple != null ? simple.ActiveCamera : null;
         for (Transform above = button.transform; camera == null && above != null; above = above.parent) camera = above.GetComponent<Camera>();
         return (camera ?? Camera.main).WorldToScreenPoint(button.transform.position);
+    }
+
+    // In a level, each change of what the player does, has eaten or taken, with where it is.
+    static void Watch()
+    {
+        PlayerController player = (PlayerController)UnityEngine.Object.FindObjectOfType(typeof(PlayerController));
+        if (player == null || ScreenManager.Instance.GetCurrentScreenName() != "InGameScreen") return;
+        string state = string.Format("{0}, tongue {1}, bugs {2}, stars {3}{4}", player.myCurrentBehavior,
+            player.GetController<TongueController>(PlayerControllerList.Tongue).myCurrentTongueState, player.BugCount + player.BigBugCount,
+            ScoreManager.Instance.GetStarCatched(), player.IsLevelOutroStarted ? ", level end" : "");
+        if (state != watched) Console.WriteLine("  player at {0:0.0} {1:0.0}: {2}", player.GetPlayerPosition().x, player.GetPlayerPosition().y, watched = state);
     }
 
     // The screen that has focus, and the texts it shows.

@@ -121,6 +121,7 @@ public class MetricsTests : IDisposable
         Assert.Equal("OptionsPopup", ScreenManager.Instance.GetCurrentScreenName());
 
         TestGame.Reset();
+        MenuScene.MetricsUrl = server.Url;
         log.GetStringBuilder().Clear();
         TestGame.Load("MenuLoader", 3);
         FramesUntil(() => log.ToString().Contains("Coupon 'regular' applied, val 1"));

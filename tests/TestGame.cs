@@ -29,6 +29,8 @@ public static class TestGame
         EngineHost.SetFolders(Path.Combine(Root, "002_part"), persistent);
         EngineHost.SetScreen(960, 640);
         Scenes.Register();
+        // No metrics server (one started by hand on the example's port is not the tests'): a test that needs one starts its own.
+        MenuScene.MetricsUrl = "http://127.0.0.1:1/metrics.php";
         return persistent;
     }
 
