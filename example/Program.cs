@@ -1,12 +1,14 @@
 // The host: sets the folders and the screen, registers the scenes, starts the game and runs its frames.
-// Usage: Example [--save FOLDER] [--metrics URL]
+// Usage: Example [--save FOLDER] [--metrics URL] [--scene NAME]
 //   --save     the persistent data folder (profile, preferences); default ~/.game-example
 //   --metrics  where the metrics queries go (the metrics stand-in); default MenuScene.MetricsUrl
+//   --scene    the first scene (example/Scenes.cs); default MenuLoader, StoreTest for the store test harness
 // Then one command a line on standard input; after each (but wait), the game runs half a second and the screen
 // that has focus is printed with the texts it shows (the game's own log is printed as it comes, and in a
 // level each change of the player's state). Frames run at 60 a second of real time.
 //   tap NAME | tap X Y         touch a button by its object's name, or a screen point (pixels, 0,0 bottom left)
 //   swipe X1 Y1 X2 Y2          drag a finger from one screen point to another
+//   click LABEL                click an IMGUI button by its text (the store test harness's)
 //   key KEY                    press a key (Escape is the back key; LeftArrow, RightArrow turn a panel)
 //   type TEXT                  type text: it is typed during this and the next command, so that a text prompt
 //                              already open, or opened by the next command, reads it
@@ -25,11 +27,12 @@ public static class Program
 
     public static void Main(string[] args)
     {
-        string save = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".game-example");
+        string scene = "MenuLoader", save = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".game-example");
         for (int i = 0; i + 1 < args.Length; i += 2)
         {
             if (args[i] == "--save") save = args[i + 1];
             else if (args[i] == "--metrics") MenuScene.MetricsUrl = args[i + 1];
+            else if (args[i] == "--scene") scene = args[i + 1];
         }
         string root = AppDomain.CurrentDomain.BaseDirectory;
         while (root != null && !Directory.Exists(Path.Combine(root, "002_part"))) root = Path.GetDirectoryName(root);
@@ -37,7 +40,7 @@ public static class Program
         EngineHost.SetFolders(Path.Combine(root ?? ".", "002_part"), save);
         EngineHost.SetScreen(960, 640);
         Scenes.Register();
-        Application.LoadLevel("MenuLoader");
+        Application.LoadLevel(scene);
         Frames(30);
         Report();
         for (string line; (line = Console.ReadLine()) != null;)
@@ -73,6 +76,9 @@ public static class Program
             case "swipe":
                 Drag(Point(words, 1), Point(words, 3), 10);
                 break;
+            case "click":
+                EngineHost.ClickLabel(line.Substring(5).Trim());
+                break;
             case "key":
                 EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
                 Frames(1);
@@ -84,7 +90,7 @@ public static class Program
                 Frames(int.Parse(words[1]));
                 break;
             default:
-                throw new ArgumentException("commands: tap NAME | tap X Y | swipe X1 Y1 X2 Y2 | key KEY | type TEXT | wait N | quit");
+                throw new ArgumentException("commands: tap NAME | tap X Y | swipe X1 Y1 X2 Y2 | click LABEL | key KEY | type TEXT | wait N | quit");
         }
     }
 
@@ -149,9 +155,14 @@ public static class Program
     static void Report()
     {
         ScreenManager screens = ScreenManager.Instance;
-        GameObject screen = screens != null ? screens.GetCurrentScreen() : null;
+        if (screens == null)
+        {
+            Console.WriteLine("> scene: " + Application.loadedLevelName);
+            return;
+        }
+        GameObject screen = screens.GetCurrentScreen();
         string texts = screen == null ? "" : string.Join(" | ", screen.GetComponentsInChildren<TextMesh>()
             .Select(text => text.text.Replace("\n", " ")).Where(text => text.Length > 0).Distinct().ToArray());
-        Console.WriteLine("> screen: " + (screens != null ? screens.GetCurrentScreenName() : "(none)") + (texts.Length > 0 ? ": " + texts : ""));
+        Console.WriteLine("> screen: " + screens.GetCurrentScreenName() + (texts.Length > 0 ? ": " + texts : ""));
     }
 }
