@@ -100,6 +100,8 @@ public class UiTests
     public void AFinishedLevelShowsAndKeepsItsMedalAndScoreAndGoesOnToTheNextLevelNowOpen()
     {
         var parameters = Play(2, 1);
+        var licker = AchievementManager.Instance.Get<SharpLicker>(GobberAchievements.SharpLicker);
+        for (int i = 0; i < 24; i++) licker.Trigger(); // 24 licks without a miss: the hook makes 25
         SwipeToward("SphereHook");
         Until(() => GameController.Instance.Player.GetPlayerPosition().x > 7.5f);
         EngineHost.Touch(TouchPhase.Began, new Vector2(480f, 320f)); EngineHost.Frame();
@@ -112,10 +114,15 @@ public class UiTests
         Assert.Equal(ScoreManager.Instance.CalculateTotalScore().ToString(), Text("TotalScore"));
         Assert.Equal(ScoreManager.Instance.CalculateTotalScore(), Profile.Instance.GetLevelScore("2-1", GameMode.Easy));
         Assert.Equal(1, Profile.Instance.GetPlayerPointsForChapter(2, GameMode.Easy));
+        // The chapter's leaderboard is its levels' scores summed; the level licked through completes the streak.
+        Assert.Equal(ScoreManager.Instance.CalculateTotalScore(), AchievementManager.Instance.Serializer.LoadLong(GobberAchievements.LeaderboardID(GameMode.Easy, ChapterID.Tutorial), 0));
+        Assert.True(licker.Completed);
 
         Tap("NextLevelButton");
         Assert.Equal("2-2", parameters.LevelToLoad);
         Assert.Equal(2, Profile.Instance.GetLastUnlockedLevel(2));
+        // The next level starts the per-level counts over.
+        Until(() => licker.count == 0);
     }
 
     [Fact]

@@ -192,8 +192,12 @@ public class GameController
         mLevelInitialized = true;
     }
 
+    /// <summary>
+    /// The level starts, the first time and on each restart: the per-level achievement counts start over.
+    /// </summary>
     private void StartLevel()
     {
+        GobberAchievements.OnLevelStart();
         GameCamera.LevelReloaded();
         CinematicPlaneController.Reset();
         CinematicPlaneController.StartIntro();
