@@ -1,10 +1,12 @@
 // The host: sets the folders and the screen, registers the scenes, starts the game and runs its frames.
-// Usage: Example [--save FOLDER] [--metrics URL]
+// Usage: Example [--save FOLDER] [--metrics URL] [--editor]
 //   --save     the persistent data folder (profile, preferences); default ~/.game-example
 //   --metrics  where the metrics queries go (the metrics stand-in); default MenuScene.MetricsUrl
+//   --editor   the setting ProjectConfig.IsLevelEditor: a level opened from the menu opens in the level editor
 // Then one command a line on standard input; after each, the game runs half a second and the screen
-// that has focus is printed with the texts it shows (the game's own log is printed as it comes):
-//   tap NAME | tap X Y         touch a button by its object's name, or a screen point (pixels, 0,0 bottom left)
+// that has focus is printed with the texts it shows and the names of its buttons without text on the
+// screen (the editor's bar); the game's own log is printed as it comes:
+//   tap NAME | tap X Y         touch an object on the screen by its name, or a screen point (pixels, 0,0 bottom left)
 //   swipe X1 Y1 X2 Y2          drag a finger from one screen point to another
 //   key KEY                    press a key (Escape is the back key; LeftArrow, RightArrow turn a panel)
 //   type TEXT                  type text: it is typed during this and the next command, so that a text prompt
@@ -23,10 +25,12 @@ public static class Program
     public static void Main(string[] args)
     {
         string save = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".game-example");
-        for (int i = 0; i + 1 < args.Length; i += 2)
+        for (int i = 0; i < args.Length; i++)
         {
-            if (args[i] == "--save") save = args[i + 1];
-            else if (args[i] == "--metrics") MenuScene.MetricsUrl = args[i + 1];
+            if (args[i] == "--editor") ProjectConfig.IsLevelEditor = true;
+            else if (i + 1 == args.Length) break;
+            else if (args[i] == "--save") save = args[++i];
+            else if (args[i] == "--metrics") MenuScene.MetricsUrl = args[++i];
         }
         string root = AppDomain.CurrentDomain.BaseDirectory;
         while (root != null && !Directory.Exists(Path.Combine(root, "002_part"))) root = Path.GetDirectoryName(root);
@@ -112,16 +116,31 @@ public static class Program
         return new Vector2(float.Parse(words[at]), float.Parse(words[at + 1]));
     }
 
-    // Where a button is on the screen, through the camera that draws it: its own, a camera above it, or the main one.
+    // Where a button is on the screen. Of the active objects of that name (the editor's lists share names, and park the hidden
+    // ones below the screen), the first on it.
     static Vector2 Position(string name)
     {
-        GameObject button = GameObject.Find(name);
-        if (button == null) throw new ArgumentException("no active object named " + name);
+        foreach (Transform button in UnityEngine.Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>().Where(t => t.name == name))
+        {
+            Vector2 point = ScreenPoint(button);
+            if (OnScreen(point)) return point;
+        }
+        throw new ArgumentException("no active object named " + name + " on the screen");
+    }
+
+    // Where an object is on the screen, through the camera that draws it: its button's, a camera above it, or the main one.
+    static Vector2 ScreenPoint(Transform button)
+    {
         SpriteButton sprite = button.GetComponent<SpriteButton>();
         SimpleButton simple = button.GetComponent<SimpleButton>();
         Camera camera = sprite != null ? sprite.ActiveCamera : simple != null ? simple.ActiveCamera : null;
-        for (Transform above = button.transform; camera == null && above != null; above = above.parent) camera = above.GetComponent<Camera>();
-        return (camera ?? Camera.main).WorldToScreenPoint(button.transform.position);
+        for (Transform above = button; camera == null && above != null; above = above.parent) camera = above.GetComponent<Camera>();
+        return (camera ?? Camera.main).WorldToScreenPoint(button.position);
+    }
+
+    static bool OnScreen(Vector2 point)
+    {
+        return point.x >= 0 && point.y >= 0 && point.x <= Screen.width && point.y <= Screen.height;
     }
 
     // The screen that has focus, and the texts it shows.
@@ -130,7 +149,8 @@ public static class Program
         ScreenManager screens = ScreenManager.Instance;
         GameObject screen = screens != null ? screens.GetCurrentScreen() : null;
         string texts = screen == null ? "" : string.Join(" | ", screen.GetComponentsInChildren<TextMesh>()
-            .Select(text => text.text.Replace("\n", " ")).Where(text => text.Length > 0).Distinct().ToArray());
+            .Select(text => text.text.Replace("\n", " ")).Where(text => text.Length > 0).Distinct()
+            .Concat(screen.GetComponentsInChildren<SimpleButton>().Where(b => string.IsNullOrEmpty(b.Text) && !b.IsLocalized && OnScreen(ScreenPoint(b.transform))).Select(b => b.name)).ToArray());
         Console.WriteLine("> screen: " + (screens != null ? screens.GetCurrentScreenName() : "(none)") + (texts.Length > 0 ? ": " + texts : ""));
     }
 }

@@ -12,7 +12,7 @@ public static class Scenes
             for (int part = 1; part <= 3; part++) Backdrop("Chapter_" + chapter + "-" + part);
         Backdrop("Chapter_8-1");
         EngineHost.RegisterScene("MenuLoader", MenuScene.Build);
-        EngineHost.RegisterScene("InGame", () => { GameWorld.Build(); GameUi.Build(); });
+        EngineHost.RegisterScene("InGame", () => { GameWorld.Build(); GameUi.Build(); if (ProjectConfig.IsLevelEditor) EditorScene.Build(); });
         // The store test harness (developer scenes): the loader opens its menu, whose STORE button opens the
         // store screen; the watcher of owned products comes with the loader and stays.
         EngineHost.RegisterScene("StoreTest", () => { new GameObject("StoreMainMenuLoader").AddComponent<StoreMainMenuLoader>(); new GameObject("ExampleGlobalFeatureWatcher").AddComponent<ExampleGlobalFeatureWatcher>(); });

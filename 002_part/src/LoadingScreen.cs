@@ -5,9 +5,10 @@ using UnityEngine;
 /// a scene, once every screen has registered, it hides them all (but the popups that stay active
 /// when closed, such as the exit dialog) and shows the first one: in the menu, the screen a level
 /// asked for (ParamsObject.ScreenToDisplay) or the main menu; in the game scene (it has a
-/// LevelLoader), itself, with the tip until the level is loaded and the player taps. Loading is
-/// complete, for the back key, once that first screen is up. NextAction tells it what to do when it
-/// is shown in the game scene: SkipLevel loads the next level in place.
+/// LevelLoader), itself, with the tip until the level is loaded and the player taps, or in the level
+/// editor the editor's screen. Loading is complete, for the back key, once that first screen is up.
+/// NextAction tells it what to do when it is shown in the game scene: SkipLevel loads the next level
+/// in place.
 /// </summary>
 public class LoadingScreen : ScreenBase
 {
@@ -79,7 +80,7 @@ public class LoadingScreen : ScreenBase
         mInGame = FindObjectOfType(typeof(LevelLoader)) != null;
         if (mInGame)
         {
-            ScreenManager.Instance.SwitchScreen("LoadingScreen");
+            ScreenManager.Instance.SwitchScreen(ProjectConfig.IsLevelEditor ? "LevelDesignScreen" : "LoadingScreen");
             return;
         }
 

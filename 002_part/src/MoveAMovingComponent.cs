@@ -14,4 +14,15 @@ public class MoveAMovingComponent : MoveComponent
 		
 		mMovingElement = GetComponent<MovingElement>();
 	}
+	
+	/// <summary>
+	/// The path, whose first point is the element's home, moves with the element and is drawn again.
+	/// </summary>
+	public override void Move(Vector2 Displacement)
+	{
+		base.Move(Displacement);
+		
+		mMovingElement.MoveAllThePath(Displacement);
+		mMovingElement.DisplayPath();
+	}
 }

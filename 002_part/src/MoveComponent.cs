@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Level-editor handle that lets an element be picked and moved; each handle is known to
-/// LevelDesignerInit.
+/// LevelDesignerInit. The editor's screen picks it under a finger and moves it as the finger moves.
 /// </summary>
 public class MoveComponent : MonoBehaviour
 {
@@ -10,5 +10,13 @@ public class MoveComponent : MonoBehaviour
     {
         // Elements that add their own handle are registered here; the loader registers the others.
         LevelDesignerInit.AddComponents(this);
+    }
+
+    /// <summary>
+    /// Moves the element in the level's plane; its depth stays.
+    /// </summary>
+    public virtual void Move(Vector2 Displacement)
+    {
+        transform.position += (Vector3)Displacement;
     }
 }
