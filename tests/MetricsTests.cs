@@ -21,14 +21,13 @@ public class MetricsTests : IDisposable
     }
 
     // The remote tables overwrite these statics for the process: other tests get them back.
-    readonly string menuUrl = MenuScene.MetricsUrl, price = MainScreen.FullgamePrice;
+    readonly string price = MainScreen.FullgamePrice;
     readonly int lastChapter = ProjectConfig.FreeVersionLastChapter, lastLevel = ProjectConfig.FreeVersionLastLevel;
 
     public void Dispose()
     {
         server.Stop();
         EngineHost.Log = Console.Out;
-        MenuScene.MetricsUrl = menuUrl;
         MainScreen.FullgamePrice = price;
         ProjectConfig.FreeVersionLastChapter = lastChapter;
         ProjectConfig.FreeVersionLastLevel = lastLevel;
@@ -121,6 +120,7 @@ public class MetricsTests : IDisposable
         Assert.Equal("OptionsPopup", ScreenManager.Instance.GetCurrentScreenName());
 
         TestGame.Reset();
+        MenuScene.MetricsUrl = server.Url;
         log.GetStringBuilder().Clear();
         TestGame.Load("MenuLoader", 3);
         FramesUntil(() => log.ToString().Contains("Coupon 'regular' applied, val 1"));

@@ -29,6 +29,8 @@ public static class TestGame
         EngineHost.SetFolders(Path.Combine(Root, "002_part"), persistent);
         EngineHost.SetScreen(960, 640);
         Scenes.Register();
+        // No metrics server answers unless the test starts its own (one on the default port may be running).
+        MenuScene.MetricsUrl = "http://127.0.0.1:9/";
         return persistent;
     }
 
