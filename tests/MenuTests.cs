@@ -15,18 +15,6 @@ public class MenuTests
         return save;
     }
 
-    // A finger down and up on the named button, where its camera shows it; then half a second passes.
-    static void Tap(string name)
-    {
-        GameObject button = GameObject.Find(name);
-        Assert.True(button != null, name + " is not shown");
-        Vector2 point = button.GetComponent<SpriteButton>().ActiveCamera.WorldToScreenPoint(button.transform.position);
-        EngineHost.Touch(TouchPhase.Began, point);
-        EngineHost.Frame();
-        EngineHost.Touch(TouchPhase.Ended, point);
-        EngineHost.Frames(30);
-    }
-
     static void Back()
     {
         EngineHost.PressKey(KeyCode.Escape);
@@ -36,11 +24,6 @@ public class MenuTests
     static string Focus
     {
         get { return ScreenManager.Instance.GetCurrentScreenName(); }
-    }
-
-    static string Text(string name)
-    {
-        return GameObject.Find(name).GetComponentInChildren<TextMesh>().text;
     }
 
     // What the game logs while act runs.
@@ -83,21 +66,21 @@ public class MenuTests
     public void ScreensAndPopupsOpenAndTheBackKeyClosesThem()
     {
         StartMenu();
-        Tap("OptionsButton");
+        TestGame.Tap("OptionsButton");
         Assert.Equal("OptionsPopup", Focus);
         Back();
         Assert.Equal("MainScreen", Focus);
         Assert.False(GameObject.Find("OptionsPopup"));
 
-        Tap("MarketButton");
+        TestGame.Tap("MarketButton");
         Assert.Equal("BuyNowScreen", Focus);
         Back();
         Assert.Equal("MainScreen", Focus);
 
-        Tap("EmailButton");
+        TestGame.Tap("EmailButton");
         Assert.Equal("InfoScreen", Focus);
-        Assert.Equal("Get our news by e-mail.", Text("InfoText"));
-        Tap("InfoCloseButton");
+        Assert.Equal("Get our news by e-mail.", TestGame.Text("InfoText"));
+        TestGame.Tap("InfoCloseButton");
         Assert.Equal("MainScreen", Focus);
     }
 
@@ -105,13 +88,13 @@ public class MenuTests
     public void PlayFromTheMainMenuPicksChapterAndLevelThroughTheCutsceneIntoTheGame()
     {
         StartMenu();
-        Tap("PlayButton");
+        TestGame.Tap("PlayButton");
         Assert.Equal("ChaptersScreen", Focus);
         Assert.False(Profile.Instance.IsChapterLocked(2));
-        Tap("Chapter2");
+        TestGame.Tap("Chapter2");
         Assert.Equal("LevelsScreen", Focus);
-        Assert.Equal("Tutorial", Text("LevelsTitle"));
-        Tap("Level1");
+        Assert.Equal("Tutorial", TestGame.Text("LevelsTitle"));
+        TestGame.Tap("Level1");
         Assert.Equal("CutsceneScreen", Focus);
 
         EngineHost.PressKey(KeyCode.Escape);
@@ -127,14 +110,14 @@ public class MenuTests
     {
         StartMenu();
         Profile.Instance.SetLastUnlockedLevel(2, 10);
-        Tap("PlayButton");
+        TestGame.Tap("PlayButton");
         Assert.Equal("RewardScreen", Focus);
-        Assert.Equal("Chapter 1 is now open.", Text("RewardText"));
-        Tap("RewardCloseButton");
+        Assert.Equal("Chapter 1 is now open.", TestGame.Text("RewardText"));
+        TestGame.Tap("RewardCloseButton");
         Assert.Equal("ChaptersScreen", Focus);
         Assert.False(Profile.Instance.IsChapterLocked(3));
         EngineHost.Frames(30);
-        Assert.Equal("0 / 4", Text("Chapter3_Chapter_Point"));
+        Assert.Equal("0 / 4", TestGame.Text("Chapter3_Chapter_Point"));
 
         for (int level = 1; level <= 3; level++)
         {
@@ -143,7 +126,7 @@ public class MenuTests
         StoreManager.Instance.MarkProductPaid("fenterastore.gobber.gameunlock");
         Back();
         Assert.Equal("RewardScreen", Focus);
-        Assert.Equal("Chapter 2 is now open.", Text("RewardText"));
+        Assert.Equal("Chapter 2 is now open.", TestGame.Text("RewardText"));
         Assert.False(Profile.Instance.IsChapterLocked(4));
         Assert.True(Profile.Instance.GetBonusLevelUnlocked(1));
         Assert.False(Profile.Instance.IsChapterLocked(1));
@@ -153,25 +136,25 @@ public class MenuTests
     public void OptionsTurnMusicAndHandednessResetProgressOnConfirmAndOpenTheCredits()
     {
         string save = StartMenu();
-        Tap("PlayButton");
+        TestGame.Tap("PlayButton");
         Back();
-        Tap("OptionsButton");
-        Tap("MusicButton");
+        TestGame.Tap("OptionsButton");
+        TestGame.Tap("MusicButton");
         EngineHost.Frames(60);
         int music;
         Assert.False(SoundManager.Instance.IsMusicPlaying("Menu", out music));
         Assert.Contains("Music=0", File.ReadAllLines(Path.Combine(save, "Profile.txt")));
-        Tap("HandedButton");
-        Assert.Equal("Left-handed", Text("HandText"));
+        TestGame.Tap("HandedButton");
+        Assert.Equal("Left-handed", TestGame.Text("HandText"));
 
-        Tap("ResetButton");
+        TestGame.Tap("ResetButton");
         Assert.Equal("ConfirmScreen", Focus);
-        Tap("ConfirmYesButton");
+        TestGame.Tap("ConfirmYesButton");
         Assert.Equal("OptionsPopup", Focus);
         Assert.True(Profile.Instance.IsChapterLocked(2));
         Assert.True(Profile.Instance.GetLeftHandedOption());
 
-        Tap("CreditsButton");
+        TestGame.Tap("CreditsButton");
         Assert.Equal("CreditScreen", Focus);
     }
 
@@ -183,16 +166,16 @@ public class MenuTests
         {
             Environment.SetEnvironmentVariable("LANG", "fr_FR.UTF-8");
             StartMenu();
-            Assert.Equal("Boutique", Text("MarketButton"));
+            Assert.Equal("Boutique", TestGame.Text("MarketButton"));
             Back();
-            Assert.Equal("Voulez-vous quitter ?", Text("ExitScreenQuestion"));
+            Assert.Equal("Voulez-vous quitter ?", TestGame.Text("ExitScreenQuestion"));
 
             Environment.SetEnvironmentVariable("LANG", "de_DE.UTF-8");
             StartMenu();
-            Assert.Equal("Market", Text("MarketButton"));
-            Tap("PlayButton");
-            Tap("Chapter2");
-            Assert.Equal("Tutorial", Text("LevelsTitle"));
+            Assert.Equal("Market", TestGame.Text("MarketButton"));
+            TestGame.Tap("PlayButton");
+            TestGame.Tap("Chapter2");
+            Assert.Equal("Tutorial", TestGame.Text("LevelsTitle"));
         }
         finally
         {
@@ -204,8 +187,8 @@ public class MenuTests
     public void TheCreditsRollUpLineByLineWaitWhereToldAndStartOver()
     {
         StartMenu();
-        Tap("OptionsButton");
-        Tap("CreditsButton");
+        TestGame.Tap("OptionsButton");
+        TestGame.Tap("CreditsButton");
         Assert.Equal(new[] { "Credits" }, CreditLines());
         EngineHost.Frames(210);
         Assert.Contains("Our players", CreditLines());
@@ -226,10 +209,10 @@ public class MenuTests
         StartMenu();
         Back();
         Assert.Equal("ExitScreen", Focus);
-        Tap("ExitNoButton");
+        TestGame.Tap("ExitNoButton");
         Assert.Equal("MainScreen", Focus);
         Back();
-        Assert.Contains("moveTaskToBack", Logged(() => Tap("ExitYesButton")));
+        Assert.Contains("moveTaskToBack", Logged(() => TestGame.Tap("ExitYesButton")));
         Assert.Equal("MainScreen", Focus);
     }
 
@@ -239,13 +222,13 @@ public class MenuTests
         StartMenu();
         int music;
         Assert.True(SoundManager.Instance.IsMusicPlaying("Menu", out music));
-        Tap("OptionsButton");
+        TestGame.Tap("OptionsButton");
         Assert.True(SoundManager.Instance.IsSoundAlreadyPlayingInPool("click"));
         EngineHost.Frames(60);
-        Tap("SoundButton");
+        TestGame.Tap("SoundButton");
         Assert.False(Profile.Instance.GetSoundEnabled());
         Assert.False(SoundManager.Instance.IsSoundAlreadyPlayingInPool("click"));
-        Tap("HandedButton");
+        TestGame.Tap("HandedButton");
         Assert.False(SoundManager.Instance.IsSoundAlreadyPlayingInPool("click"));
     }
 
@@ -253,26 +236,26 @@ public class MenuTests
     public void ALockedChapterTellsHowToOpenItAndAChapterPastTheFreeVersionOffersTheMarket()
     {
         StartMenu();
-        Tap("PlayButton");
+        TestGame.Tap("PlayButton");
         EngineHost.PressKey(KeyCode.RightArrow);
         EngineHost.Frames(60);
         EngineHost.PressKey(KeyCode.RightArrow);
         EngineHost.Frames(60);
         Assert.Equal(4, DataLoader.GetOrCreateParamObject().CurrentChapter);
-        Tap("Chapter4");
-        Assert.Equal("Win gold medals to unlock chapter 2.", Text("InfoText"));
-        Tap("InfoCloseButton");
+        TestGame.Tap("Chapter4");
+        Assert.Equal("Win gold medals to unlock chapter 2.", TestGame.Text("InfoText"));
+        TestGame.Tap("InfoCloseButton");
 
         Profile.Instance.UnlockChapter(4);
-        Tap("Chapter4");
-        Assert.Equal("This chapter is in the full game.", Text("InfoText"));
-        Tap("InfoButton");
+        TestGame.Tap("Chapter4");
+        Assert.Equal("This chapter is in the full game.", TestGame.Text("InfoText"));
+        TestGame.Tap("InfoButton");
         Assert.Equal("BuyNowScreen", Focus);
 
         StoreManager.Instance.MarkProductPaid("fenterastore.gobber.levelpack1");
         Back();
-        Tap("PlayButton");
-        Tap("Chapter4");
+        TestGame.Tap("PlayButton");
+        TestGame.Tap("Chapter4");
         Assert.Equal("LevelsScreen", Focus);
     }
 
@@ -283,11 +266,11 @@ public class MenuTests
         Profile.Instance.UnlockChapter(3);
         Profile.Instance.UnlockBonusLevel(2);
         Profile.Instance.SetLastSelectedChapter(3);
-        Tap("PlayButton");
-        Tap("Chapter3");
+        TestGame.Tap("PlayButton");
+        TestGame.Tap("Chapter3");
         Assert.True(GameObject.Find("Level4"));
         Assert.False(GameObject.Find("Level5"));
-        Tap("Level2");
+        TestGame.Tap("Level2");
         Assert.Equal("LevelsScreen", Focus);
 
         Back();
@@ -295,12 +278,12 @@ public class MenuTests
         EngineHost.Frames(60);
         EngineHost.PressKey(KeyCode.LeftArrow);
         EngineHost.Frames(60);
-        Tap("Chapter1");
-        Assert.Equal("Bonus", Text("LevelsTitle"));
+        TestGame.Tap("Chapter1");
+        Assert.Equal("Bonus", TestGame.Text("LevelsTitle"));
         Assert.False(GameObject.Find("Level4"));
-        Tap("Level1");
+        TestGame.Tap("Level1");
         Assert.Equal("LevelsScreen", Focus);
-        Tap("Level2");
+        TestGame.Tap("Level2");
         Assert.Equal("InGame", Application.loadedLevelName);
         Assert.Equal("1-2", DataLoader.GetOrCreateParamObject().LevelToLoad);
     }
@@ -340,9 +323,9 @@ public class MenuTests
     public void APopupOpenedAgainAnswersItsPromptOnce()
     {
         StartMenu();
-        Tap("EmailButton");
-        Tap("InfoCloseButton");
-        Tap("EmailButton");
+        TestGame.Tap("EmailButton");
+        TestGame.Tap("InfoCloseButton");
+        TestGame.Tap("EmailButton");
         GameObject button = GameObject.Find("InfoButton");
         Vector2 point = button.GetComponent<SpriteButton>().ActiveCamera.WorldToScreenPoint(button.transform.position);
         EngineHost.Touch(TouchPhase.Began, point);

@@ -33,22 +33,6 @@ public class MetricsTests : IDisposable
         ProjectConfig.FreeVersionLastLevel = lastLevel;
     }
 
-    // A finger down and up on the named button; then half a second passes.
-    static void Tap(string name)
-    {
-        var button = GameObject.Find(name);
-        Vector2 point = button.GetComponent<SpriteButton>().ActiveCamera.WorldToScreenPoint(button.transform.position);
-        EngineHost.Touch(TouchPhase.Began, point);
-        EngineHost.Frame();
-        EngineHost.Touch(TouchPhase.Ended, point);
-        Frames(30);
-    }
-
-    static string Text(string name)
-    {
-        return GameObject.Find(name).GetComponent<TextMesh>().text;
-    }
-
     // The metrics manager alone, as the game's first scene makes it, pointed at the server; started, with the
     // keys exchanged and the client config in (the device info is sent after it).
     MetricsManagerScript StartedMetrics()
@@ -98,9 +82,9 @@ public class MetricsTests : IDisposable
 
         Assert.Equal("1,99$", MainScreen.FullgamePrice);
         Assert.Equal(new[] { 4, 2 }, new[] { ProjectConfig.FreeVersionLastChapter, ProjectConfig.FreeVersionLastLevel });
-        Tap("MarketButton");
-        Assert.Equal("1.99$", Text("Package2PriceText"));
-        Assert.Equal("25%", Text("Package2RebateText"));
+        TestGame.Tap("MarketButton");
+        Assert.Equal("1.99$", TestGame.Text("Package2PriceText"));
+        Assert.Equal("25%", TestGame.Text("Package2RebateText"));
         FramesUntil(() => server.Received("event").Any(e => e["event"] == ((int)Metrics.Event.MM_DISPLAY_MARKET).ToString()));
     }
 
@@ -109,12 +93,12 @@ public class MetricsTests : IDisposable
     {
         TestGame.Load("MenuLoader", 3);
         FramesUntil(() => log.ToString().Contains("Coupon 'other' applied, val 0"));
-        Tap("OptionsButton");
+        TestGame.Tap("OptionsButton");
         GameObject.Find("OptionsPopup").GetComponent<OptionsPopup>().CouponClicked(); // its button is always hidden
         Frames(30);
         EngineHost.TypeText("welcome");
         Frames(1);
-        Tap("PromptYesButton");
+        TestGame.Tap("PromptYesButton");
         FramesUntil(() => log.ToString().Contains("Coupon 'regular' applied, val 1"));
         Frames(30);
         Assert.Equal("OptionsPopup", ScreenManager.Instance.GetCurrentScreenName());
@@ -130,7 +114,7 @@ public class MetricsTests : IDisposable
     public void AnAddressTypedAtTheNewsletterPromptIsRegistered()
     {
         TestGame.Load("MenuLoader", 3);
-        Tap("EmailButton");
+        TestGame.Tap("EmailButton");
         var button = GameObject.Find("InfoButton");
         Vector2 point = button.GetComponent<SpriteButton>().ActiveCamera.WorldToScreenPoint(button.transform.position);
         EngineHost.Touch(TouchPhase.Began, point);

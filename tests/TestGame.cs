@@ -40,4 +40,23 @@ public static class TestGame
         Application.LoadLevel(scene);
         EngineHost.Frames(frames);
     }
+
+    // A finger down and up on the named button, through the camera that draws it; then half a second passes.
+    public static void Tap(string name)
+    {
+        var button = GameObject.Find(name);
+        Xunit.Assert.True(button != null, name + " is not shown");
+        var simple = button.GetComponent<SimpleButton>();
+        Vector2 point = (simple != null ? simple.ActiveCamera : button.GetComponent<SpriteButton>().ActiveCamera).WorldToScreenPoint(button.transform.position);
+        EngineHost.Touch(TouchPhase.Began, point);
+        EngineHost.Frame();
+        EngineHost.Touch(TouchPhase.Ended, point);
+        EngineHost.Frames(30);
+    }
+
+    // The text the named object, or its first child with a text, shows.
+    public static string Text(string name)
+    {
+        return GameObject.Find(name).GetComponentInChildren<TextMesh>().text;
+    }
 }

@@ -16,22 +16,6 @@ public class UiTests
         return log;
     }
 
-    // A finger down and up on the named button, where its camera shows it; then half a second passes.
-    static void Tap(string name)
-    {
-        var button = GameObject.Find(name);
-        Assert.True(button != null, name + " is not shown");
-        var simple = button.GetComponent<SimpleButton>();
-        Vector2 point = (simple != null ? simple.ActiveCamera : button.GetComponent<SpriteButton>().ActiveCamera).WorldToScreenPoint(button.transform.position);
-        EngineHost.Touch(TouchPhase.Began, point); EngineHost.Frame();
-        EngineHost.Touch(TouchPhase.Ended, point); EngineHost.Frames(30);
-    }
-
-    static string Text(string name)
-    {
-        return GameObject.Find(name).GetComponentInChildren<TextMesh>().text;
-    }
-
     static string Focus { get { return ScreenManager.Instance.GetCurrentScreenName(); } }
 
     // Frames until the condition holds (at most 20 s of game).
@@ -69,20 +53,20 @@ public class UiTests
     {
         var parameters = Play(2, 3);
         Assert.Equal("InGameScreen", Focus);
-        Tap("PauseButton");
+        TestGame.Tap("PauseButton");
         Assert.True(PauseManager.Instance.IsGamePaused());
         Assert.NotNull(GameObject.Find("ContinueButton"));
         Assert.Null(GameObject.Find("RestartButton"));
-        Tap("ContinueButton");
+        TestGame.Tap("ContinueButton");
         Assert.False(PauseManager.Instance.IsGamePaused());
         Assert.Null(GameObject.Find("ContinueButton"));
 
-        Tap("RestartButton");
+        TestGame.Tap("RestartButton");
         Assert.Equal(1, GameController.Instance.Player.mResetCount);
         Assert.True(GameObject.Find("ResetPlane").renderer.enabled);
         EngineHost.Frames(40);
-        Tap("PauseButton");
-        Tap("SkipButton");
+        TestGame.Tap("PauseButton");
+        TestGame.Tap("SkipButton");
         Assert.Equal("LoadingScreen", Focus);
         Assert.Equal("2-4", parameters.LevelToLoad);
         Assert.Equal(4, Profile.Instance.GetLastUnlockedLevel(2));
@@ -90,8 +74,8 @@ public class UiTests
         EngineHost.Touch(TouchPhase.Began, new Vector2(10f, 10f)); EngineHost.Frames(30);
         Assert.Equal("InGameScreen", Focus);
 
-        Tap("PauseButton");
-        Tap("HomeButton");
+        TestGame.Tap("PauseButton");
+        TestGame.Tap("HomeButton");
         Assert.Equal("MenuLoader", Application.loadedLevelName);
         Assert.Equal("MainScreen", Focus);
     }
@@ -107,18 +91,18 @@ public class UiTests
         EngineHost.Touch(TouchPhase.Began, new Vector2(480f, 320f)); EngineHost.Frame();
         EngineHost.Touch(TouchPhase.Ended, new Vector2(490f, 320f)); EngineHost.Frame();
         Until(() => Focus == "ScoreScreen" && GameObject.Find("NextLevelButton") != null);
-        Until(() => Text("Congrats") == "Perfect!");
-        Assert.Equal("Tutorial #1", Text("LevelLabel"));
+        Until(() => TestGame.Text("Congrats") == "Perfect!");
+        Assert.Equal("Tutorial #1", TestGame.Text("LevelLabel"));
         Assert.NotNull(GameObject.Find("MedalGold"));
         Assert.Equal(new[] { "1 / 1", "1 / 1" }, new[] { "BugLine", "StarLine" }.Select(line => GameObject.Find(line).GetComponent<ScoreLine>().CounterLabel.text));
-        Assert.Equal(ScoreManager.Instance.CalculateTotalScore().ToString(), Text("TotalScore"));
+        Assert.Equal(ScoreManager.Instance.CalculateTotalScore().ToString(), TestGame.Text("TotalScore"));
         Assert.Equal(ScoreManager.Instance.CalculateTotalScore(), Profile.Instance.GetLevelScore("2-1", GameMode.Easy));
         Assert.Equal(1, Profile.Instance.GetPlayerPointsForChapter(2, GameMode.Easy));
         // The chapter's leaderboard is its levels' scores summed; the level licked through completes the streak.
         Assert.Equal(ScoreManager.Instance.CalculateTotalScore(), AchievementManager.Instance.Serializer.LoadLong(GobberAchievements.LeaderboardID(GameMode.Easy, ChapterID.Tutorial), 0));
         Assert.True(licker.Completed);
 
-        Tap("NextLevelButton");
+        TestGame.Tap("NextLevelButton");
         Assert.Equal("2-2", parameters.LevelToLoad);
         Assert.Equal(2, Profile.Instance.GetLastUnlockedLevel(2));
         // The next level starts the per-level counts over.
@@ -130,29 +114,29 @@ public class UiTests
     {
         TestGame.Reset();
         TestGame.Load("MenuLoader", 3);
-        Tap("CheckboxExpert");
-        Assert.Equal("Unlock the full game to play in free fall mode.", Text("InfoText"));
-        Tap("InfoButton");
-        Assert.Equal("The purchase failed.", Text("InfoText"));
-        Tap("InfoCloseButton");
+        TestGame.Tap("CheckboxExpert");
+        Assert.Equal("Unlock the full game to play in free fall mode.", TestGame.Text("InfoText"));
+        TestGame.Tap("InfoButton");
+        Assert.Equal("The purchase failed.", TestGame.Text("InfoText"));
+        TestGame.Tap("InfoCloseButton");
         Assert.Equal(GameMode.Easy, Profile.Instance.GetGameMode());
 
-        Tap("MarketButton");
+        TestGame.Tap("MarketButton");
         Assert.Equal("BuyNowScreen", Focus);
-        Tap("Package1");
-        Assert.Equal("The purchase failed.", Text("InfoText"));
-        Tap("InfoCloseButton");
-        Tap("Package2");
-        Assert.Equal("Buy level pack 1 first.", Text("InfoText"));
-        Tap("InfoCloseButton");
+        TestGame.Tap("Package1");
+        Assert.Equal("The purchase failed.", TestGame.Text("InfoText"));
+        TestGame.Tap("InfoCloseButton");
+        TestGame.Tap("Package2");
+        Assert.Equal("Buy level pack 1 first.", TestGame.Text("InfoText"));
+        TestGame.Tap("InfoCloseButton");
         Assert.False(Profile.HasPurchasedSomething());
-        Assert.NotEqual("Unlocked", Text("Package1PriceText"));
+        Assert.NotEqual("Unlocked", TestGame.Text("Package1PriceText"));
 
         StoreManager.Instance.MarkProductPaid("fenterastore.gobber.levelpack1");
-        Assert.Equal("Unlocked", Text("Package1PriceText"));
-        Tap("Package2");
-        Assert.Equal("The purchase failed.", Text("InfoText"));
-        Tap("InfoCloseButton");
+        Assert.Equal("Unlocked", TestGame.Text("Package1PriceText"));
+        TestGame.Tap("Package2");
+        Assert.Equal("The purchase failed.", TestGame.Text("InfoText"));
+        TestGame.Tap("InfoCloseButton");
     }
 
     [Fact]
@@ -161,11 +145,11 @@ public class UiTests
         TestGame.Reset();
         var log = Log();
         TestGame.Load("MenuLoader", 3);
-        Tap("MarketButton");
+        TestGame.Tap("MarketButton");
         Assert.Equal(AdMobAndroidAd.phone320x50, AdMobAndroid.banner);
-        Tap("MarketBackButton");
+        TestGame.Tap("MarketBackButton");
         Assert.Null(AdMobAndroid.banner);
-        Tap("MarketButton");
+        TestGame.Tap("MarketButton");
         TestGame.Load("InGame");
         EngineHost.ClickLabel("Debug"); EngineHost.Frame();
         EngineHost.ClickLabel("Refresh Ad"); EngineHost.Frame();
@@ -180,16 +164,16 @@ public class UiTests
         var log = Log();
         Play(3, 4);
         StoreManager.Instance.MarkProductPaid("fenterastore.gobber.gameunlock");
-        Tap("PauseButton");
-        Tap("SkipButton");
+        TestGame.Tap("PauseButton");
+        TestGame.Tap("SkipButton");
         EngineHost.Frames(30);
-        Assert.Equal("Log in to Facebook to share your progress and open a bonus level.", Text("InfoText"));
-        Tap("InfoButton");
+        Assert.Equal("Log in to Facebook to share your progress and open a bonus level.", TestGame.Text("InfoText"));
+        TestGame.Tap("InfoButton");
         Assert.Contains("FacebookWrapper.LoginWithRequestedPermissions: publish_stream, user_birthday", log.ToString());
         Assert.False(Profile.Instance.IsFacebookPostSent(3));
         Assert.False(Profile.Instance.GetBonusLevelUnlocked(1));
-        Tap("ChaptersBackButton");
-        Tap("FacebookButton");
+        TestGame.Tap("ChaptersBackButton");
+        TestGame.Tap("FacebookButton");
         Assert.Contains("EtceteraAndroid.showWebView: Facebook: " + ProjectConfig.URL_FACEBOOK_FENTERA, log.ToString());
     }
 
