@@ -240,10 +240,7 @@ public class ScreenManager : MonoBehaviour
     public void HideModalScreen(bool deactivateScreen)
     {
         if (deactivateScreen)
-        {
-            ((GameObject)mScreensRoot[mCurrentScreen]).SetActiveRecursively(false);
-            ((GameObject)mScreensRoot[mCurrentScreen]).GetComponent<ScreenBase>().OnDeactivate();
-        }
+            DeactivateScreen(mCurrentScreen);
 
         // Popping with more entries below means the popped item was a queued popup to show next;
         // the last entry is the base screen, which is only refreshed.
