@@ -80,8 +80,8 @@ public class PlayerController : MonoBehaviour
     public bool IsLevelIntroFinished { get; set; }
     public bool IsLevelOutroStarted { get; set; }
     public bool IsPlayerControlActivated { get; private set; }
-    public int BugCount { get; private set; }
-    public int BigBugCount { get; private set; }
+    public int BugCount { get { return mEatenBugs.Count; } }
+    public int BigBugCount { get { return mJuicyBug != null ? 1 : 0; } }
     #endregion
 
     private BHVBase[] mBehaviors;
@@ -347,7 +347,6 @@ public class PlayerController : MonoBehaviour
             return false;
         }
         mEatenBugs.Add(Bug);
-        BugCount++;
         Swallow(Bug);
         return true;
     }
@@ -362,7 +361,6 @@ public class PlayerController : MonoBehaviour
             return false;
         }
         mJuicyBug = Bug;
-        BigBugCount++;
         myBigBugInMouth.gameObject.SetActiveRecursively(true);
         Swallow(Bug);
         return true;
@@ -386,14 +384,12 @@ public class PlayerController : MonoBehaviour
         if (bug != null)
         {
             mJuicyBug = null;
-            BigBugCount--;
             myBigBugInMouth.gameObject.SetActiveRecursively(false);
         }
         else if (mEatenBugs.Count > 0)
         {
             bug = mEatenBugs[mEatenBugs.Count - 1];
             mEatenBugs.Remove(bug);
-            BugCount--;
         }
         else
         {
