@@ -24,6 +24,7 @@ public class ParalaxManager : MonoBehaviour
     public float LayerDepth = 100f;
 
     Transform mGroup;
+    Transform mCamera;
     Vector3[] mLayerStarts = new Vector3[0];
     Vector3 mCameraStart;
 
@@ -36,7 +37,8 @@ public class ParalaxManager : MonoBehaviour
         {
             return;
         }
-        mCameraStart = camera.transform.position;
+        mCamera = camera.transform;
+        mCameraStart = mCamera.position;
         mLayerStarts = new Vector3[mGroup.childCount];
         for (int i = 0; i < mLayerStarts.Length; i++)
         {
@@ -46,12 +48,11 @@ public class ParalaxManager : MonoBehaviour
 
     void LateUpdate()
     {
-        GameObject camera = GameObject.Find("Game Camera");
-        if (mGroup == null || camera == null)
+        if (mGroup == null || mCamera == null)
         {
             return;
         }
-        Vector3 cameraMove = camera.transform.position - mCameraStart;
+        Vector3 cameraMove = mCamera.position - mCameraStart;
         for (int i = 0; i < mLayerStarts.Length && i < mGroup.childCount; i++)
         {
             float depth = Mathf.Max(mLayerStarts[i].z, 0f);
