@@ -1,16 +1,14 @@
 /// <summary>
-/// Base of the achievements: an id, a hidden flag and a progress in percent (100 = completed).
+/// Base of the achievements: an id and a progress in percent (100 = completed). The hidden flag is
+/// for the platform's achievement page, which this build has not (AchievementManager).
 /// ReportProgress saves the progress and hands it to the AchievementManager.
 /// </summary>
 public abstract class Achievement {
 	protected Achievement(string id, bool hidden) {
 		ID = id;
-		this.hidden = hidden;
 	}
 
 	public string ID { get; private set; }
-
-	public bool hidden { get; private set; }
 
 	public bool Completed { get { return GetProgress() >= 100f; } }
 
