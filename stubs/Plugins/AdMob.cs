@@ -1,5 +1,5 @@
 // Stand-in for the AdMob plugin's Android and iOS bindings. No ad network is reached: the banner the game
-// asks for is kept (banner, bannerPosition) and every call is logged.
+// asks for on Android is kept (banner) and every call is logged.
 using UnityEngine;
 
 public enum AdMobAndroidAd
@@ -21,7 +21,6 @@ public static class AdMobAndroid
 {
     /// <summary>The banner on screen, or null.</summary>
     public static AdMobAndroidAd? banner { get; private set; }
-    public static Vector2 bannerPosition { get; private set; }
 
     public static void init(string publisherId)
     {
@@ -42,7 +41,6 @@ public static class AdMobAndroid
     public static void createBanner(AdMobAndroidAd type, float x, float y)
     {
         banner = type;
-        bannerPosition = new Vector2(x, y);
         Debug.Log("AdMobAndroid.createBanner: " + type + " at " + x + ", " + y);
     }
 
@@ -60,9 +58,6 @@ public static class AdMobAndroid
 
 public static class AdMobBinding
 {
-    /// <summary>The banner on screen, or null.</summary>
-    public static AdMobBannerType? banner { get; private set; }
-
     public static void init(string publisherId)
     {
         Debug.Log("AdMobBinding.init: " + publisherId);
@@ -70,7 +65,6 @@ public static class AdMobBinding
 
     public static void createBanner(AdMobBannerType type, float x, float y)
     {
-        banner = type;
         Debug.Log("AdMobBinding.createBanner: " + type + " at " + x + ", " + y);
     }
 }
