@@ -162,7 +162,7 @@ public static class Program
     // In a level, each change of what the player does, has eaten or taken, with where it is.
     static void Watch()
     {
-        PlayerController player = (PlayerController)UnityEngine.Object.FindObjectOfType(typeof(PlayerController));
+        PlayerController player = GameController.Instance.Player;
         if (player == null || ScreenManager.Instance.GetCurrentScreenName() != "InGameScreen") return;
         string state = string.Format("{0}, tongue {1}, bugs {2}, stars {3}{4}", player.myCurrentBehavior,
             player.GetController<TongueController>(PlayerControllerList.Tongue).myCurrentTongueState, player.BugCount + player.BigBugCount,
