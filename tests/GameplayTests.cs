@@ -2,38 +2,12 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 // The in-level jobs, each through a level loaded from its file with the real scripts: the player's gestures are
 // touches on the screen, a button is pressed where its camera shows it.
 public class GameplayTests
 {
-    // The level as the menu starts it (the services kept across scenes come with the first menu), up to the end
-    // of its intro when WaitIntro.
-    static PlayerController Play(int chapter, int level, bool WaitIntro = true)
-    {
-        TestGame.Reset();
-        TestGame.Load("MenuLoader");
-        ParamsObject parameters = DataLoader.GetOrCreateParamObject();
-        parameters.CurrentChapter = chapter;
-        parameters.CurrentLevel = level;
-        TestGame.Load("InGame");
-        Until(() => GameController.Instance.Player != null && GameController.Instance.Player.myCurrentBehavior != BehaviorList.None);
-        PlayerController player = GameController.Instance.Player;
-        if (WaitIntro)
-        {
-            Until(() => player.IsPlayerControlActivated);
-            EngineHost.Frame();
-        }
-        return player;
-    }
-
-    // Frames until the condition holds (at most 20 s of game).
-    static void Until(Func<bool> condition, int frames = 1200)
-    {
-        for (int i = 0; i < frames && !condition(); i++) EngineHost.Frame();
-        Assert.True(condition());
-    }
-
     // A finger moved across the screen toward a world direction (the camera is orthographic and upright).
     static void Swipe(Vector2 direction)
     {

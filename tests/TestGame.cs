@@ -41,6 +41,33 @@ public static class TestGame
         EngineHost.Frames(frames);
     }
 
+    // Frames until the condition holds (at most 20 s of game).
+    public static void Until(Func<bool> condition, int frames = 1200)
+    {
+        for (int i = 0; i < frames && !condition(); i++) EngineHost.Frame();
+        Xunit.Assert.True(condition());
+    }
+
+    // A level as the menu starts it (the services kept across scenes come with the first menu), up to the end
+    // of its intro, when the player takes control, unless WaitIntro is false.
+    public static PlayerController Play(int chapter, int level, bool WaitIntro = true)
+    {
+        Reset();
+        Load("MenuLoader");
+        var parameters = DataLoader.GetOrCreateParamObject();
+        parameters.CurrentChapter = chapter;
+        parameters.CurrentLevel = level;
+        Load("InGame");
+        Until(() => GameController.Instance.Player != null && GameController.Instance.Player.myCurrentBehavior != BehaviorList.None);
+        var player = GameController.Instance.Player;
+        if (WaitIntro)
+        {
+            Until(() => player.IsPlayerControlActivated);
+            EngineHost.Frame();
+        }
+        return player;
+    }
+
     // A finger down and up on the named button, through the camera that draws it; then half a second passes.
     public static void Tap(string name)
     {

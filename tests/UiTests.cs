@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 using Object = UnityEngine.Object;
 
 // The in-game interface, the store, social and ad jobs, through the scenes and the game's own scripts.
@@ -18,27 +19,6 @@ public class UiTests
 
     static string Focus { get { return ScreenManager.Instance.GetCurrentScreenName(); } }
 
-    // Frames until the condition holds (at most 20 s of game).
-    static void Until(Func<bool> condition)
-    {
-        for (int i = 0; i < 1200 && !condition(); i++) EngineHost.Frame();
-        Assert.True(condition());
-    }
-
-    // A level as the menu starts it, up to the end of its intro, when the player takes control.
-    static ParamsObject Play(int chapter, int level)
-    {
-        TestGame.Reset();
-        TestGame.Load("MenuLoader");
-        var parameters = DataLoader.GetOrCreateParamObject();
-        parameters.CurrentChapter = chapter;
-        parameters.CurrentLevel = level;
-        TestGame.Load("InGame");
-        Until(() => GameController.Instance.Player != null && GameController.Instance.Player.IsPlayerControlActivated);
-        EngineHost.Frame();
-        return parameters;
-    }
-
     // A finger moved from the middle of the screen toward the named object of the level, and lifted.
     static void SwipeToward(string name)
     {
@@ -51,7 +31,8 @@ public class UiTests
     [Fact]
     public void ThePauseMenuPausesContinuesSkipsAndGoesHomeAndTheCameraButtonRestarts()
     {
-        var parameters = Play(2, 3);
+        Play(2, 3);
+        var parameters = DataLoader.GetOrCreateParamObject();
         Assert.Equal("InGameScreen", Focus);
         TestGame.Tap("PauseButton");
         Assert.True(PauseManager.Instance.IsGamePaused());
@@ -83,7 +64,8 @@ public class UiTests
     [Fact]
     public void AFinishedLevelShowsAndKeepsItsMedalAndScoreAndGoesOnToTheNextLevelNowOpen()
     {
-        var parameters = Play(2, 1);
+        Play(2, 1);
+        var parameters = DataLoader.GetOrCreateParamObject();
         var licker = AchievementManager.Instance.Get<SharpLicker>(GobberAchievements.SharpLicker);
         for (int i = 0; i < 24; i++) licker.Trigger(); // 24 licks without a miss: the hook makes 25
         SwipeToward("SphereHook");
