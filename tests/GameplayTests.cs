@@ -27,16 +27,6 @@ public class GameplayTests
         EngineHost.Frame();
     }
 
-    // A touch on a button, where its camera shows it.
-    static void Press(SpriteButton button)
-    {
-        Vector2 point = button.ActiveCamera.WorldToScreenPoint(button.transform.position);
-        EngineHost.Touch(TouchPhase.Began, point);
-        EngineHost.Frame();
-        EngineHost.Touch(TouchPhase.Ended, point);
-        EngineHost.Frame();
-    }
-
     // Latches onto the level's hook and lets go once the swing has carried the player past x.
     static void SwingAndLetGoPast(PlayerController player, float x)
     {
@@ -214,7 +204,7 @@ public class GameplayTests
         Assert.Equal(player.myPendulumRopeLength, Vector3.Distance(hook, player.GetPlayerPosition()), 1);
 
         Until(() => PendulumHelper.Instance.IsAvailable);
-        Press(PendulumHelper.Instance);
+        TestGame.Tap("PendulumHelper", 1);
         Animation animation = player.GetController<PlayerAnimationController>(PlayerControllerList.Animation).AnimationContainer;
         Assert.True(animation.IsPlaying("PendulumLeftBoost") || animation.IsPlaying("PendulumRightBoost"));
         Assert.Equal(BehaviorList.Pendulum, player.myCurrentBehavior);
@@ -306,13 +296,13 @@ public class GameplayTests
         Assert.Equal(TongueState.Inactive, Tongue(player).myCurrentTongueState);
 
         int eaten = player.BugCount;
-        Press(ReleaseBugButton.Instance);
+        TestGame.Tap("ReleaseBugButton", 1);
         Assert.False(player.IsJuicyBugInMouth());
         Assert.True(big.gameObject.active);
         Assert.True(big.IsReturningHome());
         Assert.Equal(eaten, player.BugCount);
         EngineHost.Frame();
-        Press(ReleaseBugButton.Instance);
+        TestGame.Tap("ReleaseBugButton", 1);
         Assert.Equal(eaten - 1, player.BugCount);
     }
 

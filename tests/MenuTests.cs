@@ -326,12 +326,7 @@ public class MenuTests
         TestGame.Tap("EmailButton");
         TestGame.Tap("InfoCloseButton");
         TestGame.Tap("EmailButton");
-        GameObject button = GameObject.Find("InfoButton");
-        Vector2 point = button.GetComponent<SpriteButton>().ActiveCamera.WorldToScreenPoint(button.transform.position);
-        EngineHost.Touch(TouchPhase.Began, point);
-        EngineHost.Frame();
-        EngineHost.Touch(TouchPhase.Ended, point);
-        EngineHost.Frame();
+        TestGame.Tap("InfoButton", 1);
         EngineHost.TypeText("not an address");
         string log = Logged(() => EngineHost.Frames(30));
         Assert.Single(log.Split('\n').Where(line => line.Contains("This e-mail address is not valid.")));

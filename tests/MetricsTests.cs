@@ -115,12 +115,7 @@ public class MetricsTests : IDisposable
     {
         TestGame.Load("MenuLoader", 3);
         TestGame.Tap("EmailButton");
-        var button = GameObject.Find("InfoButton");
-        Vector2 point = button.GetComponent<SpriteButton>().ActiveCamera.WorldToScreenPoint(button.transform.position);
-        EngineHost.Touch(TouchPhase.Began, point);
-        EngineHost.Frame();
-        EngineHost.Touch(TouchPhase.Ended, point);
-        EngineHost.Frame();
+        TestGame.Tap("InfoButton", 1);
         EngineHost.TypeText("player@example.com");
         FramesUntil(() => server.Received("newsletter").Count == 1);
         Assert.Equal("player@example.com", server.Received("newsletter")[0]["email"]);

@@ -68,8 +68,8 @@ public static class TestGame
         return player;
     }
 
-    // A finger down and up on the named button, through the camera that draws it; then half a second passes.
-    public static void Tap(string name)
+    // A finger down and up on the named button, through the camera that draws it; then half a second passes (or frames).
+    public static void Tap(string name, int frames = 30)
     {
         var button = GameObject.Find(name);
         Xunit.Assert.True(button != null, name + " is not shown");
@@ -78,7 +78,7 @@ public static class TestGame
         EngineHost.Touch(TouchPhase.Began, point);
         EngineHost.Frame();
         EngineHost.Touch(TouchPhase.Ended, point);
-        EngineHost.Frames(30);
+        EngineHost.Frames(frames);
     }
 
     // The text the named object, or its first child with a text, shows.
