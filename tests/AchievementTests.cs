@@ -15,15 +15,6 @@ public class AchievementTests
         TestGame.Load("MenuLoader");
     }
 
-    // What a Show call logs.
-    static string Shown(System.Action show)
-    {
-        var log = new StringWriter();
-        EngineHost.Log = log;
-        try { show(); } finally { EngineHost.Log = System.Console.Out; }
-        return log.ToString();
-    }
-
     [Fact]
     public void ProgressAndLevelScoresAreSavedAndRestoredOnTheNextStart()
     {
@@ -51,12 +42,12 @@ public class AchievementTests
         Manager.AchievementCompleted += completed.Add;
         Manager.Get<SharpLicker>("sharplicker").OnLevelCompleted();
         Assert.Empty(completed);
-        string achievements = Shown(Manager.ShowAchievements);
+        string achievements = TestGame.Logged(Manager.ShowAchievements);
         Assert.Contains("[sharplicker: count=0, target=25, missed=False, succeeded=True] 100%", achievements);
         Assert.Contains("[getdizzyyet: count=2, target=100] 2%", achievements);
         Assert.Contains("[dancingwiththestars: count=0, target=20, succeeded=True] 100%", achievements);
         Assert.Contains("[gobbertheogre: count=0, target=250] 0%", achievements);
-        Assert.Contains("leaderboard.normal.tutorial (the platform's page is not available here): best 5500", Shown(Manager.ShowDefaultLeaderboard));
+        Assert.Contains("leaderboard.normal.tutorial (the platform's page is not available here): best 5500", TestGame.Logged(Manager.ShowDefaultLeaderboard));
     }
 
     [Fact]
@@ -121,6 +112,6 @@ public class AchievementTests
         string id = GobberAchievements.LeaderboardID(GameMode.Expert, ChapterID.Chapter3);
         Manager.ReportScore(id, 500);
         Manager.ReportScore(id, 300);
-        Assert.Contains("best 500", Shown(() => Manager.ShowLeaderboard(id)));
+        Assert.Contains("best 500", TestGame.Logged(() => Manager.ShowLeaderboard(id)));
     }
 }

@@ -26,22 +26,6 @@ public class MenuTests
         get { return ScreenManager.Instance.GetCurrentScreenName(); }
     }
 
-    // What the game logs while act runs.
-    static string Logged(Action act)
-    {
-        StringWriter log = new StringWriter();
-        EngineHost.Log = log;
-        try
-        {
-            act();
-        }
-        finally
-        {
-            EngineHost.Log = Console.Out;
-        }
-        return log.ToString();
-    }
-
     static string[] CreditLines()
     {
         return GameObject.FindGameObjectsWithTag("Text").Select(line => line.GetComponent<TextMesh>().text).ToArray();
@@ -212,7 +196,7 @@ public class MenuTests
         TestGame.Tap("ExitNoButton");
         Assert.Equal("MainScreen", Focus);
         Back();
-        Assert.Contains("moveTaskToBack", Logged(() => TestGame.Tap("ExitYesButton")));
+        Assert.Contains("moveTaskToBack", TestGame.Logged(() => TestGame.Tap("ExitYesButton")));
         Assert.Equal("MainScreen", Focus);
     }
 
@@ -328,7 +312,7 @@ public class MenuTests
         TestGame.Tap("EmailButton");
         TestGame.Tap("InfoButton", 1);
         EngineHost.TypeText("not an address");
-        string log = Logged(() => EngineHost.Frames(30));
+        string log = TestGame.Logged(() => EngineHost.Frames(30));
         Assert.Single(log.Split('\n').Where(line => line.Contains("This e-mail address is not valid.")));
         Assert.Equal("MainScreen", Focus);
     }

@@ -81,6 +81,15 @@ public static class TestGame
         EngineHost.Frames(frames);
     }
 
+    // What the game logs while act runs.
+    public static string Logged(Action act)
+    {
+        var log = new StringWriter();
+        EngineHost.Log = log;
+        try { act(); } finally { EngineHost.Log = Console.Out; }
+        return log.ToString();
+    }
+
     // The text the named object, or its first child with a text, shows.
     public static string Text(string name)
     {
