@@ -69,6 +69,9 @@ public class MetricsTests : IDisposable
     [Fact]
     public void TheMenuHandshakesSendsEventsAndDeviceEncryptedCachesTheConfigAndTakesTheRemoteTables()
     {
+        // The server's free version, narrower than the game's own (the shipped config serves the game's own).
+        File.WriteAllText(Path.Combine(server.DataFolder, "config.json"), File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
+            "config.json")).Replace("\"FreeVersionLastLevel\": 4", "\"FreeVersionLastLevel\": 2"));
         TestGame.Load("MenuLoader", 3);
         FramesUntil(() => server.Received("device").Count == 1 && server.Received("event").Count == 1);
         var start = server.Received("event")[0];
@@ -81,7 +84,7 @@ public class MetricsTests : IDisposable
         Assert.Contains("\"metrics\":[1,2,3,4,5,6,7]", PlayerPrefs.GetString("ClientConfig"));
 
         Assert.Equal("1,99$", MainScreen.FullgamePrice);
-        Assert.Equal(new[] { 4, 2 }, new[] { ProjectConfig.FreeVersionLastChapter, ProjectConfig.FreeVersionLastLevel });
+        Assert.Equal(new[] { 3, 2 }, new[] { ProjectConfig.FreeVersionLastChapter, ProjectConfig.FreeVersionLastLevel });
         TestGame.Tap("MarketButton");
         Assert.Equal("1.99$", TestGame.Text("Package2PriceText"));
         Assert.Equal("25%", TestGame.Text("Package2RebateText"));
