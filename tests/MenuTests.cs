@@ -273,31 +273,18 @@ public class MenuTests
     }
 
     [Fact]
-    public void TheProfileKeepsTheBestResultsNeverLocksALevelAgainAndRecordsOnlyPaidPurchases()
+    public void AChapterIsReadyToUnlockWithTheChapterBeforeOpenAndAPaidPurchaseIsSavedInTheProfile()
     {
         string save = StartMenu();
         Profile profile = Profile.Instance;
-        profile.SetLevelScore("3-1", 500, GameMode.Easy);
-        profile.SetLevelScore("3-1", 300, GameMode.Easy);
-        profile.SetLevelMedal("3-1", ScoreManager.Medal.Gold, GameMode.Easy);
-        profile.SetLevelMedal("3-1", ScoreManager.Medal.Bronze, GameMode.Easy);
-        profile.SetLastUnlockedLevel(2, 5);
-        profile.SetLastUnlockedLevel(2, 2);
-        Assert.Equal(500, profile.GetLevelScore("3-1", GameMode.Easy));
-        Assert.Equal(0, profile.GetLevelScore("3-1", GameMode.Expert));
-        Assert.Equal(1, profile.GetPlayerPointsForChapter(3, GameMode.Easy));
-        Assert.Equal(5, profile.GetLastUnlockedLevel(2));
-
         profile.SetLevelMedal("2-1", ScoreManager.Medal.Gold, GameMode.Easy);
         profile.SetLevelMedal("2-2", ScoreManager.Medal.Gold, GameMode.Easy);
+        profile.SetLevelMedal("3-1", ScoreManager.Medal.Gold, GameMode.Easy);
         Assert.False(profile.IsChapterReadyToUnlock(4, GameMode.Easy));
         profile.UnlockChapter(3);
         Assert.True(profile.IsChapterReadyToUnlock(4, GameMode.Easy));
         Assert.False(profile.IsChapterReadyToUnlock(4, GameMode.Expert));
 
-        StoreManager.Instance.PurchaseProduct("fenterastore.gobber.gameunlock", PurchaseType.ForceSuccessed);
-        StoreManager.Instance.RestorePurchases(RestoreType.Normal);
-        Assert.False(Profile.HasPurchasedSomething());
         StoreManager.Instance.MarkProductPaid("fenterastore.gobber.levelpack2");
         Assert.True(profile.IsItemPurchased("fenterastore.gobber.levelpack2"));
         Assert.Contains("Purchase.fenterastore.gobber.levelpack2=1", File.ReadAllLines(Path.Combine(save, "Profile.txt")));

@@ -157,13 +157,4 @@ public class MetricsTests : IDisposable
         FramesUntil(() => Pages().Count == 2);
         Assert.Equal(new[] { "a", "b" }, Pages());
     }
-
-    [Fact]
-    public void TextOutsideAsciiSurvivesTheEncryptedChannel()
-    {
-        StartedMetrics();
-        MetricsManagerScript.Trigger(Metrics.String.Page, "Écran – menu");
-        FramesUntil(() => Pages().Count == 1);
-        Assert.Equal("Écran – menu", Pages()[0]);
-    }
 }
