@@ -58,7 +58,7 @@ public class GameplayTests
         return GameObject.Find("Game Camera").transform;
     }
 
-    // Job "frame tick": once the level is loaded, each frame updates the player's behaviour and the elements.
+    // Job "frame tick": once the level is loaded, each frame updates the player's behaviour (the elements: MovingElementsFollowTheirPaths...).
     [Fact]
     public void TheLevelIsSetUpThenEachFrameMovesThePlayerAndTheElements()
     {
@@ -73,10 +73,6 @@ public class GameplayTests
         Assert.NotNull(floor.myNeighborhood[(int)Neighborhood.Left]);
         Assert.NotNull(floor.myNeighborhood[(int)Neighborhood.Right]);
         Assert.Null(floor.myNeighborhood[(int)Neighborhood.Top]);
-        // The moving hook goes along its path.
-        Vector3 hook = GameObject.Find("SphereHookSlingshot").transform.position;
-        EngineHost.Frames(30);
-        Assert.NotEqual(hook, GameObject.Find("SphereHookSlingshot").transform.position);
     }
 
     // Job "intro and hand-over of control": the camera shows the level between cinematic bars, then gives the
@@ -90,7 +86,6 @@ public class GameplayTests
         Until(() => GameController.Instance.CinematicPlaneController.IsActive());
         Assert.False(player.IsPlayerControlActivated);
         Assert.True(camera.GetComponent<CamIntro>().enabled);
-        Assert.True(GameController.Instance.CinematicPlaneController.IsActive());
         Assert.False(ReleaseBugButton.Instance.Displayed);
         Until(() => player.IsPlayerControlActivated);
         Assert.True(camera.GetComponent<CamFollow>().enabled);
