@@ -12,20 +12,24 @@ public static class MenuScene
 
     public static void Build()
     {
-        // The services kept across scene loads are made with the first menu only.
+        // The services kept across scene loads are made with the first menu only: the application's flow (its start
+        // and stop) beside the metrics it reports to; the first scene's rotation patch, which removes itself.
         if (!MetricsManagerScript.IsAvailable)
         {
-            Add<MetricsManagerScript>(null, "MetricsManager").URL = MetricsUrl;
+            MetricsManagerScript metrics = Add<MetricsManagerScript>(null, "MetricsManager");
+            metrics.URL = MetricsUrl;
+            Add<ApplicationFlow>(metrics, "ApplicationFlow");
             Add<AdManagerScript>(null, "AdManager").androidTestDevices = new List<string>();
             Add<GobberAchievements>(null, "GobberAchievements");
+            Add<AutoRotationPatch>(null, "AutoRotationPatch");
         }
         Add<ScreenManager>(null, "ScreenManager");
-        Add<ApplicationFlow>(null, "ApplicationFlow");
         Camera camera = Add<Camera>(null, "Menu Camera", 0, 0, -500);
         camera.tag = "MainCamera";
         camera.orthographic = true;
         camera.orthographicSize = 384;
         camera.gameObject.AddComponent<AudioListener>();
+        camera.gameObject.AddComponent<PintchDetector>();
         Add<CameraSwitcher>(null, "CameraSwitcher");
         Sounds();
 

@@ -10,14 +10,18 @@
 // player's state. Frames run at 60 a second of real time.
 //   tap NAME | tap X Y         touch an object on the screen by its name, or a screen point (pixels, 0,0 bottom left)
 //   swipe X1 Y1 X2 Y2          drag a finger from one screen point to another
+//   pinch D1 D2                two fingers about the screen's centre, their spread going from D1 to D2 pixels;
+//                              then the menu camera's size is printed
 //   click LABEL                click an IMGUI button by its text (the store test harness's)
 //   key KEY                    press a key (Escape is the back key; LeftArrow, RightArrow turn a panel)
 //   type TEXT                  type text: it is typed during this and the next command, so that a text prompt
 //                              already open, or opened by the next command, reads it
 //   wait N                     run N frames (60 a second), then print the screen
-//   quit                       quit the game (the profile is saved) and end
+//   quit                       quit the game (the profile is saved) and end; so does the game sent to the
+//                              background (the exit popup's Yes)
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -38,6 +42,9 @@ public static class Program
             else if (args[i] == "--metrics") MenuScene.MetricsUrl = args[++i];
             else if (args[i] == "--scene") scene = args[++i];
         }
+        // The scripts parse their data (level files, the server's prices) in the culture it is written in; the
+        // texts' language still follows the locale (LANG).
+        CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         string root = AppDomain.CurrentDomain.BaseDirectory;
         while (root != null && !Directory.Exists(Path.Combine(root, "002_part"))) root = Path.GetDirectoryName(root);
         Directory.CreateDirectory(save);
@@ -63,7 +70,13 @@ public static class Program
             }
             if (words[0] != "wait") Frames(30);
             if (typed != null) typing = null;
+            if (EngineHost.InBackground) break;
             Report();
+        }
+        if (EngineHost.InBackground)
+        {
+            EngineHost.Pause(true);
+            Console.WriteLine("> background: the game went to the background");
         }
         EngineHost.Quit();
         Console.WriteLine("> quit: the profile is saved in " + save);
@@ -80,6 +93,10 @@ public static class Program
             case "swipe":
                 Drag(Point(words, 1), Point(words, 3), 10);
                 break;
+            case "pinch":
+                Pinch(float.Parse(words[1]), float.Parse(words[2]), 10);
+                Console.WriteLine("> menu camera size: {0:0.#}", GameObject.Find("Menu Camera").GetComponent<Camera>().orthographicSize);
+                break;
             case "click":
                 EngineHost.ClickLabel(line.Substring(5).Trim());
                 break;
@@ -94,7 +111,7 @@ public static class Program
                 Frames(int.Parse(words[1]));
                 break;
             default:
-                throw new ArgumentException("commands: tap NAME | tap X Y | swipe X1 Y1 X2 Y2 | click LABEL | key KEY | type TEXT | wait N | quit");
+                throw new ArgumentException("commands: tap NAME | tap X Y | swipe X1 Y1 X2 Y2 | pinch D1 D2 | click LABEL | key KEY | type TEXT | wait N | quit");
         }
     }
 
@@ -112,12 +129,27 @@ public static class Program
         Frames(1);
     }
 
+    // Two fingers down on either side of the screen's centre, their spread (pixels) going from one to the other in
+    // steps frames, and lifted.
+    static void Pinch(float from, float to, int steps)
+    {
+        Vector2 centre = new Vector2(Screen.width / 2, Screen.height / 2);
+        for (int i = 0; i <= steps + 1; i++)
+        {
+            TouchPhase phase = i == 0 ? TouchPhase.Began : i > steps ? TouchPhase.Ended : TouchPhase.Moved;
+            Vector2 half = new Vector2(Mathf.Lerp(from, to, (float)Math.Min(i, steps) / steps) / 2, 0);
+            EngineHost.Touch(phase, centre - half);
+            EngineHost.Touch(phase, centre + half);
+            Frames(1);
+        }
+    }
+
     // Frames at 60 a second of real time, so that web answers (the metrics server's) come in the same frames
     // whether the commands are typed or piped.
     static void Frames(int count)
     {
         Stopwatch clock = Stopwatch.StartNew();
-        for (int i = 0; i < count; i++)
+        for (int i = 0; i < count && !EngineHost.InBackground; i++)
         {
             if (typing != null) EngineHost.TypeText(typing);
             EngineHost.Frame();

@@ -34,7 +34,9 @@ public class MenuTests
     [Fact]
     public void AppStartReadsTheVersionAndQuitSavesTheProfileReadBackOnTheNextStart()
     {
+        Screen.orientation = ScreenOrientation.Portrait;
         string save = StartMenu();
+        Assert.Equal(ScreenOrientation.AutoRotation, Screen.orientation);
         Assert.Equal(1, MetricsManagerScript.Version);
         Assert.Equal("MainScreen", Focus);
         Assert.True(Profile.NewPricePolicyDisplayed());
@@ -195,9 +197,31 @@ public class MenuTests
         Assert.Equal("ExitScreen", Focus);
         TestGame.Tap("ExitNoButton");
         Assert.Equal("MainScreen", Focus);
+        Assert.False(EngineHost.InBackground);
         Back();
-        Assert.Contains("moveTaskToBack", TestGame.Logged(() => TestGame.Tap("ExitYesButton")));
+        TestGame.Tap("ExitYesButton");
+        Assert.True(EngineHost.InBackground);
         Assert.Equal("MainScreen", Focus);
+    }
+
+    [Fact]
+    public void TwoFingersZoomTheMenuCameraAndOneFingerLeavesIt()
+    {
+        StartMenu();
+        Camera camera = GameObject.Find("Menu Camera").GetComponent<Camera>();
+        foreach (var phase in new[] { TouchPhase.Began, TouchPhase.Moved, TouchPhase.Moved, TouchPhase.Ended })
+        {
+            float spread = phase == TouchPhase.Began ? 400 : 200;
+            EngineHost.Touch(phase, new Vector2(480 - spread / 2, 320));
+            EngineHost.Touch(phase, new Vector2(480 + spread / 2, 320));
+            EngineHost.Frame();
+        }
+        Assert.Equal(537.6f, camera.orthographicSize, 2);
+        EngineHost.Touch(TouchPhase.Began, new Vector2(100, 320));
+        EngineHost.Frame();
+        EngineHost.Touch(TouchPhase.Moved, new Vector2(800, 320));
+        EngineHost.Frame();
+        Assert.Equal(537.6f, camera.orthographicSize, 2);
     }
 
     [Fact]

@@ -86,6 +86,12 @@ public class MetricsTests : IDisposable
         Assert.Equal("1.99$", TestGame.Text("Package2PriceText"));
         Assert.Equal("25%", TestGame.Text("Package2RebateText"));
         FramesUntil(() => server.Received("event").Any(e => e["event"] == ((int)Metrics.Event.MM_DISPLAY_MARKET).ToString()));
+
+        // Back to the menu (as from a level): the application has started once.
+        TestGame.Load("MenuLoader", 3);
+        TestGame.Tap("MarketButton");
+        FramesUntil(() => server.Received("event").Count(e => e["event"] == ((int)Metrics.Event.MM_DISPLAY_MARKET).ToString()) == 2);
+        Assert.Single(server.Received("event"), e => e["event"] == ((int)Metrics.Event.ApplicationStart).ToString());
     }
 
     [Fact]

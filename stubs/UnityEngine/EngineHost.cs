@@ -6,16 +6,20 @@
 //   RegisterScene(name, build)                what Application.LoadLevel*(name) runs: build makes the scene's
 //                                             objects; their Awake/OnEnable run when it returns
 //   Frame() / Frames(n)                       one frame of 1/60 s (the order is documented in Engine.cs)
-//   Touch(phase, position)                    one finger, screen pixels, for the next frame only
+//   Touch(phase, position)                    one finger, screen pixels, for the next frame only; called again
+//                                             for the same frame, the next finger (a pinch: two calls a frame)
 //   PressKey(key)                             key down (GetKey, GetKeyDown) for the next frame, up after it
 //   TypeText(text)                            Input.inputString and what GUI(Layout).TextField returns, next frame
 //   ClickLabel(text)                          GUI/GUILayout.Button with that text returns true in the next frame
 //   SetMouse(position, down)                  mouse position and left button until changed
 //   Seed(seed)                                seeds UnityEngine.Random (0 by default and after Reset)
+//   InBackground                              set when the game sends the app to the background (Android's
+//                                             moveTaskToBack): the host stops its frames and calls Pause(true)
 //   Pause(paused)                             sends OnApplicationPause(paused) and OnApplicationFocus(!paused)
 //   Quit()                                    sends OnApplicationQuit to every active script
-//   Reset()                                   destroys every object; forgets scenes, coroutines, time, input,
-//                                             the PlayerPrefs cache and loaded resources (folders and screen stay)
+//   Reset()                                   destroys every object; forgets scenes, coroutines, time, input, the
+//                                             background, the PlayerPrefs cache and loaded resources (folders and
+//                                             screen stay)
 //   Log                                       where Debug writes (standard output by default)
 using System;
 using System.IO;
@@ -25,6 +29,7 @@ namespace UnityEngine
     public static class EngineHost
     {
         public static TextWriter Log = Console.Out;
+        public static bool InBackground { get; internal set; }
 
         public static void SetFolders(string dataPath, string persistentDataPath)
         {
@@ -49,6 +54,6 @@ namespace UnityEngine
         public static void Seed(int seed) { Random.seed = seed; }
         public static void Pause(bool paused) { Engine.SendAll("OnApplicationPause", paused); Engine.SendAll("OnApplicationFocus", !paused); }
         public static void Quit() { Engine.SendAll("OnApplicationQuit"); }
-        public static void Reset() { Engine.Reset(); }
+        public static void Reset() { InBackground = false; Engine.Reset(); }
     }
 }
