@@ -61,7 +61,8 @@ public static class GameUi
         screen.mySkipLevelButton = panel.transform.Find("SkipButton").GetComponent<SimpleButton>();
     }
 
-    // The release-bug and swing buttons dock to a lower corner and pulse a ring; they act on touch down and take the
+    // The release-bug button docks to a lower corner (its side follows the hand), the swing button stands beside it toward
+    // the middle (the script mirrors the offset's x for the left hand); both pulse a ring, act on touch down and take the
     // touch from the gameplay, so a press is not also read as a tap.
     static void HelperButton(SpriteButton button)
     {
@@ -69,7 +70,8 @@ public static class GameUi
         var pulse = Plane("Pulse", button.gameObject, 0, 0, 80, 80);
         Dock(button.gameObject, global::Dock.DockPosition.bottom_left);
         var release = button as ReleaseBugButton;
-        if (release != null) release.myPulseRenderer = pulse; else ((PendulumHelper)button).myPulseRenderer = pulse;
+        var swing = button as PendulumHelper;
+        if (release != null) release.myPulseRenderer = pulse; else { swing.myPulseRenderer = pulse; swing.myOffsetFromReleaseBugButton = new Vector2(-120f, 0f); }
     }
 
     static void BuildScoreScreen()

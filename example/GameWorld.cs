@@ -31,7 +31,7 @@ public static class GameWorld
         Make("GameControllerUpdater", null).AddComponent<GameControllerUpdater>();
 
         SoundManager soundManager = Make("SoundManager", null).AddComponent<SoundManager>();
-        soundManager.myMusics = new AudioClip[0];
+        soundManager.myMusics = new[] { Resources.Load<AudioClip>("Sounds/InGame") };
         soundManager.mySounds3D = new AudioClip[0];
         soundManager.mySounds2D = new AudioClip[sounds.Length];
         for (int i = 0; i < sounds.Length; i++) soundManager.mySounds2D[i] = Resources.Load<AudioClip>("Sounds/" + sounds[i]);

@@ -75,6 +75,7 @@ public static class TestGame
         Xunit.Assert.True(button != null, name + " is not shown");
         var simple = button.GetComponent<SimpleButton>();
         Vector2 point = (simple != null ? simple.ActiveCamera : button.GetComponent<SpriteButton>().ActiveCamera).WorldToScreenPoint(button.transform.position);
+        Xunit.Assert.True(point.x >= 0 && point.y >= 0 && point.x <= Screen.width && point.y <= Screen.height, name + " is off the screen");
         EngineHost.Touch(TouchPhase.Began, point);
         EngineHost.Frame();
         EngineHost.Touch(TouchPhase.Ended, point);

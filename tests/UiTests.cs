@@ -29,11 +29,13 @@ public class UiTests
     }
 
     [Fact]
-    public void ThePauseMenuPausesContinuesSkipsAndGoesHomeAndTheCameraButtonRestarts()
+    public void ThePauseMenuPausesContinuesSkipsAndGoesHomeAndTheCameraButtonRestartsAndALevelPlaysItsMusicUnlessItIsOff()
     {
         Play(2, 3);
         var parameters = DataLoader.GetOrCreateParamObject();
         Assert.Equal("InGameScreen", Focus);
+        int music;
+        Assert.True(SoundManager.Instance.IsMusicPlaying("InGame", out music));
         TestGame.Tap("PauseButton");
         Assert.True(PauseManager.Instance.IsGamePaused());
         Assert.NotNull(GameObject.Find("ContinueButton"));
@@ -59,6 +61,13 @@ public class UiTests
         TestGame.Tap("HomeButton");
         Assert.Equal("MenuLoader", Application.loadedLevelName);
         Assert.Equal("MainScreen", Focus);
+        Assert.True(SoundManager.Instance.IsMusicPlaying("Menu", out music));
+
+        TestGame.Tap("OptionsButton");
+        TestGame.Tap("MusicButton");
+        Load("InGame");
+        Until(() => GameController.Instance.Player != null && GameController.Instance.Player.IsPlayerControlActivated);
+        Assert.False(SoundManager.Instance.IsMusicPlaying("InGame", out music));
     }
 
     [Fact]
@@ -83,7 +92,9 @@ public class UiTests
         // The chapter's leaderboard is its levels' scores summed; the level licked through completes the streak.
         Assert.Equal(ScoreManager.Instance.CalculateTotalScore(), AchievementManager.Instance.Serializer.LoadLong(GobberAchievements.LeaderboardID(GameMode.Easy, ChapterID.Tutorial), 0));
         Assert.True(licker.Completed);
+        Assert.Equal(2, Profile.Instance.GetLastUnlockedLevel(2));
 
+        // Next goes on to the level the result opened, without opening one more.
         TestGame.Tap("NextLevelButton");
         Assert.Equal("2-2", parameters.LevelToLoad);
         Assert.Equal(2, Profile.Instance.GetLastUnlockedLevel(2));

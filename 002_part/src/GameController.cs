@@ -193,11 +193,13 @@ public class GameController
     }
 
     /// <summary>
-    /// The level starts, the first time and on each restart: the per-level achievement counts start over.
+    /// The level starts, the first time and on each restart: the per-level achievement counts start over
+    /// and the level's music plays, as the menu plays its own, unless it already does.
     /// </summary>
     private void StartLevel()
     {
         GobberAchievements.OnLevelStart();
+        SoundManager.Instance.PlayMusic("InGame", true, true, 1.0f, 1.0f);
         GameCamera.LevelReloaded();
         CinematicPlaneController.Reset();
         CinematicPlaneController.StartIntro();
