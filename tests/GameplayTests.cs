@@ -420,36 +420,6 @@ public class GameplayTests
         Assert.False(prompt.mySprite.gameObject.active);
     }
 
-    // Job "level end": reaching the end trigger starts the outro (clock stopped, camera zooming on the player,
-    // bars), then the score screen; a gold medal plays the kata before the score box.
-    [Fact]
-    public void TheEndTriggerEndsTheLevelWithTheScoreAndTheKataOnGold()
-    {
-        PlayerController player = Play(2, 1);
-
-        // Through the star on the swing, then let go over the gap onto the bug and the end.
-        SwingAndLetGoPast(player, 7.5f);
-        Until(() => player.IsLevelOutroStarted);
-        Assert.Equal(1, player.BugCount);
-        Assert.Equal(1, ScoreManager.Instance.GetStarCatched());
-        Assert.False(ScoreManager.Instance.IsLevelStarted);
-        Assert.True(Camera().GetComponent<CamOutro>().enabled);
-        Assert.True(GameController.Instance.CinematicPlaneController.IsActive());
-        float time = ScoreManager.Instance.GetRealTime();
-        Until(() => Camera().camera.orthographicSize == Camera().GetComponent<CamOutro>().myTargetOrthoSize);
-        Assert.Equal(time, ScoreManager.Instance.GetRealTime());
-
-        Until(() => ScreenManager.Instance.GetCurrentScreenName() == "ScoreScreen");
-        Assert.Equal(ScoreManager.Medal.Gold, ScoreManager.Instance.GetMedal());
-        // No big bug was eaten: the bugs score the small one only.
-        Assert.Equal(ScoreManager.Instance.SmallBugPoint, ScoreManager.Instance.CalculateBugPoint());
-        Assert.Equal(ScoreManager.Instance.CalculateBugPoint() + ScoreManager.Instance.CalculateStarPoint() + ScoreManager.Instance.CalculateTimePoint(),
-                     ScoreManager.Instance.CalculateTotalScore());
-        Assert.NotEqual(KataState.None, KataController.Instance.myCurrentState);
-        Until(() => KataController.Instance.myCurrentState == KataState.None);
-        Assert.True(GameObject.Find("ScoreScreen").GetComponent<ScoreScreen>().scorePanel.active);
-    }
-
     // Job "slow motion": leaving a rope for the air slows time down for a moment.
     [Fact]
     public void LeavingTheRopeSlowsTimeForAMoment()

@@ -70,18 +70,37 @@ public class UiTests
         Assert.False(SoundManager.Instance.IsMusicPlaying("InGame", out music));
     }
 
+    // Job "level end", then the score screen: reaching the end trigger starts the outro (clock stopped, camera zooming
+    // on the player, bars), then the score screen; a gold medal plays the kata before the score box.
     [Fact]
-    public void AFinishedLevelShowsAndKeepsItsMedalAndScoreAndGoesOnToTheNextLevelNowOpen()
+    public void TheEndTriggerEndsTheLevelThenItsScoreIsShownAndKeptAndTheNextLevelIsOpen()
     {
-        Play(2, 1);
+        PlayerController player = Play(2, 1);
         var parameters = DataLoader.GetOrCreateParamObject();
         var licker = AchievementManager.Instance.Get<SharpLicker>(GobberAchievements.SharpLicker);
         for (int i = 0; i < 24; i++) licker.Trigger(); // 24 licks without a miss: the hook makes 25
+        // Through the star on the swing, then let go over the gap onto the bug and the end.
         SwipeToward("SphereHook");
-        Until(() => GameController.Instance.Player.GetPlayerPosition().x > 7.5f);
+        Until(() => player.GetPlayerPosition().x > 7.5f);
         EngineHost.Touch(TouchPhase.Began, new Vector2(480f, 320f)); EngineHost.Frame();
         EngineHost.Touch(TouchPhase.Ended, new Vector2(490f, 320f)); EngineHost.Frame();
-        Until(() => Focus == "ScoreScreen" && GameObject.Find("NextLevelButton") != null);
+        Until(() => player.IsLevelOutroStarted);
+        Transform camera = GameObject.Find("Game Camera").transform;
+        Assert.False(ScoreManager.Instance.IsLevelStarted);
+        Assert.True(camera.GetComponent<CamOutro>().enabled);
+        Assert.True(GameController.Instance.CinematicPlaneController.IsActive());
+        float time = ScoreManager.Instance.GetRealTime();
+        Until(() => camera.camera.orthographicSize == camera.GetComponent<CamOutro>().myTargetOrthoSize);
+        Assert.Equal(time, ScoreManager.Instance.GetRealTime());
+
+        Until(() => Focus == "ScoreScreen");
+        Assert.NotEqual(KataState.None, KataController.Instance.myCurrentState);
+        // No big bug was eaten: the bugs score the small one only.
+        Assert.Equal(ScoreManager.Instance.SmallBugPoint, ScoreManager.Instance.CalculateBugPoint());
+        Assert.Equal(ScoreManager.Instance.CalculateBugPoint() + ScoreManager.Instance.CalculateStarPoint() + ScoreManager.Instance.CalculateTimePoint(),
+                     ScoreManager.Instance.CalculateTotalScore());
+        Until(() => GameObject.Find("NextLevelButton") != null);
+        Assert.Equal(KataState.None, KataController.Instance.myCurrentState);
         Until(() => TestGame.Text("Congrats") == "Perfect!");
         Assert.Equal("Tutorial #1", TestGame.Text("LevelLabel"));
         Assert.NotNull(GameObject.Find("MedalGold"));
