@@ -50,7 +50,10 @@ public static class GameUi
         var pulse = Plane("Pulse", restart.gameObject, 0, 0, 80, 80);
         var replay = restart.gameObject.AddComponent<RestartButton>();
         replay.mySpriteButton = restart; replay.mySpriteSetter = restart.GetComponent<SpriteSetter>(); replay.myPulseRenderer = pulse;
-        HelperButton(SpriteButton<ReleaseBugButton>("ReleaseBugButton", menu, 0, 0, "ReleaseBugClicked"));
+        var release = SpriteButton<ReleaseBugButton>("ReleaseBugButton", menu, 0, 0, "ReleaseBugClicked");
+        HelperButton(release);
+        // It starts off, with no bug to spit, as ReleaseBugButton.ResetBugToButton leaves it.
+        release.NormalSprite = release.PushedSprite = release.GetComponent<SpriteSetter>().mySpriteName = "btn_releasebug_off";
         HelperButton(SpriteButton<PendulumHelper>("PendulumHelper", menu, 0, 0, "PendulumHelperClicked"));
 
         var panel = Node("PausePanel", root, 0, 0);

@@ -7,7 +7,7 @@
 // Then one command a line on standard input; after each (but wait), the game runs half a second and the screen
 // that has focus is printed with the texts it shows and the names of its buttons without text on the
 // screen (the editor's bar); the game's own log is printed as it comes, and in a level each change of the
-// player's state. Frames run at 60 a second of real time.
+// player's state and of the button a tutorial hand points at. Frames run at 60 a second of real time.
 //   tap NAME | tap X Y         touch an object on the screen by its name, or a screen point (pixels, 0,0 bottom left)
 //   swipe X1 Y1 X2 Y2          drag a finger from one screen point to another
 //   click LABEL                click an IMGUI button by its text (the store test harness's)
@@ -25,7 +25,7 @@ using UnityEngine;
 
 public static class Program
 {
-    static string typing, watched;
+    static string typing, watched, pointed;
 
     public static void Main(string[] args)
     {
@@ -159,7 +159,8 @@ public static class Program
         return point.x >= 0 && point.y >= 0 && point.x <= Screen.width && point.y <= Screen.height;
     }
 
-    // In a level, each change of what the player does, has eaten or taken, with where it is.
+    // In a level, each change of what the player does, has eaten or taken, with where it is, and of the button a
+    // tutorial hand points at.
     static void Watch()
     {
         PlayerController player = GameController.Instance.Player;
@@ -168,6 +169,9 @@ public static class Program
             player.GetController<TongueController>(PlayerControllerList.Tongue).myCurrentTongueState, player.BugCount + player.BigBugCount,
             ScoreManager.Instance.GetStarCatched(), player.IsLevelOutroStarted ? ", level end" : "");
         if (state != watched) Console.WriteLine("  player at {0:0.0} {1:0.0}: {2}", player.GetPlayerPosition().x, player.GetPlayerPosition().y, watched = state);
+        string shown = string.Join(", ", GameObject.Find("PlatformsContainer").GetComponentsInChildren<TutoButtonElement>()
+            .Where(t => t.mySprite.gameObject.active).Select(t => t.myButtonType == ButtonType.ReleaseBug ? "ReleaseBugButton" : "PendulumHelper").ToArray());
+        if (shown != (pointed ?? "")) Console.WriteLine("  tutorial hand " + ((pointed = shown).Length > 0 ? "points at " + shown : "gone"));
     }
 
     // The screen that has focus, and the texts it shows.

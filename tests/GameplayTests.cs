@@ -239,9 +239,9 @@ public class GameplayTests
     }
 
     // Job "stick and drop": pulled to a sticky wall the player sticks to it; a tap drops it off in an arc, and it
-    // falls onto the ledge below.
+    // falls onto the ledge below. Under a sticky ceiling it hangs upside down, and a tap drops it too.
     [Fact]
-    public void ThePlayerSticksToAStickyWallAndATapDropsIt()
+    public void ThePlayerSticksToAStickyWallOrCeilingAndATapDropsIt()
     {
         PlayerController player = Play(7, 1);
 
@@ -257,6 +257,18 @@ public class GameplayTests
         Until(() => player.myCurrentBehavior == BehaviorList.InAir);
         Until(() => player.myCurrentBehavior == BehaviorList.Grounded);
         Assert.Equal(4.5f, player.GetPlayerPosition().y, 2);
+
+        // Level 2-3: from its wall, up to the ceiling.
+        player = Play(2, 3);
+        Swipe(new Vector2(1f, 0f));
+        Until(() => player.myCurrentBehavior == BehaviorList.Grounded && player.GetPlayerPosition().x > 5f);
+        Swipe(new Vector2(0f, 1f));
+        Until(() => player.myCurrentBehavior == BehaviorList.ToSurface);
+        Until(() => player.myCurrentBehavior == BehaviorList.Grounded);
+        EngineHost.Frames(10);
+        Assert.Equal(-1f, player.transform.up.y, 2);
+        Tap();
+        Until(() => player.myCurrentBehavior == BehaviorList.InAir);
     }
 
     // Job "slide on ice": landing on ice at a slant the player slides along it until it leaves it.

@@ -60,8 +60,8 @@ public class LevelTests
     [Fact]
     public void ALevelWrittenByTheSerializerReadsBackThroughTheLoader()
     {
-        string persistent = LoadLevel(2, 6);
-        string[][] elements = Elements(File.ReadAllText(Path.Combine(TestGame.Root, "002_part/Resources/LevelsData/Chap2/Level6.txt")));
+        string persistent = LoadLevel(2, 8);
+        string[][] elements = Elements(File.ReadAllText(Path.Combine(TestGame.Root, "002_part/Resources/LevelsData/Chap2/Level8.txt")));
         Transform container = GameObject.Find("PlatformsContainer").transform;
         Assert.Contains(elements.Take(elements.Length - 1), e => e[0].EndsWith("TutoButton"));
         StringWriter writer = new StringWriter();

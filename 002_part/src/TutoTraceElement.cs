@@ -138,8 +138,9 @@ public class TutoTraceElement : TutoBaseElement {
 			// of 50, (180/50) gives 3 dots, at 50, 100 and 150. A length under twice the spacing
 			// gives no dots.
 			int ActiveSprites = (int) ((mTraceLength - myDotSpacing) / myDotSpacing);
-			// Clamped to 0 so that the first dot is used as the line end when no dots are active.
-			mLastActiveDot = Mathf.Max(ActiveSprites - 1, 0);
+			// Clamped to the dots there are: the first is the line end when no dots are active, the
+			// last when the trace is longer than the list (the player taken away, as by the kata).
+			mLastActiveDot = Mathf.Clamp(ActiveSprites - 1, 0, myDotList.Length - 1);
 			Quaternion Rot = Quaternion.identity;
 			Rot.SetLookRotation(Vector3.forward,mTraceVec);
 			foreach(OTSprite Sprite in myDotList){
