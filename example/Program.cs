@@ -1,13 +1,14 @@
 // The host: sets the folders and the screen, registers the scenes, starts the game and runs its frames.
-// Usage: Example [--save FOLDER] [--metrics URL] [--editor] [--scene NAME]
+// Usage: Example [--save FOLDER] [--metrics URL] [--editor [--simulation]] [--scene NAME]
 //   --save     the persistent data folder (profile, preferences); default ~/.game-example
 //   --metrics  where the metrics queries go (the metrics stand-in); default MenuScene.MetricsUrl
 //   --editor   the setting ProjectConfig.IsLevelEditor: a level opened from the menu opens in the level editor
+//   --simulation  the setting ProjectConfig.IsLevelEditorSimulation: with --editor, the level opened in the editor plays
 //   --scene    the first scene (example/Scenes.cs); default MenuLoader, StoreTest for the store test harness
 // Then one command a line on standard input; after each (but wait), the game runs half a second and the screen
 // that has focus is printed with the texts it shows and the names of its buttons without text on the
-// screen (the editor's bar); the game's own log is printed as it comes, and in a level each change of the
-// player's state. Frames run at 60 a second of real time.
+// screen (the editor's bar); the game's own log is printed as it comes, and in a level (or the editor's
+// simulation) each change of the player's state. Frames run at 60 a second of real time.
 //   tap NAME | tap X Y         touch an object on the screen by its name, or a screen point (pixels, 0,0 bottom left)
 //   swipe X1 Y1 X2 Y2          drag a finger from one screen point to another
 //   click LABEL                click an IMGUI button by its text (the store test harness's)
@@ -33,6 +34,7 @@ public static class Program
         for (int i = 0; i < args.Length; i++)
         {
             if (args[i] == "--editor") ProjectConfig.IsLevelEditor = true;
+            else if (args[i] == "--simulation") ProjectConfig.IsLevelEditorSimulation = true;
             else if (i + 1 == args.Length) break;
             else if (args[i] == "--save") save = args[++i];
             else if (args[i] == "--metrics") MenuScene.MetricsUrl = args[++i];
@@ -163,7 +165,7 @@ public static class Program
     static void Watch()
     {
         PlayerController player = GameController.Instance.Player;
-        if (player == null || ScreenManager.Instance.GetCurrentScreenName() != "InGameScreen") return;
+        if (player == null || ScreenManager.Instance.GetCurrentScreenName() != (ProjectConfig.IsLevelEditorSimulation ? "LevelDesignScreen" : "InGameScreen")) return;
         string state = string.Format("{0}, tongue {1}, bugs {2}, stars {3}{4}", player.myCurrentBehavior,
             player.GetController<TongueController>(PlayerControllerList.Tongue).myCurrentTongueState, player.BugCount + player.BigBugCount,
             ScoreManager.Instance.GetStarCatched(), player.IsLevelOutroStarted ? ", level end" : "");

@@ -33,10 +33,10 @@ public class EditorTests
             .Select(t => t.name + " " + t.position.x.ToString("F3") + " " + t.position.y.ToString("F3")).ToArray();
     }
 
-    [Fact]
-    public void ALevelBuiltInTheEditorPlaysBackWithTheSameElementsAtTheSamePlaces()
+    // A new player whose game data is a copy of the project's, so that a level the editor saves leaves the game's own
+    // file alone, with the services of the menu; the level's file in that copy.
+    static string CopyData(int chapter, int level)
     {
-        // The level is saved under the data folder's Resources: a copy, so that the game's own file stays.
         string persistent = TestGame.Reset();
         string resources = Path.Combine(TestGame.Root, "002_part/Resources"), data = Path.Combine(persistent, "data");
         foreach (string file in Directory.GetFiles(resources, "*", SearchOption.AllDirectories))
@@ -46,16 +46,43 @@ public class EditorTests
             File.Copy(file, copy);
         }
         EngineHost.SetFolders(data, persistent);
+        TestGame.Load("MenuLoader");
         ParamsObject parameters = DataLoader.GetOrCreateParamObject();
-        parameters.CurrentChapter = 2;
-        parameters.CurrentLevel = 1;
-        bool wasEditor = ProjectConfig.IsLevelEditor;
+        parameters.CurrentChapter = chapter;
+        parameters.CurrentLevel = level;
+        return Path.Combine(data, "Resources/LevelsData/Chap" + chapter + "/Level" + level + ".txt");
+    }
+
+    // The level opened in the editor (and its simulation, if asked), act, then both settings off again.
+    static void Editing(bool simulation, System.Action act)
+    {
         ProjectConfig.IsLevelEditor = true;
-        string[] built;
+        ProjectConfig.IsLevelEditorSimulation = simulation;
         try
         {
             TestGame.Load("InGame", 3);
             Assert.Equal("LevelDesignScreen", ScreenManager.Instance.GetCurrentScreenName());
+            act();
+        }
+        finally
+        {
+            ProjectConfig.IsLevelEditor = ProjectConfig.IsLevelEditorSimulation = false;
+        }
+    }
+
+    static void PressBack()
+    {
+        EngineHost.PressKey(KeyCode.Escape);
+        EngineHost.Frames(3);
+    }
+
+    [Fact]
+    public void ALevelBuiltInTheEditorPlaysBackWithTheSameElementsAtTheSamePlaces()
+    {
+        CopyData(2, 1);
+        string[] built = null;
+        Editing(false, () =>
+        {
             int loaded = Elements().Length;
 
             // A cube, dragged from the middle of the view, then made red, anchorable and grassy.
@@ -73,14 +100,8 @@ public class EditorTests
             Tap("Colors/Blue");
             built = Elements();
             Assert.Equal(loaded + 2, built.Length);
-
-            EngineHost.PressKey(KeyCode.Escape);
-            EngineHost.Frames(3);
-        }
-        finally
-        {
-            ProjectConfig.IsLevelEditor = wasEditor;
-        }
+            PressBack();
+        });
 
         TestGame.Load("InGame", 3);
         Assert.Equal(built, Elements());
@@ -91,5 +112,58 @@ public class EditorTests
         Assert.True(cube.myElementIsAnchorable);
         Assert.Equal(PlatformDecoration.Grass, cube.myDecoration);
         Assert.Equal(CameleonColor.ReboundType, container.GetChild(built.Length - 1).GetComponent<BugElement>().myColor);
+    }
+
+    // Job "star groups kept": a level saved with no change keeps the stars of its group, and play counts them.
+    [Fact]
+    public void ALevelSavedUnchangedKeepsItsStarGroupAndItsStars()
+    {
+        string file = CopyData(2, 9);
+        Editing(false, PressBack);
+        Assert.Contains("<StarGroupeElement>\n3\n1\n2\n3\n</StarGroupeElement>", File.ReadAllText(file).Replace("\r", ""));
+        TestGame.Load("InGame", 3);
+        Assert.Equal(10, ScoreManager.Instance.GetCurrentLevelTotalStar());
+    }
+
+    // Job "placed stars get an id": each takes the one above the highest in the level (2-9's stars are 1 to 3 and -1).
+    [Fact]
+    public void StarsPlacedInTheEditorAreSavedWithTheNextFreeIds()
+    {
+        string file = CopyData(2, 9);
+        Editing(false, () =>
+        {
+            Tap("Misc");
+            Tap("StarButton");
+            Tap("StarButton");
+            PressBack();
+        });
+        string[] lines = File.ReadAllLines(file);
+        Assert.Equal(new[] { "1", "2", "3", "-1", "4", "5" }, lines.Where((line, i) => i > 0 && lines[i - 1] == "<StarElement>"));
+    }
+
+    // Job "simulate in the editor": with the simulation on, the level opened in the editor plays under its screen: the
+    // intro hands control over, a swipe up right latches the tongue on the hook, the swing takes the star on the way
+    // and the camera follows it; the back key leaves the played level unsaved.
+    [Fact]
+    public void TheEditorsSimulationPlaysTheLevelAndLeavesItUnsaved()
+    {
+        string file = CopyData(2, 1), shipped = File.ReadAllText(file);
+        // The tutorial's tip, as the level list picks it: the loading screen that closes it is not shown.
+        TipsManager.Instance.SetTips(false, true, 2, 1);
+        Editing(true, () =>
+        {
+            TestGame.Until(() => GameController.Instance.Player != null && GameController.Instance.Player.IsPlayerControlActivated);
+            PlayerController player = GameController.Instance.Player;
+            EngineHost.Frames(30);
+            Drag(Center, new Vector2(612, 471));
+            TestGame.Until(() => player.myCurrentBehavior == BehaviorList.ToPendulum);
+            TestGame.Until(() => ScoreManager.Instance.GetStarCatched() == 1);
+            Assert.Equal("LevelDesignScreen", ScreenManager.Instance.GetCurrentScreenName());
+            Vector3 shown = GameController.Instance.Camera.WorldToScreenPoint(player.GetPlayerPosition());
+            Assert.InRange(shown.x, 0, 960);
+            Assert.InRange(shown.y, 0, 640);
+            PressBack();
+        });
+        Assert.Equal(shipped, File.ReadAllText(file));
     }
 }

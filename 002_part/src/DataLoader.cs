@@ -127,8 +127,8 @@ public class DataLoader : MonoBehaviour
                     }
                 }
                 // In the editor the spawner keeps no Rigidbody, which holds it still while
-                // editing.
-                if (element.name == "Spawner" && isLevelEditor)
+                // editing; in the simulation it plays, and takes its triggers through it.
+                if (element.name == "Spawner" && isLevelEditor && !ProjectConfig.IsLevelEditorSimulation)
                 {
                     Destroy(element.GetComponent<Rigidbody>());
                 }
@@ -146,9 +146,9 @@ public class DataLoader : MonoBehaviour
             
         }
         
-        // If this is not currently running in the level editor, then the
-        // shapes are combined and the plane is streamed.
-        if (!isLevelEditor)
+        // If this is not currently running in the level editor, or it is its
+        // simulation, then the shapes are combined and the plane is streamed.
+        if (!isLevelEditor || ProjectConfig.IsLevelEditorSimulation)
         {
             // Shapes are merged only for play, after all elements exist, since grouping happens as
             // elements are created.

@@ -257,9 +257,9 @@ public class GameController
     }
 
     /// <summary>
-    /// Hands each star group the stars whose ids it read from the level.
+    /// Hands each star group the stars whose ids it read from the level (in play, and in the level editor before it saves).
     /// </summary>
-    private void LinkStarGroups()
+    public void LinkStarGroups()
     {
         foreach (BaseElement element in mElements)
         {

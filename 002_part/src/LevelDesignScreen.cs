@@ -8,7 +8,8 @@ using UnityEngine;
 /// Back closes it, an element button places that element in the middle of the view, and the colour,
 /// option and decoration buttons change the selected element. A finger selects the element it touches
 /// and drags it through its MoveComponent. The back key saves the level to the file the game loads it
-/// from and goes back to the level selection.
+/// from (not in the simulation, ProjectConfig.IsLevelEditorSimulation, which plays the level) and goes
+/// back to the level selection.
 /// </summary>
 public class LevelDesignScreen : ScreenBase
 {
@@ -26,13 +27,16 @@ public class LevelDesignScreen : ScreenBase
 	{
 		base.Start();
 		mMenu = GetComponent<LevelDesignerMenu>();
+		// The editor stands in for the loading screen and shows no tip, which the intro would wait on.
+		TipsManager.Instance.Hide();
 	}
 	
 	void Update()
 	{
 		if(Input.GetKeyDown(KeyCode.Escape))
 		{
-			SaveLevel();
+			// The simulation has played the level (the player and the bugs have moved, stars are taken): it is not saved.
+			if(!ProjectConfig.IsLevelEditorSimulation) SaveLevel();
 			LevelLoader.BackToMenu("LevelsScreen");
 			return;
 		}
@@ -129,6 +133,8 @@ public class LevelDesignScreen : ScreenBase
 		string path = Path.Combine(Application.dataPath, "Resources/LevelsData/Chap" + lvl[0] + "/Level" + lvl[1] + ".txt");
 		
 		LevelDesignerInit.ValidatePlatformOverstacking();
+		// The star groups write the ids of their stars, linked as the game links them when it plays.
+		GameController.Instance.LinkStarGroups();
 		
 		// Only the elements the editor made or loaded carry a PrefabID; the serializer needs it.
 		List<Transform> elements = new List<Transform>();
@@ -156,7 +162,19 @@ public class LevelDesignScreen : ScreenBase
 	void PlaceElement(string Name)
 	{
 		// The open list names the folder of its elements, as in LevelEditor/Elements/Platforms.
-		SelectElement(DataLoader.CreateElement("LevelEditor/Elements/" + mMenu.CurrentMenu + "/" + Name, true));
+		GameObject element = DataLoader.CreateElement("LevelEditor/Elements/" + mMenu.CurrentMenu + "/" + Name, true);
+		// A new star takes the id one above the highest in the level, for star groups to name it.
+		StarElement star = element.GetComponent<StarElement>();
+		if(star != null)
+		{
+			int id = 0;
+			foreach(StarElement other in GameObject.Find("PlatformsContainer").GetComponentsInChildren<StarElement>())
+			{
+				id = Mathf.Max(id, other.GetUID());
+			}
+			star.SetUID(id + 1);
+		}
+		SelectElement(element);
 	}
 	
 	void SetSelectedColor(CameleonColor Color)
