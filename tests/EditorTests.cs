@@ -33,6 +33,13 @@ public class EditorTests
             .Select(t => t.name + " " + t.position.x.ToString("F3") + " " + t.position.y.ToString("F3")).ToArray();
     }
 
+    // The level's tutorial button prompt: its button and its area.
+    static string Prompt()
+    {
+        TutoButtonElement prompt = GameObject.Find("PlatformsContainer").GetComponentInChildren<TutoButtonElement>();
+        return prompt.myButtonType + " " + prompt.myCollider.size;
+    }
+
     // A new player whose game data is a copy of the project's, so that a level the editor saves leaves the game's own
     // file alone, with the services of the menu; the level's file in that copy.
     static string CopyData(int chapter, int level)
@@ -114,15 +121,25 @@ public class EditorTests
         Assert.Equal(CameleonColor.ReboundType, container.GetChild(built.Length - 1).GetComponent<BugElement>().myColor);
     }
 
-    // Job "star groups kept": a level saved with no change keeps the stars of its group, and play counts them.
+    // Job "star groups kept": a level saved with no change keeps the stars of its group, and play counts them; one
+    // with a tutorial button prompt keeps it and the elements after it.
     [Fact]
-    public void ALevelSavedUnchangedKeepsItsStarGroupAndItsStars()
+    public void ALevelSavedUnchangedKeepsItsStarGroupAndItsStarsOrItsPrompt()
     {
         string file = CopyData(2, 9);
         Editing(false, PressBack);
         Assert.Contains("<StarGroupeElement>\n3\n1\n2\n3\n</StarGroupeElement>", File.ReadAllText(file).Replace("\r", ""));
         TestGame.Load("InGame", 3);
         Assert.Equal(10, ScoreManager.Instance.GetCurrentLevelTotalStar());
+
+        CopyData(2, 8);
+        string[] saved = null;
+        string prompt = null;
+        Editing(false, () => { saved = Elements(); prompt = Prompt(); PressBack(); });
+        TestGame.Load("InGame", 3);
+        Assert.StartsWith("ReleaseBug", prompt);
+        Assert.Equal(prompt, Prompt());
+        Assert.Equal(saved, Elements());
     }
 
     // Job "placed stars get an id": each takes the one above the highest in the level (2-9's stars are 1 to 3 and -1).

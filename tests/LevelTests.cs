@@ -54,49 +54,4 @@ public class LevelTests
         Assert.Equal(1, ScoreManager.Instance.GetCurrentLevelTotalBug());
         Assert.Equal(1, ScoreManager.Instance.GetCurrentLevelTotalStar());
     }
-
-    // The editor's save (ElementObjectSerializer.WriteObjectData) and the loader must agree line for line: a level written
-    // from a loaded one reads back as the same elements, also those after a tutorial button prompt.
-    [Fact]
-    public void ALevelWrittenByTheSerializerReadsBackThroughTheLoader()
-    {
-        string persistent = LoadLevel(2, 8);
-        string[][] elements = Elements(File.ReadAllText(Path.Combine(TestGame.Root, "002_part/Resources/LevelsData/Chap2/Level8.txt")));
-        Transform container = GameObject.Find("PlatformsContainer").transform;
-        Assert.Contains(elements.Take(elements.Length - 1), e => e[0].EndsWith("TutoButton"));
-        StringWriter writer = new StringWriter();
-        writer.WriteLine("Version:17");
-        writer.WriteLine(container.childCount);
-        writer.WriteLine(60);
-        for (int i = 0; i < container.childCount; i++)
-        {
-            container.GetChild(i).gameObject.AddComponent<PrefabID>().Prefab_ID = elements[i][0];
-            ElementObjectSerializer.WriteObjectData(writer, container.GetChild(i));
-        }
-        string[] written = container.Cast<Transform>().Select(t => t.name + (Vector2)t.position).ToArray();
-        TutoButtonElement button = container.GetComponentInChildren<TutoButtonElement>();
-        Vector3 buttonSize = button.myCollider.size;
-        ButtonType buttonType = button.myButtonType;
-        foreach (Transform child in container) Object.Destroy(child.gameObject);
-        EngineHost.Frame();
-
-        // The written level, as chapter 9, in a data folder of its own beside a copy of the prefabs.
-        string data = Path.Combine(persistent, "data");
-        string resources = Path.Combine(TestGame.Root, "002_part/Resources");
-        foreach (string file in Directory.GetFiles(resources, "*.prefab", SearchOption.AllDirectories))
-        {
-            string copy = Path.Combine(data, "Resources", file.Substring(resources.Length + 1));
-            Directory.CreateDirectory(Path.GetDirectoryName(copy));
-            File.Copy(file, copy);
-        }
-        Directory.CreateDirectory(Path.Combine(data, "Resources/LevelsData/Chap9"));
-        File.WriteAllText(Path.Combine(data, "Resources/LevelsData/Chap9/Level1.txt"), writer.ToString());
-        EngineHost.SetFolders(data, persistent);
-        DataLoader.Instance.LoadLevel("9-1", false);
-
-        Assert.Equal(written, container.Cast<Transform>().Select(t => t.name + (Vector2)t.position).ToArray());
-        button = container.GetComponentInChildren<TutoButtonElement>();
-        Assert.Equal(buttonType, button.myButtonType);
-        Assert.Equal(buttonSize, button.myCollider.size);
-    }
 }
