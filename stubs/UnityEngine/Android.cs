@@ -29,10 +29,7 @@ namespace UnityEngine
         public void Call(string methodName, params object[] args) { Answer<object>(methodName, args); }
         public T CallStatic<T>(string methodName, params object[] args) { return Answer<T>(methodName, args); }
         public void CallStatic(string methodName, params object[] args) { Answer<object>(methodName, args); }
-        public T Get<T>(string fieldName) { return Answer<T>(fieldName, null); }
         public T GetStatic<T>(string fieldName) { return Answer<T>(fieldName, null); }
-        public void Set<T>(string fieldName, T value) { Answer<object>(fieldName, new object[] { value }); }
-        public void SetStatic<T>(string fieldName, T value) { Answer<object>(fieldName, new object[] { value }); }
         public void Dispose() { }
     }
 

@@ -1,28 +1,21 @@
 // Stand-in for the Unity engine (not Unity's code): legacy Animation. No clip data exists: a state is
-// made on demand for any clip name, 1 s long unless AddClip gave a clip, and holds weight, speed, layer,
+// made on demand for any clip name, 1 s long, and holds weight, speed, layer,
 // time and wrap mode. Every frame (after the coroutines, before LateUpdate) enabled states advance by
-// Time.deltaTime * speed; fades move weights linearly; a Once/Clamp/Default clip stops and rewinds at its
-// end, Loop/PingPong keep playing, ClampForever holds the last frame and keeps playing. Nothing moves.
+// Time.deltaTime * speed; fades move weights linearly; a Once/Default clip stops and rewinds at its
+// end, ClampForever holds the last frame and keeps playing. Nothing moves.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
 {
-    public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+    public enum WrapMode { Default = 0, Once = 1, ClampForever = 8 }
     public enum AnimationBlendMode { Blend, Additive }
-    public enum AnimationCullingType { AlwaysAnimate, BasedOnRenderers, BasedOnClipBounds, BasedOnUserBounds }
+    public enum AnimationCullingType { AlwaysAnimate, BasedOnRenderers }
     public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
     public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
 
-    public sealed class AnimationClip : Object
-    {
-        internal float clipLength = 1f;
-        public float length { get { return clipLength; } }
-        public float frameRate = 30f;
-        public WrapMode wrapMode;
-    }
+    public sealed class AnimationClip : Object { }
 
     public sealed class AnimationState : TrackedReference
     {
@@ -39,19 +32,14 @@ namespace UnityEngine
         public AnimationBlendMode blendMode { get; set; }
         public AnimationClip clip { get; internal set; }
         public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
-        public float normalizedSpeed { get { return length > 0f ? speed / length : 0f; } set { speed = value * length; } }
         public void AddMixingTransform(Transform mix) { }
-        public void AddMixingTransform(Transform mix, bool recursive) { }
-        public void RemoveMixingTransform(Transform mix) { }
         internal void Stop() { enabled = false; time = 0f; fading = false; }
     }
 
-    public class Animation : Behaviour, IEnumerable
+    public class Animation : Behaviour
     {
         [NonSerialized] List<AnimationState> states = new List<AnimationState>();
         [NonSerialized] List<KeyValuePair<AnimationState, float>> queued = new List<KeyValuePair<AnimationState, float>>();
-        public AnimationClip clip;
-        public bool playAutomatically = true, animatePhysics;
         public WrapMode wrapMode;
         public AnimationCullingType cullingType;
 
@@ -68,22 +56,10 @@ namespace UnityEngine
             return s;
         }
         public AnimationState this[string name] { get { return State(name); } }
-        public IEnumerator GetEnumerator() { return states.ToList().GetEnumerator(); }
-        public int GetClipCount() { return states.Count; }
-        public bool isPlaying { get { return states.Any(s => s.enabled); } }
         public bool IsPlaying(string name) { return states.Any(s => s.name == name && s.enabled) || queued.Any(q => q.Key.name == name); }
-        public void AddClip(AnimationClip clip, string newName)
-        {
-            var s = State(newName);
-            s.clip = clip;
-            if (clip != null) { s.length = clip.length; s.wrapMode = clip.wrapMode; }
-        }
-        public void RemoveClip(string clipName) { states.RemoveAll(s => s.name == clipName); }
 
         IEnumerable<AnimationState> Others(AnimationState s, PlayMode mode) { return states.Where(o => o != s && (mode == PlayMode.StopAll || o.layer == s.layer)); }
 
-        public bool Play() { return clip != null && Play(clip.name); }
-        public bool Play(PlayMode mode) { return clip != null && Play(clip.name, mode); }
         public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
         public bool Play(string animation, PlayMode mode)
         {
@@ -92,7 +68,6 @@ namespace UnityEngine
             s.enabled = true; s.weight = 1f; s.fading = false;
             return true;
         }
-        public void CrossFade(string animation) { CrossFade(animation, 0.3f, PlayMode.StopSameLayer); }
         public void CrossFade(string animation, float fadeLength) { CrossFade(animation, fadeLength, PlayMode.StopSameLayer); }
         public void CrossFade(string animation, float fadeLength, PlayMode mode)
         {
@@ -101,8 +76,6 @@ namespace UnityEngine
             s.enabled = true;
             Fade(s, 1f, fadeLength, false);
         }
-        public void Blend(string animation) { Blend(animation, 1f, 0.3f); }
-        public void Blend(string animation, float targetWeight) { Blend(animation, targetWeight, 0.3f); }
         public void Blend(string animation, float targetWeight, float fadeLength)
         {
             var s = State(animation);
@@ -116,9 +89,7 @@ namespace UnityEngine
             s.fading = true; s.fadeSpeed = Mathf.Max(Mathf.Abs(target - s.weight), 1e-6f) / length;
         }
         // CompleteOthers: starts when every state of its layer has stopped.
-        public AnimationState CrossFadeQueued(string animation) { return CrossFadeQueued(animation, 0.3f, QueueMode.CompleteOthers, PlayMode.StopSameLayer); }
         public AnimationState CrossFadeQueued(string animation, float fadeLength) { return CrossFadeQueued(animation, fadeLength, QueueMode.CompleteOthers, PlayMode.StopSameLayer); }
-        public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue) { return CrossFadeQueued(animation, fadeLength, queue, PlayMode.StopSameLayer); }
         public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue, PlayMode mode)
         {
             var s = State(animation);
@@ -126,13 +97,9 @@ namespace UnityEngine
             else queued.Add(new KeyValuePair<AnimationState, float>(s, fadeLength));
             return s;
         }
-        public AnimationState PlayQueued(string animation) { return CrossFadeQueued(animation, 0f); }
-        public AnimationState PlayQueued(string animation, QueueMode queue) { return CrossFadeQueued(animation, 0f, queue); }
         public void Stop() { foreach (var s in states) s.Stop(); queued.Clear(); }
         public void Stop(string name) { foreach (var s in states.Where(x => x.name == name)) s.Stop(); queued.RemoveAll(q => q.Key.name == name); }
-        public void Rewind() { foreach (var s in states) s.time = 0f; }
         public void Rewind(string name) { foreach (var s in states.Where(x => x.name == name)) s.time = 0f; }
-        public void Sample() { }
 
         void Step(float dt)
         {

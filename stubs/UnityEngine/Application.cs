@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (not Unity's code): Application, Time, Screen, Random, Input, Debug,
-// SystemInfo and PlayerPrefs. What the host controls (folders, screen size, input, seed) is set through
+// SystemInfo and PlayerPrefs. What the host controls (folders, screen size, input) is set through
 // EngineHost. Game time advances 1/60 s a frame; Time.realtimeSinceStartup is the real clock.
 using System;
 using System.Collections.Generic;
@@ -9,29 +9,20 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, Android = 11 }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork = 2 }
 
     public sealed class Application
     {
         public static string dataPath { get; internal set; } = Directory.GetCurrentDirectory();
         public static string persistentDataPath { get; internal set; } = Path.Combine(Path.GetTempPath(), "unity-standin");
-        public static string temporaryCachePath { get { return Path.GetTempPath(); } }
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
-        public static bool isMobilePlatform { get { return true; } }
         public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
         public static string loadedLevelName { get; internal set; } = "";
-        public static int loadedLevel { get; internal set; } = -1;
-        public static int levelCount { get { return Engine.SceneOrder.Count; } }
-        public static int targetFrameRate { get; set; }
-        public static bool runInBackground { get; set; }
-        public static string unityVersion { get { return "4.6.9f1"; } }
         // Loads happen at the end of the current frame (or at the start of the next when asked between frames).
         public static void LoadLevel(string name) { Engine.QueueLoad(name, false); }
-        public static void LoadLevel(int index) { LoadLevel(index >= 0 && index < levelCount ? Engine.SceneOrder[index] : "#" + index); }
-        public static void LoadLevelAdditive(string name) { Engine.QueueLoad(name, true); }
         public static AsyncOperation LoadLevelAsync(string name) { return Engine.QueueLoad(name, false); }
         public static AsyncOperation LoadLevelAdditiveAsync(string name) { return Engine.QueueLoad(name, true); }
         public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
@@ -47,12 +38,10 @@ namespace UnityEngine
         static bool inFixed;
         public static float deltaTime { get { return inFixed ? fixedDelta : delta; } }
         public static float time { get { return (float)(inFixed ? fixedNow : now); } }
-        public static float fixedTime { get { return (float)fixedNow; } }
         public static float fixedDeltaTime { get { return fixedDelta; } set { fixedDelta = value; } }
         public static float timeScale { get { return scale; } set { scale = Math.Max(0f, value); } }
         public static int frameCount { get; private set; }
         public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
-        public static float smoothDeltaTime { get { return deltaTime; } }
         internal static float unscaledTime { get { return (float)unscaled; } }
         internal static void BeginFrame()
         {
@@ -77,30 +66,22 @@ namespace UnityEngine
     {
         public static int width { get; internal set; } = 960;
         public static int height { get; internal set; } = 640;
-        public static float dpi { get { return 160f; } }
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
         public static bool autorotateToPortrait { get; set; }
         public static bool autorotateToPortraitUpsideDown { get; set; }
         public static bool autorotateToLandscapeLeft { get; set; } = true;
         public static bool autorotateToLandscapeRight { get; set; } = true;
-        public static int sleepTimeout { get; set; }
-        public static bool fullScreen { get; set; } = true;
         public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
-        public static Resolution[] resolutions { get { return new[] { currentResolution }; } }
     }
 
     public sealed class Random
     {
-        static int seedValue;
         static System.Random rng = new System.Random(0);
-        public static int seed { get { return seedValue; } set { seedValue = value; rng = new System.Random(value); } }
+        internal static void Reset() { rng = new System.Random(0); }
         public static float value { get { return (float)rng.NextDouble(); } }
         public static float Range(float min, float max) { return min + (max - min) * value; }
         public static int Range(int min, int max) { return min < max ? rng.Next(min, max) : min; }
         public static Vector2 insideUnitCircle { get { float a = value * 2f * Mathf.PI, r = Mathf.Sqrt(value); return new Vector2(Mathf.Cos(a) * r, Mathf.Sin(a) * r); } }
-        public static Vector3 onUnitSphere { get { float z = Range(-1f, 1f), a = value * 2f * Mathf.PI, r = Mathf.Sqrt(1f - z * z); return new Vector3(Mathf.Cos(a) * r, Mathf.Sin(a) * r, z); } }
-        public static Vector3 insideUnitSphere { get { return onUnitSphere * Mathf.Pow(value, 1f / 3f); } }
-        public static Quaternion rotation { get { return Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f)); } }
     }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -109,12 +90,10 @@ namespace UnityEngine
         public int fingerId { get; internal set; }
         public Vector2 position { get; internal set; }
         public Vector2 deltaPosition { get; internal set; }
-        public float deltaTime { get; internal set; }
-        public int tapCount { get; internal set; }
         public TouchPhase phase { get; internal set; }
     }
 
-    // Input as the host feeds it (EngineHost.Touch, PressKey, SetMouse, TypeText): each touch, key press and
+    // Input as the host feeds it (EngineHost.Touch, PressKey, TypeText): each touch, key press and
     // typed text counts for the next frame only. Touches also move and press the mouse, as on a device.
     public sealed class Input
     {
@@ -122,8 +101,8 @@ namespace UnityEngine
         static Touch[] touchesNow = new Touch[0];
         static readonly HashSet<KeyCode> nextKeys = new HashSet<KeyCode>();
         static HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
-        static Vector2 hostMouse, lastTouch;
-        static bool hostMouseDown, touchHeld, mouseNow, mouseBefore;
+        static Vector2 lastTouch;
+        static bool touchHeld, mouseNow, mouseBefore;
         static string nextText;
         internal static string typed;
         public static Touch[] touches { get { return (Touch[])touchesNow.Clone(); } }
@@ -131,25 +110,19 @@ namespace UnityEngine
         public static Touch GetTouch(int index) { return touchesNow[index]; }
         public static bool multiTouchEnabled { get; set; } = true;
         public static Vector3 mousePosition { get; private set; }
-        public static Vector3 acceleration { get { return Vector3.zero; } }
         public static string inputString { get { return typed ?? ""; } }
-        public static bool GetMouseButton(int button) { return button == 0 && mouseNow; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && mouseNow && !mouseBefore; }
-        public static bool GetMouseButtonUp(int button) { return button == 0 && !mouseNow && mouseBefore; }
         public static bool GetKey(KeyCode key) { return keysDown.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
-        public static bool anyKey { get { return keysDown.Count > 0 || mouseNow; } }
-        public static bool anyKeyDown { get { return keysDown.Count > 0 || GetMouseButtonDown(0); } }
 
         internal static void AddTouch(TouchPhase phase, Vector2 position)
         {
             var d = phase == TouchPhase.Began ? Vector2.zero : position - lastTouch;
             lastTouch = position;
-            nextTouches.Add(new Touch { phase = phase, position = position, deltaPosition = d, deltaTime = Time.FrameTime, tapCount = 1 });
+            nextTouches.Add(new Touch { phase = phase, position = position, deltaPosition = d });
         }
         internal static void PressKey(KeyCode key) { nextKeys.Add(key); }
-        internal static void SetMouse(Vector2 position, bool down) { hostMouse = position; hostMouseDown = down; }
         internal static void TypeText(string text) { nextText = text; }
         internal static void BeginFrame()
         {
@@ -158,19 +131,19 @@ namespace UnityEngine
             keysUp.ExceptWith(keysDown);
             typed = nextText; nextText = null;
             mouseBefore = mouseNow;
-            mousePosition = hostMouse;
+            mousePosition = Vector2.zero;
             if (touchesNow.Length > 0)
             {
                 mousePosition = touchesNow[0].position;
                 touchHeld = touchesNow[0].phase != TouchPhase.Ended && touchesNow[0].phase != TouchPhase.Canceled;
             }
-            mouseNow = hostMouseDown || touchHeld;
+            mouseNow = touchHeld;
         }
         internal static void EndFrame() { }
         internal static void Reset()
         {
             nextTouches.Clear(); touchesNow = new Touch[0]; nextKeys.Clear(); keysDown.Clear(); keysUp.Clear();
-            hostMouse = lastTouch = Vector2.zero; hostMouseDown = touchHeld = mouseNow = mouseBefore = false; nextText = typed = null;
+            lastTouch = Vector2.zero; touchHeld = mouseNow = mouseBefore = false; nextText = typed = null;
         }
     }
 
@@ -178,26 +151,18 @@ namespace UnityEngine
     {
         public static bool isDebugBuild { get { return true; } }
         public static void Log(object message) { EngineHost.Log.WriteLine(message); }
-        public static void Log(object message, Object context) { Log(message); }
         public static void LogWarning(object message) { EngineHost.Log.WriteLine("Warning: " + message); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { EngineHost.Log.WriteLine("Error: " + message); }
-        public static void LogError(object message, Object context) { LogError(message); }
         public static void LogException(Exception e) { EngineHost.Log.WriteLine("Exception: " + e); }
         public static void Break() { Log("Debug.Break"); }
         public static void DrawLine(Vector3 start, Vector3 end) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
     }
 
     public sealed class SystemInfo
     {
         public static string deviceModel { get { return "PC (" + Environment.MachineName + ")"; } }
-        public static string deviceName { get { return Environment.MachineName; } }
         public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
-        public static int systemMemorySize { get { return 1024; } }
         public static string deviceUniqueIdentifier
         {
             get
@@ -209,7 +174,7 @@ namespace UnityEngine
     }
 
     // Kept in "PlayerPrefs.txt" under Application.persistentDataPath, one "key=value" line each (both
-    // URL-escaped; the value carries a type letter s/i/f), rewritten at every change.
+    // URL-escaped; the value carries the type letter s), rewritten at every change.
     public sealed class PlayerPrefs
     {
         static Dictionary<string, string> prefs;
@@ -234,13 +199,7 @@ namespace UnityEngine
         public static void SetString(string key, string value) { Set(key, 's', value); }
         public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue) { return Get(key, 's') ?? defaultValue; }
-        public static void SetInt(string key, int value) { Set(key, 'i', value.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
-        public static int GetInt(string key, int defaultValue = 0) { var v = Get(key, 'i'); return v == null ? defaultValue : int.Parse(v, System.Globalization.CultureInfo.InvariantCulture); }
-        public static void SetFloat(string key, float value) { Set(key, 'f', value.ToString("R", System.Globalization.CultureInfo.InvariantCulture)); }
-        public static float GetFloat(string key, float defaultValue = 0f) { var v = Get(key, 'f'); return v == null ? defaultValue : float.Parse(v, System.Globalization.CultureInfo.InvariantCulture); }
         public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
-        public static void DeleteKey(string key) { if (Prefs.Remove(key)) Save(); }
-        public static void DeleteAll() { Prefs.Clear(); Save(); }
         public static void Save()
         {
             Directory.CreateDirectory(Application.persistentDataPath);

@@ -8,9 +8,6 @@ namespace UnityEngine
         internal float clipLength = 1f;
         public float length { get { return clipLength; } }
         public bool isReadyToPlay { get { return true; } }
-        public int samples { get { return (int)(clipLength * frequency); } }
-        public int channels { get { return 1; } }
-        public int frequency { get { return 44100; } }
     }
 
     public class AudioListener : Behaviour

@@ -9,7 +9,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-        public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
         public int cullingMask = -1;
         public float depth, nearClipPlane = 0.3f, farClipPlane = 1000f, fieldOfView = 60f, orthographicSize = 5f;
         public bool orthographic;
@@ -17,7 +16,6 @@ namespace UnityEngine
 
         // The first enabled camera tagged "MainCamera" on an active object.
         public static Camera main { get { return allCameras.FirstOrDefault(c => c.tag == "MainCamera"); } }
-        public static Camera current { get { return main; } }
         public static Camera[] allCameras { get { return Engine.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Camera>()).Where(c => c.enabled).ToArray(); } }
 
         public float pixelWidth { get { return Screen.width * rect.width; } }
@@ -49,6 +47,5 @@ namespace UnityEngine
             return new Ray(near, orthographic ? transform.forward : near - transform.position);
         }
         public Ray ScreenPointToRay(Vector3 s) { return ViewportPointToRay(ScreenToViewportPoint(s)); }
-        public void Render() { }
     }
 }

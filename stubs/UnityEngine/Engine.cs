@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (not Unity's code): the runtime behind the object model. Keeps the live
-// objects, sends script messages by reflection, runs coroutines, Invoke, deferred Destroy, Instantiate
+// objects, sends script messages by reflection, runs coroutines, InvokeRepeating, deferred Destroy, Instantiate
 // and scene loads, and steps a frame.
 //
 // Script order (fixed and deterministic): scripts are called in creation order, that is the order of
@@ -10,7 +10,7 @@
 //   2. Start of every enabled script that has not started;
 //   3. fixed steps, as many as the scaled time allows (Time.fixedDeltaTime each): FixedUpdate, trigger
 //      messages (Physics.cs), coroutines waiting for WaitForFixedUpdate, then Start of new scripts;
-//   4. Update; Invoke/InvokeRepeating that are due; coroutines (yield null, WaitForSeconds, finished
+//   4. Update; InvokeRepeating calls that are due; coroutines (yield null, WaitForSeconds, finished
 //      Coroutine/AsyncOperation/WWW); animation states advance (Animation.cs);
 //   5. LateUpdate; OnGUI (once); coroutines waiting for WaitForEndOfFrame;
 //   6. deferred Destroy, then level loads asked for during the frame; the one-frame input is cleared.
@@ -36,7 +36,6 @@ namespace UnityEngine
         static readonly List<Invocation> invokes = new List<Invocation>();
         static readonly List<KeyValuePair<Object, float>> doomed = new List<KeyValuePair<Object, float>>();
         internal static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
-        internal static readonly List<string> SceneOrder = new List<string>();
         static readonly List<Action> pendingLoads = new List<Action>();
         static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
         static readonly Dictionary<KeyValuePair<Type, string>, MethodInfo[]> methods = new Dictionary<KeyValuePair<Type, string>, MethodInfo[]>();
@@ -79,9 +78,6 @@ namespace UnityEngine
                 Debug.LogError("AddComponent asked for a type that can't be added: " + type);
                 return null;
             }
-            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var req in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-                    if (req != null && go.GetComponent(req) == null) AddComponent(go, req);
             var c = Create(go, type);
             if (c is MonoBehaviour && !go.isAsset) Wake((MonoBehaviour)c);
             return c;
@@ -284,11 +280,6 @@ namespace UnityEngine
         {
             invokes.Add(new Invocation { mb = mb, name = name, due = Time.time + time, rate = rate });
         }
-        internal static void CancelInvokes(MonoBehaviour mb, string name)
-        {
-            foreach (var i in invokes) if (i.mb == (object)mb && (name == null || i.name == name)) i.cancelled = true;
-        }
-        internal static bool IsInvoking(MonoBehaviour mb, string name) { return invokes.Any(i => !i.cancelled && i.mb == (object)mb && i.name == name); }
         static void RunInvokes()
         {
             foreach (var i in invokes.ToList())
@@ -473,7 +464,6 @@ namespace UnityEngine
                 foreach (var go in Objects.Where(g => g.transform.parent == null && !g.keepOnLoad).ToList()) DestroyNow(go);
                 doomed.RemoveAll(d => d.Key.destroyed);
                 Application.loadedLevelName = name;
-                Application.loadedLevel = SceneOrder.IndexOf(name);
             }
             loading++;
             try { build(); }
@@ -517,9 +507,9 @@ namespace UnityEngine
         {
             foreach (var go in Objects.Where(g => g.transform.parent == null).ToList()) DestroyNow(go);
             Objects.Clear(); scripts.Clear(); sleeping.Clear(); routines.Clear(); invokes.Clear(); doomed.Clear();
-            Scenes.Clear(); SceneOrder.Clear(); pendingLoads.Clear();
-            Application.loadedLevelName = ""; Application.loadedLevel = -1;
-            Time.Reset(); Input.Reset(); GUI.Reset(); PlayerPrefs.Reset(); Resources.Reset(); Physics.Reset(); Random.seed = 0;
+            Scenes.Clear(); pendingLoads.Clear();
+            Application.loadedLevelName = "";
+            Time.Reset(); Input.Reset(); GUI.Reset(); PlayerPrefs.Reset(); Resources.Reset(); Physics.Reset(); Random.Reset();
         }
     }
 }

@@ -10,8 +10,6 @@
 //   PressKey(key)                             key down (GetKey, GetKeyDown) for the next frame, up after it
 //   TypeText(text)                            Input.inputString and what GUI(Layout).TextField returns, next frame
 //   ClickLabel(text)                          GUI/GUILayout.Button with that text returns true in the next frame
-//   SetMouse(position, down)                  mouse position and left button until changed
-//   Seed(seed)                                seeds UnityEngine.Random (0 by default and after Reset)
 //   Pause(paused)                             sends OnApplicationPause(paused) and OnApplicationFocus(!paused)
 //   Quit()                                    sends OnApplicationQuit to every active script
 //   Reset()                                   destroys every object; forgets scenes, coroutines, time, input,
@@ -34,19 +32,13 @@ namespace UnityEngine
             Resources.Reset();
         }
         public static void SetScreen(int width, int height) { Screen.width = width; Screen.height = height; }
-        public static void RegisterScene(string name, Action build)
-        {
-            if (!Engine.Scenes.ContainsKey(name)) Engine.SceneOrder.Add(name);
-            Engine.Scenes[name] = build;
-        }
+        public static void RegisterScene(string name, Action build) { Engine.Scenes[name] = build; }
         public static void Frame() { Engine.Frame(); }
         public static void Frames(int n) { for (int i = 0; i < n; i++) Engine.Frame(); }
         public static void Touch(TouchPhase phase, Vector2 position) { Input.AddTouch(phase, position); }
         public static void PressKey(KeyCode key) { Input.PressKey(key); }
         public static void TypeText(string text) { Input.TypeText(text); }
         public static void ClickLabel(string text) { GUI.Click(text); }
-        public static void SetMouse(Vector2 position, bool down) { Input.SetMouse(position, down); }
-        public static void Seed(int seed) { Random.seed = seed; }
         public static void Pause(bool paused) { Engine.SendAll("OnApplicationPause", paused); Engine.SendAll("OnApplicationFocus", !paused); }
         public static void Quit() { Engine.SendAll("OnApplicationQuit"); }
         public static void Reset() { Engine.Reset(); }

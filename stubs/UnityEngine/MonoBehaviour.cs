@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (not Unity's code): MonoBehaviour (coroutines, Invoke) and the yield
+// Stand-in for the Unity engine (not Unity's code): MonoBehaviour (coroutines, InvokeRepeating) and the yield
 // instructions. The scheduling itself is in Engine.cs.
 using System;
 using System.Collections;
@@ -8,9 +8,7 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool awoken, started, enableSent;
-        public bool useGUILayout = true;
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartRoutine(this, routine, null); }
-        public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
         public Coroutine StartCoroutine(string methodName, object value)
         {
@@ -19,15 +17,8 @@ namespace UnityEngine
             return Engine.StartRoutine(this, e, methodName);
         }
         public void StopCoroutine(string methodName) { Engine.StopRoutines(this, r => r.name == methodName); }
-        public void StopCoroutine(IEnumerator routine) { Engine.StopRoutines(this, r => r.root == routine); }
-        public void StopCoroutine(Coroutine routine) { Engine.StopRoutines(this, r => r.handle == routine); }
         public void StopAllCoroutines() { Engine.StopRoutines(this, r => true); }
-        public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { Engine.CancelInvokes(this, null); }
-        public void CancelInvoke(string methodName) { Engine.CancelInvokes(this, methodName); }
-        public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class YieldInstruction { }
@@ -39,8 +30,5 @@ namespace UnityEngine
     {
         internal bool done;
         public bool isDone { get { return done; } }
-        public float progress { get { return done ? 1f : 0f; } }
-        public int priority { get; set; }
-        public bool allowSceneActivation { get; set; }
     }
 }
