@@ -1,25 +1,13 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Level-editor set-up: keeps the move handles of the elements and checks the platforms.
+/// Level-editor set-up: checks the platforms. The move handles handed to it are not kept: nothing reads them.
 /// </summary>
 public static class LevelDesignerInit
 {
-    private static readonly List<MoveComponent> mComponents = new List<MoveComponent>();
+    public static void AddComponents(MoveComponent Component) { }
 
-    public static void AddComponents(MoveComponent Component)
-    {
-        if (!mComponents.Contains(Component))
-        {
-            mComponents.Add(Component);
-        }
-    }
-
-    public static void RemoveComponents(MoveComponent Component)
-    {
-        mComponents.Remove(Component);
-    }
+    public static void RemoveComponents(MoveComponent Component) { }
 
     /// <summary>
     /// Warns of every two platforms of the loaded level that stand on the same spot.
