@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -8,6 +9,15 @@ using UnityEngine;
 public static class TestGame
 {
     public static readonly string Root = FindRoot();
+
+    // Before any test: the game's texts in English, and the scripts under the invariant culture, as the example
+    // runs them, whatever this machine's locale (a test may still set LANG itself).
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void PinLocale()
+    {
+        Environment.SetEnvironmentVariable("LANG", "en_US.UTF-8");
+        CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+    }
 
     static string FindRoot()
     {
@@ -96,4 +106,11 @@ public static class TestGame
     {
         return GameObject.Find(name).GetComponentInChildren<TextMesh>().text;
     }
+}
+
+// The compiler's marker for a module initializer, which .NET Framework 4.8 doesn't define.
+namespace System.Runtime.CompilerServices
+{
+    [AttributeUsage(AttributeTargets.Method)]
+    sealed class ModuleInitializerAttribute : Attribute { }
 }

@@ -45,6 +45,7 @@ public class LevelLoader : MonoBehaviour
         mLoadingPlatformCompleted = false;
         mRestartInProgress = false;
         mCoRoutineStarted = false;
+        DataLoader.mLoadingStartTime = Time.realtimeSinceStartup;
         GameObject mainCamera = GameObject.Find("Game Camera");
         mAudioListener = mainCamera.GetComponent<AudioListener>();
         mAudioListener.enabled = false;
@@ -203,6 +204,7 @@ public class LevelLoader : MonoBehaviour
         mLoadingCompleted = false;
         mLoadingPlatformCompleted = false;
         mCoRoutineStarted = false;
+        DataLoader.mLoadingStartTime = Time.realtimeSinceStartup;
 
         // Runs before CurrentLevel is incremented, so it unlocks the level being skipped to.
         SetNextLevelInProfile();
