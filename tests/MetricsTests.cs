@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -132,6 +133,33 @@ public class MetricsTests : IDisposable
         Assert.True(Profile.Instance.GetNewsletterSubscription());
         Frames(30);
         Assert.Equal("MainScreen", ScreenManager.Instance.GetCurrentScreenName());
+    }
+
+    // A first start with no server and no cached config: the game goes on with an empty config, and its queue
+    // reaches the server once it answers.
+    [Fact]
+    public void AFirstStartWithNoServerStillSendsTheQueueOnceTheServerAnswers()
+    {
+        server.Stop();
+        TestGame.Load("MenuLoader", 3);
+        FramesUntil(() => log.ToString().Contains("Got client config from cache"));
+        server.Start(server.Port);
+        MetricsManagerScript.RegisterNewsletter("player@example.com");
+        FramesUntil(() => server.Received("newsletter").Count == 1);
+    }
+
+    // An event's time is written in the invariant culture's format whatever the device's culture.
+    [Fact]
+    public void AnEventsTimestampIsInTheInvariantFormat()
+    {
+        StartedMetrics();
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try { MetricsManagerScript.Trigger(Metrics.String.Page, "a"); }
+        finally { CultureInfo.CurrentCulture = culture; }
+        FramesUntil(() => Pages().Count == 1);
+        var sent = DateTime.Parse(server.Received("event")[0]["timestamp"], CultureInfo.InvariantCulture);
+        Assert.True((DateTime.Now - sent).TotalMinutes < 1);
     }
 
     [Fact]

@@ -72,6 +72,13 @@ public class AdManagerScript : MonoBehaviour, DebugGUI.Element
 
 	public void Awake ()
 	{
+		// The scene loaded again brings a copy: the first instance stays.
+		if( _instance != null && _instance != this )
+		{
+			Destroy( gameObject );
+			return;
+		}
+
 		// Keeps the banner state and _instance across scene loads.
 		DontDestroyOnLoad( gameObject );
 

@@ -166,7 +166,7 @@ public class MetricsManagerScript : MonoBehaviour
 				cachedConfig = true;
 				var config = PlayerPrefs.GetString("ClientConfig", string.Empty);
 				var dict = Json.Deserialize(config) as Dictionary<string, object>;
-				ParseClientConfig(dict);
+				ParseClientConfig(dict ?? new Dictionary<string, object>());
 			}
 		);
 	}
@@ -275,7 +275,7 @@ public class MetricsManagerScript : MonoBehaviour
 		dict.Add("action", "event");
 		dict.Add("event", metric.ToString(CultureInfo.InvariantCulture));
 		dict.Add("value", val);
-		dict.Add("timestamp", DateTime.Now.ToString());
+		dict.Add("timestamp", DateTime.Now.ToString(CultureInfo.InvariantCulture));
 		dict.Add("frame", Time.frameCount.ToString(CultureInfo.InvariantCulture));
 		dict.Add("selector", selector.ToString(CultureInfo.InvariantCulture));
 		dict.Add("version", version.ToString(CultureInfo.InvariantCulture));
