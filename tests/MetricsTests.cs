@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -90,11 +91,22 @@ public class MetricsTests : IDisposable
         Assert.Equal("25%", TestGame.Text("Package2RebateText"));
         FramesUntil(() => server.Received("event").Any(e => e["event"] == ((int)Metrics.Event.MM_DISPLAY_MARKET).ToString()));
 
-        // Back to the menu (as from a level): the application has started once.
-        TestGame.Load("MenuLoader", 3);
-        TestGame.Tap("MarketButton");
-        FramesUntil(() => server.Received("event").Count(e => e["event"] == ((int)Metrics.Event.MM_DISPLAY_MARKET).ToString()) == 2);
-        Assert.Single(server.Received("event"), e => e["event"] == ((int)Metrics.Event.ApplicationStart).ToString());
+        // Back to the menu (as from a level): the application has started once. On a device whose locale writes
+        // decimals with a comma, the market reads the table's prices all the same.
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+        try
+        {
+            TestGame.Load("MenuLoader", 3);
+            TestGame.Tap("MarketButton");
+            FramesUntil(() => server.Received("event").Count(e => e["event"] == ((int)Metrics.Event.MM_DISPLAY_MARKET).ToString()) == 2);
+            Assert.Single(server.Received("event"), e => e["event"] == ((int)Metrics.Event.ApplicationStart).ToString());
+            TestGame.Tap("MarketBackButton");
+            TestGame.Tap("MarketButton");
+            Assert.Equal("1,99$", TestGame.Text("Package2PriceText"));
+            Assert.Equal("25%", TestGame.Text("Package2RebateText"));
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
     }
 
     [Fact]

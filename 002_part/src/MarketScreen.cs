@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Store screen for level packs. It listens to store events only while active and refreshes button
@@ -43,10 +44,8 @@ public class MarketScreen : ScreenBase {
 			Dictionary<string, object> rowDict = row as Dictionary<string, object>;
 			foreach(InAppGuiController inappGO in InAppControllers) {
 				if(inappGO.BundleID == rowDict["BundleID"].ToString()) {
-					// float.Parse uses the current culture, so a decimal separator that does not
-					// match the device locale either throws or gives a different value.
-					inappGO.Price = float.Parse(rowDict["Price"].ToString());
-					inappGO.Rebate = float.Parse(rowDict["Rebate"].ToString());
+					inappGO.Price = float.Parse(rowDict["Price"].ToString(), CultureInfo.InvariantCulture);
+					inappGO.Rebate = float.Parse(rowDict["Rebate"].ToString(), CultureInfo.InvariantCulture);
 				}
 			}
 		}
