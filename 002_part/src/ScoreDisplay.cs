@@ -113,9 +113,9 @@ public class ScoreDisplay : MonoBehaviour
 			}
 		}
 
-        // Works out completion from the lines still to come; after a skip mCurrentLine equals
-        // MAX_LINE and the loop does not run.
-        mAnimationCompleted = true;
+        // Works out completion from the lines still to come, none of which has started during the
+        // first delay; after a skip mCurrentLine equals MAX_LINE and the loop does not run.
+        mAnimationCompleted = !mFirstStep || mCurrentLine == MAX_LINE;
 		for (int i = mCurrentLine; i < MAX_LINE; i++)
 		{
 			mAnimationCompleted = mAnimationCompleted && !lineContainer[i].IsRunning();
