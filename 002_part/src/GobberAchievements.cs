@@ -336,8 +336,7 @@ public class GobberAchievements : MonoBehaviour, AchievementSerializer
     {
         int count = 0;
 
-        // Chapters 1 to 7 are checked, but the achievement needs exactly five posts sent; six or
-        // more never trigger it here.
+        // Chapters 1 to 7 are checked; five posts sent or more trigger the achievement.
         for (int chapter = 1; chapter <= 7; ++chapter)
         {
             bool sent = Profile.Instance.IsFacebookPostSent(chapter);
@@ -347,7 +346,7 @@ public class GobberAchievements : MonoBehaviour, AchievementSerializer
             }
         }
 
-        if (count == 5)
+        if (count >= 5)
         {
             SingleTrigger bestFriend = AchievementManager.Instance.Get<SingleTrigger>(GobbersBestFriend);
             bestFriend.Trigger();

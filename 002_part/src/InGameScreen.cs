@@ -145,6 +145,10 @@ public class InGameScreen:ScreenBase
                 mySkipLevelButton.SetEnable(false);
             }
         }
+        else
+        {
+            mySkipLevelButton.SetEnable(true);
+        }
 	}
 	
 	public override void OnDeactivate()
@@ -195,9 +199,7 @@ public class InGameScreen:ScreenBase
 			}
 		}
 		
-		// The tween clock advances by fixedDeltaTime on every Update, not by real frame time, so
-		// tween speed follows the frame rate.
-		mCurrentTime+=Time.fixedDeltaTime;
+		mCurrentTime+=Time.deltaTime;
 		
 		if(mShowPause)
 		{
@@ -475,7 +477,7 @@ public class InGameScreen:ScreenBase
 		// Both tweens start from the current position, so a show or hide that interrupts the other
 		// carries on without a jump.
 		mShowingMenuTween.startValue = mTweenMenu.transform.position;
-		mShowingMaskTween.startValue = 0.0f;
+		mShowingMaskTween.startValue = mMaskPlane.renderer.material.color.a;
 	}
 	
 	public void HidePauseScreen()

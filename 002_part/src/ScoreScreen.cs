@@ -107,9 +107,7 @@ public class ScoreScreen : ScreenBase
 	
 	void Update()
 	{
-		// The tween clock advances by the fixed step, not the frame time, so fade speed depends on
-		// the frame rate.
-		mCurrentTime+=Time.fixedDeltaTime;
+		mCurrentTime+=Time.deltaTime;
 		
 		if(mShowDialog)
 		{
