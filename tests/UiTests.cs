@@ -95,6 +95,9 @@ public class UiTests
 
         Until(() => Focus == "ScoreScreen");
         Assert.NotEqual(KataState.None, KataController.Instance.myCurrentState);
+        // Before the first score line counts, the screen can't be left yet.
+        EngineHost.Frame();
+        Assert.False(GameObject.Find("ScoreScreen").GetComponent<ScoreDisplay>().IsReadyToSkipLevel());
         // No big bug was eaten: the bugs score the small one only.
         Assert.Equal(ScoreManager.Instance.SmallBugPoint, ScoreManager.Instance.CalculateBugPoint());
         Assert.Equal(ScoreManager.Instance.CalculateBugPoint() + ScoreManager.Instance.CalculateStarPoint() + ScoreManager.Instance.CalculateTimePoint(),
