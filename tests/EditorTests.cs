@@ -42,7 +42,7 @@ public class EditorTests
 
     // A new player whose game data is a copy of the project's, so that a level the editor saves leaves the game's own
     // file alone, with the services of the menu; the level's file in that copy.
-    static string CopyData(int chapter, int level)
+    internal static string CopyData(int chapter, int level)
     {
         string persistent = TestGame.Reset();
         string resources = Path.Combine(TestGame.Root, "002_part/Resources"), data = Path.Combine(persistent, "data");

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -388,6 +389,26 @@ public class GameplayTests
         }
         Assert.True(Camera().position.x > x + 2f);
         Assert.True(size > Camera().GetComponent<CamFollow>().myCameraMinOrthoSize + 0.5f);
+    }
+
+    // Left-handed, standing near the level's left end the camera keeps its grounded framing: only the right end
+    // lowers it. Level 2-1 with a cube high over its far end, so the view no longer holds the level's whole height.
+    [Fact]
+    public void TheGroundedCameraIsLoweredOnlyNearTheRightEndWhenLeftHanded()
+    {
+        string level = EditorTests.CopyData(2, 1);
+        File.WriteAllText(level, File.ReadAllText(level).Replace("Version:17\n17\n60\n", "Version:17\n18\n60\n<ElementObject>\n" +
+            "LevelEditor/Elements/Platforms/Cube01\nCube01\n18\n22\n0\n-1\n<ColorWearerBase>\nGrey\n</ColorWearerBase>\n" +
+            "<PlatformBaseElement>\nFalse\nNormal\nWall\n</PlatformBaseElement>\n</ElementObject>\n"));
+        TestGame.Tap("OptionsButton");
+        TestGame.Tap("HandedButton");
+        Load("InGame");
+        Until(() => GameController.Instance.Player != null && GameController.Instance.Player.IsPlayerControlActivated);
+        PlayerController player = GameController.Instance.Player;
+        EngineHost.Frames(180);
+
+        Assert.Equal(BehaviorList.Grounded, player.myCurrentBehavior);
+        Assert.Equal(player.GetPlayerPosition().y + 5f, Camera().position.y, 1);
     }
 
     // Job "moving and rotating elements": a hook and a bug go along their paths; a hazard's sprite spins.

@@ -65,7 +65,7 @@ public partial class CamFollow : MonoBehaviour {
 		
 		mCamController = controller;
         mPlayerController = player;
-        mPlayerTransform = player.transform;
+        mPlayerTransform = player != null ? player.transform : null;
 		// Offsets are only seeded when the game is really playing: outside the editor, or in
 		// editor simulation.
 		if (mPlayerController != null && 
@@ -249,7 +249,7 @@ public partial class CamFollow : MonoBehaviour {
         {
             OffsetGrounded.y = 1.5f;
         }
-		else if (mPlayerTransform.position.x - mCamController.GetMinPos().x < 8f)
+		else if (!Profile.Instance.GetLeftHandedOption() && mPlayerTransform.position.x - mCamController.GetMinPos().x < 8f)
 		{
 			OffsetGrounded.y = 1.5f;
         }
