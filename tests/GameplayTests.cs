@@ -108,6 +108,26 @@ public class GameplayTests
         Until(() => !GameController.Instance.CinematicPlaneController.IsActive(), 60);
     }
 
+    // The end reached while the intro's bars leave: they come back for the outro, and the buttons stay hidden. Level 2-1
+    // with its end moved onto the first swing's way.
+    [Fact]
+    public void TheBarsLeavingAfterTheIntroComeBackForAnEndReachedMeanwhile()
+    {
+        string level = EditorTests.CopyData(2, 1);
+        File.WriteAllText(level, File.ReadAllText(level).Replace("EndTrigger\n16.5\n7.5\n", "EndTrigger\n3\n7.5\n"));
+        Load("InGame");
+        Until(() => GameController.Instance.Player != null && GameController.Instance.Player.IsPlayerControlActivated);
+        EngineHost.Frame();
+        PlayerController player = GameController.Instance.Player;
+        CinematicPlaneController bars = GameController.Instance.CinematicPlaneController;
+
+        Swipe(Toward(player, "SphereHook"));
+        Until(() => player.IsLevelOutroStarted, 30);
+        EngineHost.Frames(30);
+        Assert.Equal(CinematicBarAction.Active, bars.myCurrentCinematicState);
+        Assert.False(ReleaseBugButton.Instance.Displayed);
+    }
+
     // Job "tap and swipe": a touch that moves 50 pixels or less is a tap, a longer one a swipe, which shoots the
     // tongue and starts the level's clock.
     [Fact]

@@ -54,6 +54,11 @@ public class CinematicPlaneController : MonoBehaviour
 			// Reversing partway through mirrors the elapsed time, so the bars carry on from their
 			// current height.
 			mTimer = myCinematicDuration -mTimer;
+			// Bars still leaving turn back.
+			if (myCurrentCinematicState == CinematicBarAction.Out)
+			{
+				myCurrentCinematicState = CinematicBarAction.In;
+			}
 		}
 	}
 
@@ -82,7 +87,11 @@ public class CinematicPlaneController : MonoBehaviour
 
 	public float GetPlaneOffset()
 	{
-		float CurrentRatio = (mTimer / myCinematicDuration);
+		float CurrentRatio = myCurrentCinematicState == CinematicBarAction.Active ? 1 : (mTimer / myCinematicDuration);
+		if (myCurrentCinematicState == CinematicBarAction.Out)
+		{
+			CurrentRatio = 1 - CurrentRatio;
+		}
 		
 		return (mCam.orthographicSize
                 * StandardRatio
