@@ -60,7 +60,7 @@ public class BlueberryUtils{
 
 	static public long GetUniqueID(int x,int y){
 		//this way it's the same value for de pair x,y than for y,x
-		long Key = x > y ? y | ((long) x) << 32 : x | ((long) y) << 32; 
+		long Key = x > y ? (uint) y | ((long) x) << 32 : (uint) x | ((long) y) << 32; 
 		return Key;
 		
 	}

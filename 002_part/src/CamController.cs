@@ -129,7 +129,7 @@ public class CamController : MonoBehaviour
             mMaxPosition.x = Pos.x + myClampingCubeOffset.x;
         }
         //MinValues
-        else if (Pos.x - myClampingCubeOffset.x < mMinPosition.x)
+        if (Pos.x - myClampingCubeOffset.x < mMinPosition.x)
         {
             mMinPosition.x = Pos.x - myClampingCubeOffset.x;
         }
@@ -139,7 +139,7 @@ public class CamController : MonoBehaviour
         {
             mMaxPosition.y = Pos.y;
         }
-        else if (Pos.y - myClampingCubeOffset.y < mMinPosition.y)
+        if (Pos.y - myClampingCubeOffset.y < mMinPosition.y)
         {
             mMinPosition.y = Pos.y - myClampingCubeOffset.y;
         }

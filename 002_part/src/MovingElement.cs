@@ -417,11 +417,11 @@ public class MovingElement : BaseElement
                         mGoingTowardIndex = 0;
                     }
                 }
-                //update our current GoinLeft Boolean
-                ComputeGoingLeft();
-
                 // Arriving at any waypoint also ends a return-home trip.
                 mIsHomeReached = true;
+
+                //update our current GoinLeft Boolean
+                ComputeGoingLeft();
             }
         }
     }

@@ -160,10 +160,9 @@ public class PhysicElement : BaseElement
             // We tolerate 60° cone in front of the raycast. 
             if (Vector3.Dot(RaycastDirection, dirToDeterminer) > 0.5f)
             {
-                // The third argument is used as a layer mask bit field, while NameToLayer returns
-                // a layer index.
+                // Only the layer the player's colliders are on.
                 Collider[] rcol = Physics.OverlapSphere(mColliderTransform.position, myCollider.radius,
-                                                        LayerMask.NameToLayer("IgnoreRaycast"));
+                                                        1 << LayerMask.NameToLayer("Ignore Raycast"));
                 // if inside our player collider  
                 foreach (Collider collider in rcol)
                 {

@@ -164,7 +164,7 @@ public class RailElement : BaseElement
 
 
         BoxCollider col = this.GetComponent<BoxCollider>();
-        col.size = new Vector3( (mRailEndPosition - mRailStartPosition).magnitude, col.transform.localScale.y, col.transform.localScale.z );
+        col.size = new Vector3( (mRailEndPosition - mRailStartPosition).magnitude, col.size.y, col.size.z );
         
 
     }

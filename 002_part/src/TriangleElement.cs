@@ -227,7 +227,8 @@ public class TriangleElement : PlatformBaseElement
 
     /// <summary>
     /// Returns false, leaving the block's own transform and a Down normal, when the block is not a
-    /// corner triangle. Otherwise it picks whichever deflected cube is nearer to the hit.
+    /// corner triangle or a raycast in Initialize found no cube. Otherwise it picks whichever
+    /// deflected cube is nearer to the hit.
     /// </summary>
     public bool GetDeflectedCube(Vector3 HitPosition, out Transform DeflectedTransform, out Vector3 Normal, out Vector3 Position)
     {
@@ -235,9 +236,8 @@ public class TriangleElement : PlatformBaseElement
         Normal = Vector3.down;
         Position = mTransform.position;
 
-        if (this.IsTopCornerTriangle != CornerTriangle.Nope)
+        if (this.IsTopCornerTriangle != CornerTriangle.Nope && mUpDeflectedToCube != null && mSideDeflectedToCube != null)
         {
-            // This throws if either raycast in Initialize found nothing.
             if (Vector3.Distance(HitPosition, mUpDeflectedToCube.position) < Vector3.Distance(HitPosition, mSideDeflectedToCube.position))
             {
                 Normal = Vector3.down;
