@@ -126,13 +126,6 @@ public class ElementObjectSerializer
             se.DeserializeComponentData(reader);
         }
 
-        StarGroupeElement sge = go.GetComponent<StarGroupeElement>();
-        if (sge != null)
-        {
-            sge.DeserializeComponentData(reader);
-        }
-
-
         GroundElement ge = go.GetComponent<GroundElement>();
         if (ge != null)
         {
@@ -155,6 +148,12 @@ public class ElementObjectSerializer
         if (dpe != null)
         {
             dpe.DeserializeComponentData(reader);
+        }
+
+        StarGroupeElement sge = go.GetComponent<StarGroupeElement>();
+        if (sge != null)
+        {
+            sge.DeserializeComponentData(reader);
         }
 
         PlatformDecoElement pde = go.GetComponent<PlatformDecoElement>();

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.IO;
+using System.Globalization;
 
 public class PlatformDecoElement : BaseElement
 {
@@ -61,13 +62,13 @@ public class PlatformDecoElement : BaseElement
 	{
 		base.SerializeComponentData(writer);
 		writer.WriteLine("<PlatformDecoElement>");
-		writer.WriteLine((decimal)(transform.eulerAngles.x));
-		writer.WriteLine((decimal)(transform.eulerAngles.y));
-		writer.WriteLine((decimal)(transform.eulerAngles.z));
+		writer.WriteLine(((decimal)(transform.eulerAngles.x)).ToString(CultureInfo.InvariantCulture));
+		writer.WriteLine(((decimal)(transform.eulerAngles.y)).ToString(CultureInfo.InvariantCulture));
+		writer.WriteLine(((decimal)(transform.eulerAngles.z)).ToString(CultureInfo.InvariantCulture));
 		
-		writer.WriteLine((decimal)(transform.localScale.x));
-		writer.WriteLine((decimal)(transform.localScale.y));
-		writer.WriteLine((decimal)(transform.localScale.z));
+		writer.WriteLine(((decimal)(transform.localScale.x)).ToString(CultureInfo.InvariantCulture));
+		writer.WriteLine(((decimal)(transform.localScale.y)).ToString(CultureInfo.InvariantCulture));
+		writer.WriteLine(((decimal)(transform.localScale.z)).ToString(CultureInfo.InvariantCulture));
 		writer.WriteLine("</PlatformDecoElement>");
 	}
 
@@ -77,15 +78,14 @@ public class PlatformDecoElement : BaseElement
 		// Skips the opening tag line; the values are read by position, not by name.
 		reader.ReadLine();
 		ParamsObject param = DataLoader.GetOrCreateParamObject();
-		// float.Parse uses the current culture, so the decimal separator written out must match
-		// the one expected when reading.
-		float xr = float.Parse(reader.ReadLine());
-		float yr = float.Parse(reader.ReadLine());
-		float zr = float.Parse(reader.ReadLine());
+		// Numbers are written and read in the invariant culture, whatever the device's.
+		float xr = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+		float yr = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+		float zr = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
 
-		float x = float.Parse(reader.ReadLine());
-		float y = float.Parse(reader.ReadLine());
-		float z = float.Parse(reader.ReadLine());
+		float x = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+		float y = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+		float z = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
 
 		// Consumes the closing tag so the next component starts on its own line.
 		reader.ReadLine();
