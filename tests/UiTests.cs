@@ -70,6 +70,24 @@ public class UiTests
         Assert.False(SoundManager.Instance.IsMusicPlaying("InGame", out music));
     }
 
+    // The pause fades the level's music out from the volume it plays at, in a scene whose music plays at half volume.
+    [Fact]
+    public void ThePauseFadesTheMusicOutFromItsOwnVolume()
+    {
+        Reset();
+        Load("MenuLoader");
+        var parameters = DataLoader.GetOrCreateParamObject();
+        parameters.CurrentChapter = 2;
+        parameters.CurrentLevel = 3;
+        Load("InGame", 1);
+        SoundManager.Instance.myGenericMusicVolume = 0.5f;
+        Until(() => GameController.Instance.Player != null && GameController.Instance.Player.IsPlayerControlActivated);
+        AudioSource music = SoundManager.Instance.mySoundPoolObject.First(pool => pool.name == "InGame").myAudioSource;
+        Until(() => music.volume == 0.5f);
+        TestGame.Tap("PauseButton", 3);
+        Assert.InRange(music.volume, 0.4f, 0.5f);
+    }
+
     // Job "level end", then the score screen: reaching the end trigger starts the outro (clock stopped, camera zooming
     // on the player, bars), then the score screen; a gold medal plays the kata before the score box.
     [Fact]

@@ -522,16 +522,14 @@ public class SoundManager : MonoBehaviour {
         {
             mCurrentFadingAudioTable.Add(lKey, mCurrentMusicTable[lKey]);
             mCurrentFadingEndingVolumeAudioTable.Add(lKey, TargetVolume);
-            // The start value is the source's absolute volume, but it is later passed to
-            // SetVolumeRatio, which multiplies it by the wrapper's result volume again.
-            mCurrentFadingStartingVolumeAudioTable.Add(lKey, mCurrentMusicTable[lKey].GetVolume());
+            mCurrentFadingStartingVolumeAudioTable.Add(lKey, mCurrentMusicTable[lKey].GetVolumeRatio());
         }
 
         foreach (int lKey in mCurrentSoundTable.Keys)
         {
             mCurrentFadingAudioTable.Add(lKey, mCurrentSoundTable[lKey]);
             mCurrentFadingEndingVolumeAudioTable.Add(lKey, TargetVolume);
-            mCurrentFadingStartingVolumeAudioTable.Add(lKey, mCurrentSoundTable[lKey].GetVolume());
+            mCurrentFadingStartingVolumeAudioTable.Add(lKey, mCurrentSoundTable[lKey].GetVolumeRatio());
         }
     }
 

@@ -95,6 +95,13 @@ public class SoundWrapper : Object {
         return 0.0f;
     }
 
+    public float GetVolumeRatio()
+    {
+        if (mSoundPoolObject != null)
+            return mSoundPoolObject.myAudioSource.volume / mResultVolume;
+
+        return 0.0f;
+    }
 
     public void SetVolumeRatio(float Ratio)
     {
@@ -129,9 +136,13 @@ public class SoundWrapper : Object {
             }
             else
             {
+                if (myStatus == SoundInstanceStatus.IsFadeOut)
+                    mSoundPoolObject.myAudioSource.volume = mResultVolume;
                 myStatus = SoundInstanceStatus.IsPlaying;
             }
 
+            // A stop that was fading out is called off, and its callback with it.
+            mCallbackReceiver = null;
             mSoundPoolObject.myAudioSource.Play();
         }
     }
