@@ -81,8 +81,6 @@ public class AudioExternalLoader : MonoBehaviour {
             else
                 applicationPath = Environment.CurrentDirectory + "\\ExternalSounds\\";
           
-            // If the folder is missing, mIsSoundLoading stays true, so later refreshes do nothing
-            // and the loading text stays visible.
             if(Directory.Exists(applicationPath))
             {
                 string[] names = Directory.GetFiles(applicationPath, "*.ogg");
@@ -92,6 +90,7 @@ public class AudioExternalLoader : MonoBehaviour {
                 StartCoroutine(LoadExternalFile(names,wwwPath));
 
             }
+            else this.mIsSoundLoading = this.mLoadingText.enabled = false;
         }
     
 	}

@@ -17,13 +17,13 @@ public class DataManager : MonoBehaviour
     
     private void Awake()
     {
-        // Awake empties both lists, so entries serialized into the scene are dropped when Awake
-        // runs. Only the lazy Instance path calls Deserialize.
-        mKeys = new List<string>();
-        mValues = new List<TextAsset>();
+        // The levels serialized into the scene are kept; an object added without them starts empty.
+        mKeys = mKeys ?? new List<string>();
+        mValues = mValues ?? new List<TextAsset>();
 
         mInstance = this;
         Init();
+        Deserialize();
     }
 
     protected void Init()
