@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -119,6 +120,26 @@ public class EditorTests
         Assert.True(cube.myElementIsAnchorable);
         Assert.Equal(PlatformDecoration.Grass, cube.myDecoration);
         Assert.Equal(CameleonColor.ReboundType, container.GetChild(built.Length - 1).GetComponent<BugElement>().myColor);
+    }
+
+    // On a device whose culture writes decimals with a comma, a level saved unchanged keeps its numbers as the shipped
+    // files write them, and plays back with its elements at their places.
+    [Fact]
+    public void ALevelSavedAndPlayedUnderACommaCultureKeepsItsNumbers()
+    {
+        string file = CopyData(2, 1);
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+        try
+        {
+            string[] saved = null;
+            Editing(false, () => { saved = Elements(); PressBack(); });
+            Assert.Equal(17, saved.Length);
+            Assert.DoesNotContain(",", File.ReadAllText(file));
+            TestGame.Load("InGame", 3);
+            Assert.Equal(saved, Elements());
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
     }
 
     // Job "star groups kept": a level saved with no change keeps the stars of its group, and play counts them; one

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 
@@ -28,9 +29,9 @@ public abstract class BaseElement : MonoBehaviour
 	public static void SerializeBaseComponentData(TextWriter writer, GameObject GameObject)
 	{
 		writer.WriteLine(GameObject.name);
-		writer.WriteLine((decimal)GameObject.transform.position.x);
-		writer.WriteLine((decimal)GameObject.transform.position.y);
-		writer.WriteLine((decimal)GameObject.transform.position.z);
+		writer.WriteLine(((decimal)GameObject.transform.position.x).ToString(CultureInfo.InvariantCulture));
+		writer.WriteLine(((decimal)GameObject.transform.position.y).ToString(CultureInfo.InvariantCulture));
+		writer.WriteLine(((decimal)GameObject.transform.position.z).ToString(CultureInfo.InvariantCulture));
 	}
 	
 	/// <summary>
@@ -83,10 +84,10 @@ public abstract class BaseElement : MonoBehaviour
 		{
 			GameObject.name = reader.ReadLine();
 		}
-		// The decimal parse uses the current culture.
-		decimal positionX = decimal.Parse(reader.ReadLine());
-		decimal positionY = decimal.Parse(reader.ReadLine());
-		decimal positionZ = decimal.Parse(reader.ReadLine());
+		// Numbers are written and read in the invariant culture, whatever the device's.
+		decimal positionX = decimal.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+		decimal positionY = decimal.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+		decimal positionZ = decimal.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
 		GameObject.transform.position = new Vector3((float)positionX, (float)positionY, (float)positionZ);
 	}
 	#endregion

@@ -1,5 +1,6 @@
 using UnityEngine;
 
+using System.Globalization;
 using System.IO;
 
 /// <summary>
@@ -23,9 +24,9 @@ public class DangerPostElement : BaseElement
 
         writer.WriteLine("<DangerPostElement>");
 
-        writer.WriteLine((decimal)transform.eulerAngles.x);
-        writer.WriteLine((decimal)transform.eulerAngles.y);
-        writer.WriteLine((decimal)transform.eulerAngles.z);
+        writer.WriteLine(((decimal)transform.eulerAngles.x).ToString(CultureInfo.InvariantCulture));
+        writer.WriteLine(((decimal)transform.eulerAngles.y).ToString(CultureInfo.InvariantCulture));
+        writer.WriteLine(((decimal)transform.eulerAngles.z).ToString(CultureInfo.InvariantCulture));
 
         writer.WriteLine("</DangerPostElement>");
     }
@@ -51,9 +52,9 @@ public class DangerPostElement : BaseElement
 				reader.ReadLine(); //position z
 			}
 
-			float rotationX = float.Parse(reader.ReadLine());
-			float rotationY = float.Parse(reader.ReadLine());
-			float rotationZ = float.Parse(reader.ReadLine());
+			float rotationX = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+			float rotationY = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+			float rotationZ = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
 
 			reader.ReadLine(); //</someelement>
 

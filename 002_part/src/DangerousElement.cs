@@ -1,5 +1,6 @@
 using UnityEngine;
 
+using System.Globalization;
 using System.IO;
 
 /// <summary>
@@ -31,24 +32,24 @@ public class DangerousElement : MovingElement
 
         writer.WriteLine("<DangerousElement>");
 
-        writer.WriteLine((decimal)transform.eulerAngles.x);
-        writer.WriteLine((decimal)transform.eulerAngles.y);
-        writer.WriteLine((decimal)transform.eulerAngles.z);
+        writer.WriteLine(((decimal)transform.eulerAngles.x).ToString(CultureInfo.InvariantCulture));
+        writer.WriteLine(((decimal)transform.eulerAngles.y).ToString(CultureInfo.InvariantCulture));
+        writer.WriteLine(((decimal)transform.eulerAngles.z).ToString(CultureInfo.InvariantCulture));
 
         // Each offset pair is written only when its flag is true; the reader depends on this exact
         // order.
         writer.WriteLine(IsBolted);
         if (IsBolted)
         {
-            writer.WriteLine((decimal)myBoltSpriteOffset.x);
-            writer.WriteLine((decimal)myBoltSpriteOffset.y);
+            writer.WriteLine(((decimal)myBoltSpriteOffset.x).ToString(CultureInfo.InvariantCulture));
+            writer.WriteLine(((decimal)myBoltSpriteOffset.y).ToString(CultureInfo.InvariantCulture));
         }
 
         writer.WriteLine(IsSucked);
         if (IsSucked)
         {
-            writer.WriteLine((decimal)myPacifierSpriteOffset.x);
-            writer.WriteLine((decimal)myPacifierSpriteOffset.y);
+            writer.WriteLine(((decimal)myPacifierSpriteOffset.x).ToString(CultureInfo.InvariantCulture));
+            writer.WriteLine(((decimal)myPacifierSpriteOffset.y).ToString(CultureInfo.InvariantCulture));
         }
 
         writer.WriteLine("</DangerousElement>");
@@ -66,14 +67,14 @@ public class DangerousElement : MovingElement
         // lines.
         if (par.mCurrentLevelVersion < 2)
         {
-            float xx = float.Parse(reader.ReadLine());
-            float yy = float.Parse(reader.ReadLine());
-            float zz = float.Parse(reader.ReadLine());
+            float xx = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+            float yy = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+            float zz = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
         }
 
-        float rotationX = float.Parse(reader.ReadLine());
-        float rotationY = float.Parse(reader.ReadLine());
-        float rotationZ = float.Parse(reader.ReadLine());
+        float rotationX = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+        float rotationY = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+        float rotationZ = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
 
 
         // Before version 14 there is no bolt flag. From 14 to 14 the flag is read but the offsets
@@ -90,15 +91,15 @@ public class DangerousElement : MovingElement
         {
             if (IsBolted)
             {
-                myBoltSpriteOffset.x = float.Parse(reader.ReadLine());
-                myBoltSpriteOffset.y = float.Parse(reader.ReadLine());
+                myBoltSpriteOffset.x = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+                myBoltSpriteOffset.y = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
             }
 
             IsSucked = bool.Parse(reader.ReadLine());
             if (IsSucked)
             {
-                myPacifierSpriteOffset.x = float.Parse(reader.ReadLine());
-                myPacifierSpriteOffset.y = float.Parse(reader.ReadLine());
+                myPacifierSpriteOffset.x = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+                myPacifierSpriteOffset.y = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
             }
         }
 

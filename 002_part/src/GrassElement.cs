@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 using System.IO;
 
 /// <summary>
@@ -99,9 +100,9 @@ public class GrassElement : BaseElement
         writer.WriteLine("<GrassElement>");
         // Written as decimal to avoid float's exponent form; read back with float.Parse in the
         // same order.
-        writer.WriteLine((decimal)transform.localScale.x);
-        writer.WriteLine((decimal)transform.localScale.y);
-        writer.WriteLine((decimal)transform.localScale.z);
+        writer.WriteLine(((decimal)transform.localScale.x).ToString(CultureInfo.InvariantCulture));
+        writer.WriteLine(((decimal)transform.localScale.y).ToString(CultureInfo.InvariantCulture));
+        writer.WriteLine(((decimal)transform.localScale.z).ToString(CultureInfo.InvariantCulture));
         writer.WriteLine("</GrassElement>");
     }
 
@@ -114,9 +115,9 @@ public class GrassElement : BaseElement
 
         ParamsObject paramsObj = DataLoader.GetOrCreateParamObject();
 
-        float scaleX = float.Parse(reader.ReadLine());
-        float scaleY = float.Parse(reader.ReadLine());
-        float scaleZ = float.Parse(reader.ReadLine());
+        float scaleX = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+        float scaleY = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+        float scaleZ = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
         reader.ReadLine();
 
         transform.localScale = new Vector3(scaleX, scaleY, scaleZ);

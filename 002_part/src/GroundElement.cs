@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 using System.IO;
 
 public class GroundElement : BaseElement
@@ -61,12 +62,12 @@ public class GroundElement : BaseElement
         writer.WriteLine("<GroundElement>");
         // Line order is three rotation angles then three scale values; DeserializeComponentData
         // reads the same order.
-        writer.WriteLine((decimal)transform.eulerAngles.x);
-        writer.WriteLine((decimal)transform.eulerAngles.y);
-        writer.WriteLine((decimal)transform.eulerAngles.z);
-        writer.WriteLine((decimal)transform.localScale.x);
-        writer.WriteLine((decimal)transform.localScale.y);
-        writer.WriteLine((decimal)transform.localScale.z);
+        writer.WriteLine(((decimal)transform.eulerAngles.x).ToString(CultureInfo.InvariantCulture));
+        writer.WriteLine(((decimal)transform.eulerAngles.y).ToString(CultureInfo.InvariantCulture));
+        writer.WriteLine(((decimal)transform.eulerAngles.z).ToString(CultureInfo.InvariantCulture));
+        writer.WriteLine(((decimal)transform.localScale.x).ToString(CultureInfo.InvariantCulture));
+        writer.WriteLine(((decimal)transform.localScale.y).ToString(CultureInfo.InvariantCulture));
+        writer.WriteLine(((decimal)transform.localScale.z).ToString(CultureInfo.InvariantCulture));
         writer.WriteLine("</GroundElement>");
     }
 
@@ -79,13 +80,13 @@ public class GroundElement : BaseElement
         ParamsObject paramsObj = DataLoader.GetOrCreateParamObject();
 
 
-        float rotX = float.Parse(reader.ReadLine());
-        float rotY = float.Parse(reader.ReadLine());
-        float rotZ = float.Parse(reader.ReadLine());
+        float rotX = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+        float rotY = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+        float rotZ = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
         
-        float scaleX = float.Parse(reader.ReadLine());
-        float scaleY = float.Parse(reader.ReadLine());
-        float scaleZ = float.Parse(reader.ReadLine());
+        float scaleX = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+        float scaleY = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+        float scaleZ = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
         reader.ReadLine();
 
         transform.eulerAngles = new Vector3(rotX, rotY, rotZ);

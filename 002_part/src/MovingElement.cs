@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
+using System.Globalization;
 using System.IO;
 
 /// <summary>
@@ -123,9 +124,9 @@ public class MovingElement : BaseElement
         writer.WriteLine(points.Count);
         foreach (Vector3 p in points)
         {
-            writer.WriteLine((decimal)p.x);
-            writer.WriteLine((decimal)p.y);
-            writer.WriteLine((decimal)p.z);
+            writer.WriteLine(((decimal)p.x).ToString(CultureInfo.InvariantCulture));
+            writer.WriteLine(((decimal)p.y).ToString(CultureInfo.InvariantCulture));
+            writer.WriteLine(((decimal)p.z).ToString(CultureInfo.InvariantCulture));
         }
 
         if (points.Count > 1)
@@ -134,10 +135,10 @@ public class MovingElement : BaseElement
             // reader reads exactly one speed per point.
             foreach (float f in mySpeedBetweenWaypoints)
             {
-                writer.WriteLine((decimal)f);
+                writer.WriteLine(((decimal)f).ToString(CultureInfo.InvariantCulture));
             }
 
-            writer.WriteLine((decimal)myAccel);
+            writer.WriteLine(((decimal)myAccel).ToString(CultureInfo.InvariantCulture));
             writer.WriteLine(IsGoingBackward);
         }
 
@@ -156,9 +157,9 @@ public class MovingElement : BaseElement
 
         for (int i = 0; i < PathSize; ++i)
         {
-            decimal x = decimal.Parse(reader.ReadLine());
-            decimal y = decimal.Parse(reader.ReadLine());
-            decimal z = decimal.Parse(reader.ReadLine());
+            decimal x = decimal.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+            decimal y = decimal.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+            decimal z = decimal.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
 
             points.Add(new Vector3((float)x, (float)y, (float)z));
         }
@@ -172,10 +173,10 @@ public class MovingElement : BaseElement
 
             for (int i = 0; i < mySpeedBetweenWaypoints.Length; ++i)
             {
-                mySpeedBetweenWaypoints[i] = float.Parse(reader.ReadLine());
+                mySpeedBetweenWaypoints[i] = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
             }
 
-            myAccel = float.Parse(reader.ReadLine());
+            myAccel = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
 
             IsGoingBackward = bool.Parse(reader.ReadLine());
         }

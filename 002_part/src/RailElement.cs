@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Xml.Serialization;
 using Hive.Config;
@@ -62,14 +63,14 @@ public class RailElement : BaseElement
         base.SerializeComponentData(writer);
         writer.WriteLine( "<RailElement>" );
 
-        writer.WriteLine( mRailStartPosition.x );
-        writer.WriteLine( mRailStartPosition.y );
+        writer.WriteLine( mRailStartPosition.x.ToString(CultureInfo.InvariantCulture) );
+        writer.WriteLine( mRailStartPosition.y.ToString(CultureInfo.InvariantCulture) );
 
-        writer.WriteLine( mRailEndPosition.x );
-        writer.WriteLine( mRailEndPosition.y );
-        writer.WriteLine(transform.rotation.eulerAngles.x);
-        writer.WriteLine(transform.rotation.eulerAngles.y);
-        writer.WriteLine(transform.rotation.eulerAngles.z);
+        writer.WriteLine( mRailEndPosition.x.ToString(CultureInfo.InvariantCulture) );
+        writer.WriteLine( mRailEndPosition.y.ToString(CultureInfo.InvariantCulture) );
+        writer.WriteLine(transform.rotation.eulerAngles.x.ToString(CultureInfo.InvariantCulture));
+        writer.WriteLine(transform.rotation.eulerAngles.y.ToString(CultureInfo.InvariantCulture));
+        writer.WriteLine(transform.rotation.eulerAngles.z.ToString(CultureInfo.InvariantCulture));
         
         writer.WriteLine( "</RailElement>" );
 
@@ -82,15 +83,15 @@ public class RailElement : BaseElement
         mRailStartPosition.z = 9;
         mRailEndPosition.z = 9;
         reader.ReadLine();
-        mRailStartPosition.x = float.Parse( reader.ReadLine() );
-        mRailStartPosition.y = float.Parse( reader.ReadLine() );
+        mRailStartPosition.x = float.Parse( reader.ReadLine(), CultureInfo.InvariantCulture );
+        mRailStartPosition.y = float.Parse( reader.ReadLine(), CultureInfo.InvariantCulture );
 
-        mRailEndPosition.x = float.Parse(reader.ReadLine());
-        mRailEndPosition.y = float.Parse( reader.ReadLine() );
+        mRailEndPosition.x = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+        mRailEndPosition.y = float.Parse( reader.ReadLine(), CultureInfo.InvariantCulture );
         Vector3 RotationVal = Vector3.zero;
-        RotationVal.x = float.Parse(reader.ReadLine());
-        RotationVal.y = float.Parse(reader.ReadLine());
-        RotationVal.z = float.Parse(reader.ReadLine());
+        RotationVal.x = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+        RotationVal.y = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+        RotationVal.z = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
         // This rotation is overwritten by UpdateRailPositions from the endpoints just below.
         transform.eulerAngles = RotationVal;
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Xml.Serialization;
 
@@ -47,12 +48,12 @@ public class TutoTapElement : TutoBaseElement {
 	public override void SerializeComponentData(TextWriter writer){
 		base.SerializeComponentData(writer);
 		writer.WriteLine("<TutoTapElement>");
-		writer.WriteLine(myCollider.center.x);
-		writer.WriteLine(myCollider.center.y);
-		writer.WriteLine(myCollider.center.z);
-		writer.WriteLine(myCollider.size.x);
-		writer.WriteLine(myCollider.size.y);
-		writer.WriteLine(myCollider.size.z);
+		writer.WriteLine(myCollider.center.x.ToString(CultureInfo.InvariantCulture));
+		writer.WriteLine(myCollider.center.y.ToString(CultureInfo.InvariantCulture));
+		writer.WriteLine(myCollider.center.z.ToString(CultureInfo.InvariantCulture));
+		writer.WriteLine(myCollider.size.x.ToString(CultureInfo.InvariantCulture));
+		writer.WriteLine(myCollider.size.y.ToString(CultureInfo.InvariantCulture));
+		writer.WriteLine(myCollider.size.z.ToString(CultureInfo.InvariantCulture));
 		writer.WriteLine(myEnabledBehavior1.ToString());
 		writer.WriteLine(myEnabledBehavior2.ToString());
 		writer.WriteLine(myResetingBehavior.ToString());
@@ -66,13 +67,13 @@ public class TutoTapElement : TutoBaseElement {
 		// their inspector defaults.
 		if(ParamObject.mCurrentLevelVersion >= 10){
 			reader.ReadLine();
-			float X = float.Parse(reader.ReadLine());
-			float Y = float.Parse(reader.ReadLine());
-			float Z = float.Parse(reader.ReadLine());
+			float X = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+			float Y = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+			float Z = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
 			myCollider.center = new Vector3(X,Y,Z);
-			X = float.Parse(reader.ReadLine());
-			Y = float.Parse(reader.ReadLine());
-			Z = float.Parse(reader.ReadLine());
+			X = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+			Y = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
+			Z = float.Parse(reader.ReadLine(), CultureInfo.InvariantCulture);
 			myCollider.size = new Vector3(X,Y,Z);
 			// Files from versions 10 to 12 have no behaviour lines; reading them there would
 			// consume the closing line instead.
