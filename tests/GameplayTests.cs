@@ -180,7 +180,7 @@ public class GameplayTests
     }
 
     // Job "pendulum swing and push": latched on a hook the player swings around it on a rope eased to its
-    // length; the swing button, in its window, pushes the swing faster.
+    // length; the swing button, pressed near the bottom, pushes the swing faster through the bottom and back.
     [Fact]
     public void ThePlayerSwingsAroundTheHookAndThePushMakesItFaster()
     {
@@ -198,18 +198,43 @@ public class GameplayTests
         Assert.Equal(BehaviorList.Pendulum, player.myCurrentBehavior);
         Assert.Equal(player.myPendulumRopeLength, Vector3.Distance(hook, player.GetPlayerPosition()), 1);
 
-        Until(() => PendulumHelper.Instance.IsAvailable);
+        Until(() => PendulumHelper.Instance.IsAvailable && Vector3.Angle(player.GetPlayerPosition() - hook, Vector3.down) < player.myPendulumPushingBestAngle);
         TestGame.Tap("PendulumHelper", 1);
         Animation animation = player.GetController<PlayerAnimationController>(PlayerControllerList.Animation).AnimationContainer;
         Assert.True(animation.IsPlaying("PendulumLeftBoost") || animation.IsPlaying("PendulumRightBoost"));
         Assert.Equal(BehaviorList.Pendulum, player.myCurrentBehavior);
         float pushed = 0f;
-        for (int i = 0; i < 30; i++)
+        for (int i = 0; i < 90; i++)
         {
             pushed = Mathf.Max(pushed, Speed(player));
             EngineHost.Frame();
         }
         Assert.True(pushed > unpushed + 0.5f);
+    }
+
+    // Past the best zone (15 degrees off the bottom) the push falls off toward the window's edge (35 degrees): a
+    // push just past the best angle swings the player higher than one at the edge.
+    [Fact]
+    public void APushJustPastTheBestAngleSwingsHigherThanOneAtTheWindowsEdge()
+    {
+        Assert.True(PeakAfterPush(17f) > PeakAfterPush(35f) + 1f);
+    }
+
+    // On level 2-5's hook, the highest angle off the bottom the swing reaches after a push once below the angle.
+    static float PeakAfterPush(float angle)
+    {
+        PlayerController player = Play(2, 5);
+        Vector3 hook = GameObject.Find("SphereHook").transform.position;
+        Func<float> swing = () => Vector3.Angle(player.GetPlayerPosition() - hook, Vector3.down);
+        Swipe(Toward(player, "SphereHook"));
+        Until(() => player.myCurrentBehavior == BehaviorList.Pendulum);
+        Until(() => PendulumHelper.Instance.IsAvailable && swing() < angle);
+        TestGame.Tap("PendulumHelper", 1);
+        Until(() => swing() < 5f);
+        float peak = 0f;
+        for (int i = 0; i < 90; i++, EngineHost.Frame())
+            peak = Mathf.Max(peak, swing());
+        return peak;
     }
 
     // Job "fly, fall, land, rebound": the player drops onto a spongy floor and bounces; pulled against it at a

@@ -275,9 +275,9 @@ public class BHVPendulum : BHVBase
                 else
                 {
                     float angle = Vector3.Angle((mOwner.GetPlayerPosition() - mToPendulumData.AnchorData.GetAnchorPosition(false)).normalized, Vector3.down);
-                    // 0 at the best angle and 1 at the opportunity angle, so outside the best zone
-                    // a push gains more the further the swing is from the bottom.
-                    float percentageBetween = Mathf.Clamp01((angle - mOwner.myPendulumPushingBestAngle) / (mOwner.myPendulumPushingOpportunityAngle - mOwner.myPendulumPushingBestAngle));
+                    // 1 at the best angle and 0 at the opportunity angle, so outside the best zone
+                    // a push gains less the further the swing is from the bottom.
+                    float percentageBetween = Mathf.Clamp01((mOwner.myPendulumPushingOpportunityAngle - angle) / (mOwner.myPendulumPushingOpportunityAngle - mOwner.myPendulumPushingBestAngle));
 
                     if(mOwner.myPendulumPushingAlwaysAvailable)
                     {

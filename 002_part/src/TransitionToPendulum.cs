@@ -305,9 +305,9 @@ public class TransitionToPendulum : TransitionBase
 				else
 				{
 					float angle = Vector3.Angle((mOwner.GetPlayerPosition() - mToPendulumData.AnchorData.GetAnchorPosition()).normalized, Vector3.down);
-					// Outside the best zone, the bonus scales with how far the angle is past the
-					// best angle, up to the opportunity angle.
-					float lerp = Mathf.Clamp01((angle - mOwner.myPendulumPushingBestAngle) / (mOwner.myPendulumPushingOpportunityAngle - mOwner.myPendulumPushingBestAngle));
+					// Outside the best zone, the bonus falls from full at the best angle to none at
+					// the opportunity angle.
+					float lerp = Mathf.Clamp01((mOwner.myPendulumPushingOpportunityAngle - angle) / (mOwner.myPendulumPushingOpportunityAngle - mOwner.myPendulumPushingBestAngle));
 					mPushingWantedValue = Mathf.Clamp(
 						mOwner.myPendulumPushingBaseValue + lerp * mOwner.myPendulumPushingGradientMaxSpeed, 
 						mOwner.myPendulumPushingBaseValue,
