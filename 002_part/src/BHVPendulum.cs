@@ -332,7 +332,7 @@ public class BHVPendulum : BHVBase
 	        HookPointElement hook = mToPendulumData.AnchorData.GetHook();
 	        // A moving hook adds its velocity to the release, so jumping off a moving anchor keeps
 	        // its motion.
-	        Vector3 hookVelocity = hook.GetVelocity();
+	        Vector3 hookVelocity = hook != null ? hook.GetVelocity() : Vector3.zero;
 	        if(hookVelocity.sqrMagnitude > 0.0f)
 	        {
 		    	Vector3 currentVelocity = mCurrentDirection * CurrentSpeed;

@@ -367,8 +367,7 @@ public class TransitionToPendulum : TransitionBase
                 tongueController.AddTrackedBug(bugElement);
             }
             HookPointElement hookElement = mToPendulumData.AnchorData.GetHook();
-            // hookElement is dereferenced before its null check below.
-            var velocity = hookElement.GetVelocity();
+            var velocity = hookElement != null ? hookElement.GetVelocity() : Vector3.zero;
             if (velocity.sqrMagnitude > 0f)
             {
                 // The hook's own velocity is added so that a release from a moving anchor keeps
@@ -650,10 +649,9 @@ public class TransitionToPendulum : TransitionBase
 					}
 					TongueController tongueController = mOwner.GetController<TongueController>(PlayerControllerList.Tongue);
 					tongueController.ReleaseTongue();
-					// This is reached after the null check on hookElement above, but the value is
-					// still dereferenced here. The hook velocity is added to the swing velocity so
-					// the release carries the anchor's motion.
-					var velocity = hookElement.GetVelocity();
+					// The hook velocity is added to the swing velocity so the release carries the
+					// anchor's motion.
+					var velocity = hookElement != null ? hookElement.GetVelocity() : Vector3.zero;
 					if (velocity.sqrMagnitude > 0f)
 					{
 						var wantedVector = mCurrentDirection * InternalSpeed;
