@@ -1105,13 +1105,11 @@ public class PlayerAnimationController : MonoBehaviour
                 // Fall does not update the facing; it keeps the facing left by the last call.
                 if (true == IsLookingLeft)
                 {
-                    // The sequence value is appended even on this branch, so a value of 0 gives
-                    // "MomentumLeft2Fall0".
-                    lAnimationName = "MomentumLeft2Fall" + myOwner.myReboundSequenceValue;
+                    lAnimationName = "MomentumLeft2Fall";
                 }
                 else
                 {
-                    lAnimationName = "MomentumRight2Fall" + myOwner.myReboundSequenceValue;
+                    lAnimationName = "MomentumRight2Fall";
                 }   
                 // The plain fall clip is queued to take over once the transition clip ends.
                 lAnimationQueue = "Fall";
