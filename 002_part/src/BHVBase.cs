@@ -243,12 +243,12 @@ public abstract class BHVBase : MonoBehaviour
            if(Vector3.Dot(Hit.normal , Direction) < 0)
                return true;
         }
-        else if (BlueberryUtils.RaycastAllForPlatform(Right, out Hit, SideLength))
+        if (BlueberryUtils.RaycastAllForPlatform(Right, out Hit, SideLength))
         {
             if(Vector3.Dot(Hit.normal , Direction) < 0)
                return true;
         }
-        else if (BlueberryUtils.RaycastAllForPlatform(Left, out Hit, SideLength))
+        if (BlueberryUtils.RaycastAllForPlatform(Left, out Hit, SideLength))
         {
             if(Vector3.Dot(Hit.normal , Direction) < 0)
                return true;

@@ -494,11 +494,9 @@ public class BHVSlide : BHVBase
 			}
 			
 			mEventAnchor.SetInvalidInfos(mOwner.GetPlayerPosition());
-			CurrentSpeed = Mathf.Abs(velocity);
+			velocity = Mathf.Abs(velocity);
 		}
 		
-		// Overwrites the absolute value set above; after a reversal the speed is still the
-		// non-positive velocity here.
 		CurrentSpeed = Mathf.Min (velocity, mOwner.myMaxSpeed);
 
 		Vector3 displacement = Direction * CurrentSpeed * Time.deltaTime;

@@ -429,6 +429,7 @@ public class PendulumHelper : SpriteButton
         myPulseRenderer.enabled = false;
 
         myCurrentCordyState = CordyState.Inactive;
+        mPendulumState = PendulumHelperState.Inactive;
     }
 
     /// <summary>

@@ -118,7 +118,7 @@ public class TongueController : MonoBehaviour
                 if(myCurrentTongueState == TongueState.DecreasingLength)
                 {
 			    	// start normal when retracting
-			    	if(mTrackedBug == null && myTongueGlansRenderer.material != myTongueGlansNormalMat)
+			    	if(mTrackedBug == null && myTongueGlansRenderer.sharedMaterial != myTongueGlansNormalMat)
 			    	{
 			    		myTongueGlansRenderer.material = myTongueGlansNormalMat;
 			    	}
