@@ -185,6 +185,10 @@ public class MenuTests
         Assert.DoesNotContain("/Wait", CreditLines());
         EngineHost.Frames(420);
         Assert.Contains("Credits", CreditLines());
+        // The roll started over plays its lines once, as the first did.
+        EngineHost.Frames(420);
+        Assert.Contains("All rights reserved", CreditLines());
+        Assert.DoesNotContain("Credits", CreditLines());
         Back();
         Assert.Equal("MainScreen", Focus);
     }

@@ -61,7 +61,8 @@ public class Credit: MonoBehaviour {
 			GameObject.Destroy(child.gameObject);
 		}
 		
-		// Lines are appended to Text and i restarts at 0, so playback begins at the first line.
+		// Text is read anew and i restarts at 0, so playback begins at the first line.
+		Text.Clear();
 		using (TextReader r = new StringReader(CreditsText.text)) {
 			while (r.Peek() > -1) {
 				Text.Add(r.ReadLine());
