@@ -70,6 +70,20 @@ public class UiTests
         Assert.False(SoundManager.Instance.IsMusicPlaying("InGame", out music));
     }
 
+    // A press on a HUD button that the device cancels leaves the button: the next tap elsewhere is the game's.
+    [Fact]
+    public void AHudButtonPressCancelledDoesNotFireOnTheNextTapElsewhere()
+    {
+        Play(2, 1);
+        SimpleButton pause = GameObject.Find("PauseButton").GetComponent<SimpleButton>();
+        Vector2 point = pause.ActiveCamera.WorldToScreenPoint(pause.transform.position);
+        EngineHost.Touch(TouchPhase.Began, point); EngineHost.Frame();
+        EngineHost.Touch(TouchPhase.Canceled, point); EngineHost.Frame();
+        EngineHost.Touch(TouchPhase.Began, new Vector2(480f, 320f)); EngineHost.Frame();
+        EngineHost.Touch(TouchPhase.Ended, new Vector2(480f, 320f)); EngineHost.Frames(30);
+        Assert.False(PauseManager.Instance.IsGamePaused());
+    }
+
     // Job "level end", then the score screen: reaching the end trigger starts the outro (clock stopped, camera zooming
     // on the player, bars), then the score screen; a gold medal plays the kata before the score box.
     [Fact]

@@ -244,10 +244,10 @@ public class SimpleButton : MonoBehaviour
 
     public void UpdateText(string Text)
     {
+        this.Text = Text;
         if (mTextMesh == null)
             return;
 
-        this.Text = Text;
         UpdateText();
     }
 
@@ -332,7 +332,7 @@ public class SimpleButton : MonoBehaviour
             // Only single-finger input counts; with two or more touches nothing changes.
             if (Input.touchCount == 1)
             {
-                if (Input.touches[0].phase == TouchPhase.Began && !mPushed)
+                if (Input.touches[0].phase == TouchPhase.Began)
                 {
                     Vector2 pos = Input.touches[0].position;
                     Vector2 touch = (Vector2)ActiveCamera.ScreenToWorldPoint((Vector3)pos);
