@@ -116,6 +116,12 @@ public class PopupBase : ScreenBase
 			mPlaneTween.alphas = new TweenAlphaObject[1]{mFadeIn};
 			mPlaneTween.Start();
 		}
+		
+		// Without a container no scale-up runs to complete the show, so it completes here.
+		if(popupContainer == null)
+		{
+			ScaleUpCompleted();
+		}
 	}
 	
 	void Update()
@@ -179,6 +185,12 @@ public class PopupBase : ScreenBase
 		{
 			mPlaneTween.alphas = new TweenAlphaObject[1]{mFadeOut};
 			mPlaneTween.Start();
+		}
+		
+		// Without a container no scale-down runs to complete the close, so it completes here.
+		if(popupContainer == null)
+		{
+			ScaleDownCompleted();
 		}
 	}
 	
