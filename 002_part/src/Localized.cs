@@ -73,7 +73,7 @@ public class Localized : MonoBehaviour {
 	private void Set(object value) {
 		if(propertyInfo != null) {
 			propertyInfo.SetValue(component, value, null);
-		} else {
+		} else if(fieldInfo != null) {
 			fieldInfo.SetValue(component, value);
 		}
 	}

@@ -63,7 +63,7 @@ public class LocalizedMethod : MonoBehaviour {
 	private void Set(object value) {
 		if(propertyInfo != null) {
 			propertyInfo.SetValue(component, value, null);
-		} else {
+		} else if(fieldInfo != null) {
 			fieldInfo.SetValue(component, value);
 		}
 	}

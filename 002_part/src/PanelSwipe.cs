@@ -100,14 +100,14 @@ public class PanelSwipe : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Rebuilds one locked flag per banner child, in child order; in store mode a purchased item
-	/// counts as locked.
+	/// Rebuilds one locked flag per banner button, in the buttons' name order; in store mode a
+	/// purchased item counts as locked.
 	/// </summary>
 	public void UpdateLockedButton()
 	{
 		mLockedButtons.Clear();
 		int i = 0;
-		foreach (Transform t1 in ButtonsBanner.transform) 
+		foreach (SpriteButton button in mButtons) 
         {
 			if(UseChapterLock == LockType.Chapter)
 			{
@@ -115,7 +115,7 @@ public class PanelSwipe : MonoBehaviour
 			}
 			else
 			{
-				string mCB = t1.gameObject.GetComponent<SpriteButton>().CallbackParameter;
+				string mCB = button.CallbackParameter;
 				if(ProjectConfig.BlooBuzzStore_Gobber.ContainsKey(mCB))
 				{
 					mLockedButtons.Add(Profile.Instance.IsItemPurchased(ProjectConfig.BlooBuzzStore_Gobber[mCB]));
@@ -267,7 +267,7 @@ public class PanelSwipe : MonoBehaviour
 					
 					// Inside 60 units of the target the speed grows by 30% per frame for a quick
 					// snap; further out it stays between 0.5 and SWIPE_VELOCITY.
-					if(distance < 60) // start decelerating
+					if(distance < 60) // start snapping
 					{
 						if(mRemainingVelocity > 0)
 						{
@@ -275,7 +275,7 @@ public class PanelSwipe : MonoBehaviour
 						}
 						else
 						{
-							mRemainingVelocity -= mRemainingVelocity * mDecelarationFactor;
+							mRemainingVelocity += mRemainingVelocity * mDecelarationFactor;
 						}
 					}
 					else
