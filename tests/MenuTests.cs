@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -191,6 +192,17 @@ public class MenuTests
         Assert.DoesNotContain("Credits", CreditLines());
         Back();
         Assert.Equal("MainScreen", Focus);
+        // On a device whose culture writes decimals with a comma, the roll reads its sizes all the same.
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+        try
+        {
+            TestGame.Tap("OptionsButton");
+            TestGame.Tap("CreditsButton");
+            EngineHost.Frames(210);
+            Assert.Contains("Our players", CreditLines());
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
     }
 
     [Fact]

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using System.Collections;
@@ -89,7 +90,7 @@ public class Credit: MonoBehaviour {
 				if (InstantiateImage) {
 					// After an image, the spawn threshold is the image's start height. With
 					// StartYPosition -15 and scaleY 2, that is -15 - 5*2 = -25.
-					if (GObject.transform.localPosition.y >= StartYPosition - (5 *  float.Parse(_textTmp[3]))) {
+					if (GObject.transform.localPosition.y >= StartYPosition - (5 *  float.Parse(_textTmp[3], CultureInfo.InvariantCulture))) {
 						InstantiateText();
 					}
 				} else {
@@ -137,8 +138,8 @@ public class Credit: MonoBehaviour {
 			InstantiateImage = true;
 			// The image starts 5*scaleY below StartYPosition at z 4, behind the text plane at z 5.
 			// With scaleY 2, it starts at y -25.
-			GObject = Instantiate(ImagePrefab, new Vector3(0, StartYPosition - (5 * float.Parse(_text[3])), 4), transform.rotation) as GameObject;
-			GObject.transform.localScale = new Vector3(float.Parse(_text[2]), float.Parse(_text[3]), 1);
+			GObject = Instantiate(ImagePrefab, new Vector3(0, StartYPosition - (5 * float.Parse(_text[3], CultureInfo.InvariantCulture)), 4), transform.rotation) as GameObject;
+			GObject.transform.localScale = new Vector3(float.Parse(_text[2], CultureInfo.InvariantCulture), float.Parse(_text[3], CultureInfo.InvariantCulture), 1);
 			
 			// Field 1 must be a valid index into Image.
 			GObject.GetComponent<Image>().image.renderer.material.mainTexture = Image[int.Parse(_text[1])];
@@ -168,7 +169,7 @@ public class Credit: MonoBehaviour {
 				// The key is "T_" plus field 2, matching the Tags.Text naming.
 				GObject.GetComponent<TextMesh>().text = TagManager.instance.Get("T_" + _text[2]);
 				// With textSize 1 and field 1 "1.5", characterSize is 1.5.
-				GObject.GetComponent<TextMesh>().characterSize = textSize * float.Parse(_text[1]);
+				GObject.GetComponent<TextMesh>().characterSize = textSize * float.Parse(_text[1], CultureInfo.InvariantCulture);
 			} else {
 				GObject.renderer.material = NameFontMaterial;
 				GObject.transform.localScale = new Vector3(0.48f, 0.48f, 1);
