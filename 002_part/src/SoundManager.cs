@@ -538,9 +538,7 @@ public class SoundManager : MonoBehaviour {
     {
         if (mCurrentTemporaryFadedAudioActive)
         {
-            // Uses fixedDeltaTime even though this runs in Update, so the fade speed follows the
-            // physics step and not the frame time.
-            mTimer += Time.fixedDeltaTime;
+            mTimer += Time.deltaTime;
 
             //End of fade operation
             if (mTimer > mFadeDuration)
