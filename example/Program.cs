@@ -49,9 +49,9 @@ public static class Program
         // texts' language still follows the locale (LANG).
         CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         string root = AppDomain.CurrentDomain.BaseDirectory;
-        while (root != null && !Directory.Exists(Path.Combine(root, "002_part"))) root = Path.GetDirectoryName(root);
+        while (root != null && !Directory.Exists(Path.Combine(root, "Assets"))) root = Path.GetDirectoryName(root);
         Directory.CreateDirectory(save);
-        EngineHost.SetFolders(Path.Combine(root ?? ".", "002_part"), save);
+        EngineHost.SetFolders(Path.Combine(root ?? ".", "Assets"), save);
         EngineHost.SetScreen(960, 640);
         Scenes.Register();
         Application.LoadLevel(scene);

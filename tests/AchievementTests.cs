@@ -11,7 +11,7 @@ public class AchievementTests
     // The game's start in the given persistent folder: the menu scene, whose GobberAchievements registers everything.
     static void StartGame(string persistent)
     {
-        EngineHost.SetFolders(Path.Combine(TestGame.Root, "002_part"), persistent);
+        EngineHost.SetFolders(Path.Combine(TestGame.Root, "Assets"), persistent);
         TestGame.Load("MenuLoader");
     }
 

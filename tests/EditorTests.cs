@@ -46,7 +46,7 @@ public class EditorTests
     internal static string CopyData(int chapter, int level)
     {
         string persistent = TestGame.Reset();
-        string resources = Path.Combine(TestGame.Root, "002_part/Resources"), data = Path.Combine(persistent, "data");
+        string resources = Path.Combine(TestGame.Root, "Assets/Resources"), data = Path.Combine(persistent, "data");
         foreach (string file in Directory.GetFiles(resources, "*", SearchOption.AllDirectories))
         {
             string copy = Path.Combine(data, "Resources", file.Substring(resources.Length + 1));

@@ -30,7 +30,7 @@ public class LevelTests
     {
         LoadLevel(2, 1);
 
-        string[][] elements = Elements(File.ReadAllText(Path.Combine(TestGame.Root, "002_part/Resources/LevelsData/Chap2/Level1.txt")));
+        string[][] elements = Elements(File.ReadAllText(Path.Combine(TestGame.Root, "Assets/Resources/LevelsData/Chap2/Level1.txt")));
         Transform container = GameObject.Find("PlatformsContainer").transform;
         Assert.True(LevelLoader.mLoadingPlatformCompleted);
         Assert.Equal(elements.Length, container.childCount);

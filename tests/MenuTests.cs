@@ -45,7 +45,7 @@ public class MenuTests
 
         EngineHost.Quit();
         TestGame.Reset();
-        EngineHost.SetFolders(Path.Combine(TestGame.Root, "002_part"), save);
+        EngineHost.SetFolders(Path.Combine(TestGame.Root, "Assets"), save);
         Assert.True(Profile.NewPricePolicyDisplayed());
     }
 

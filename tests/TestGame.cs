@@ -36,7 +36,7 @@ public static class TestGame
                     field.SetValue(null, null);
         var persistent = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(persistent);
-        EngineHost.SetFolders(Path.Combine(Root, "002_part"), persistent);
+        EngineHost.SetFolders(Path.Combine(Root, "Assets"), persistent);
         EngineHost.SetScreen(960, 640);
         Scenes.Register();
         // No metrics server answers unless the test starts its own (one on the default port may be running).
