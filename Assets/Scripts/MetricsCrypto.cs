@@ -30,12 +30,12 @@ internal class MetricsCrypto
 		// exchanging keys
 		RSACryptoServiceProvider rsaCrypto = new RSACryptoServiceProvider(384);
 		
-		var data1 = new Dictionary<string, string>();
-		data1.Add("crypto", 1.ToString());
-		data1.Add("crypto_action", "pub");
-		data1.Add("key", EncodeRSAKey(rsaCrypto));
+		var data = new Dictionary<string, string>();
+		data.Add("crypto", 1.ToString());
+		data.Add("crypto_action", "pub");
+		data.Add("key", EncodeRSAKey(rsaCrypto));
 		
-		dataEx.SendData<Dictionary<string, object>>(data1, response => BeginExchange(response, callback, errorCallback, rsaCrypto), errorCallback);
+		dataEx.SendData<Dictionary<string, object>>(data, response => BeginExchange(response, callback, errorCallback, rsaCrypto), errorCallback);
 	}
 	
 	
@@ -286,7 +286,7 @@ internal class MetricsCrypto
 		
 		var data	= responseDict["data"].ToString();
 		var encrypted = Convert.FromBase64String(data);
-		var response2 = Encoding.ASCII.GetString(Decrypt(encrypted));
-		return Json.Deserialize(response2);
+		var decryptedJson = Encoding.ASCII.GetString(Decrypt(encrypted));
+		return Json.Deserialize(decryptedJson);
 	}
 }

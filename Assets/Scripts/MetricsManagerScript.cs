@@ -164,8 +164,8 @@ public class MetricsManagerScript : MonoBehaviour
 			error =>
 			{
 				cachedConfig = true;
-				var config = PlayerPrefs.GetString("ClientConfig", string.Empty);
-				var dict = Json.Deserialize(config) as Dictionary<string, object>;
+				var cachedConfigJson = PlayerPrefs.GetString("ClientConfig", string.Empty);
+				var dict = Json.Deserialize(cachedConfigJson) as Dictionary<string, object>;
 				ParseClientConfig(dict ?? new Dictionary<string, object>());
 			}
 		);
@@ -177,8 +177,8 @@ public class MetricsManagerScript : MonoBehaviour
 			return;
 		
 		config = new Dictionary<string, object>();
-		foreach(var key in data)
-			this.config[key.Key] = key.Value;
+		foreach(var entry in data)
+			this.config[entry.Key] = entry.Value;
 		
 		if(this.config.ContainsKey("metrics"))
 		{
