@@ -195,11 +195,11 @@ public abstract class BHVBase : MonoBehaviour
         }
         else if(this is BHVSlide)
         {
-            Vector3 Dir = (this as BHVSlide).GetGroundNormal();
-            if(Vector3.Dot(mTraceSaved, Dir) <= 0)
+            Vector3 Normal = (this as BHVSlide).GetGroundNormal();
+            if(Vector3.Dot(mTraceSaved, Normal) <= 0)
             {
-                Vector3 Normal = Vector3.Cross(Dir, Vector3.forward);
-                mTraceSaved = Vector3.Project(mTraceSaved, Normal);
+                Vector3 Dir = Vector3.Cross(Normal, Vector3.forward);
+                mTraceSaved = Vector3.Project(mTraceSaved, Dir);
                 mTraceSaved.Normalize();
             }
         }
