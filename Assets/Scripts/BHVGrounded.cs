@@ -241,11 +241,11 @@ public class BHVGrounded : BHVBase
     private void UpdateTransitionToInAir()
     {
         mTimer += Time.deltaTime;
-        float DeltaTime = Mathf.Clamp01(mTimer / myDropFromWallDuration);
+        float Progress = Mathf.Clamp01(mTimer / myDropFromWallDuration);
         // Height follows a half sine over the drop, so it is 0 at the start and end and peaks at
         // myMaxHeightReached midway.
-        float Height = Mathf.Sin(Mathf.PI * DeltaTime) * myMaxHeightReached;
-        Vector3 TargetPos = mInitPos + mInitNormal * mCurrentDistanceFromWall * DeltaTime;
+        float Height = Mathf.Sin(Mathf.PI * Progress) * myMaxHeightReached;
+        Vector3 TargetPos = mInitPos + mInitNormal * mCurrentDistanceFromWall * Progress;
         // The arc is added only for walls. For ceilings the hero just moves straight out along the
         // normal.
         if (Mathf.Abs(Vector3.Dot(mInitNormal, Vector3.right)) > 0.5f)
@@ -272,7 +272,7 @@ public class BHVGrounded : BHVBase
         }
         // Once the full duration has passed, the hero enters InAir going down at
         // myDropInAirEntrySpeed.
-        if (DeltaTime >= 1)
+        if (Progress >= 1)
         {
             TransitionData Data = new TransitionToInAirData(Vector3.down, myDropInAirEntrySpeed);
             mOwner.SwitchBehavior(BehaviorList.InAir, Data);
