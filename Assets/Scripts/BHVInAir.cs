@@ -284,20 +284,20 @@ public class BHVInAir : BHVBase
 				float MaxLength = RayVector.magnitude;
 				Vector3 Direction = RayVector.normalized;
 				RaycastHit Hit;
-				bool IsSegmentClear = false;
+				bool IsSurfaceHit = false;
 				// The segment is cast twice, first forward from its start and then from its end
 				// along the same direction, so a surface the first cast misses can still be caught
 				// from the other end; a hit from either cast stops the search.
 				if (ClearZone(StartPoint, Direction, MaxLength + 0.1f, mOwner.myGroundOffset, out Hit))
 				{
-					IsSegmentClear = true;
+					IsSurfaceHit = true;
 				}
 				else if (ClearZone(Sample.CheckPosition, Direction, MaxLength + 0.1f, mOwner.myGroundOffset, out Hit))
 				{
-					IsSegmentClear = true;
+					IsSurfaceHit = true;
 				}
 
-				if (IsSegmentClear)
+				if (IsSurfaceHit)
 				{
 					mIsLandingPositionFound = true;
 
@@ -568,13 +568,13 @@ public class BHVInAir : BHVBase
 					// that is, when the dot product is below 0.5.
 					if (Vector3.Dot(SurfaceNormal, mCurrentDirection) < 0.5f)
 					{
-						AnchorData buf = new AnchorData();
-						buf.SetValidInfos(collision.transform, SurfaceNormal, Contact.point);
+						AnchorData ContactAnchor = new AnchorData();
+						ContactAnchor.SetValidInfos(collision.transform, SurfaceNormal, Contact.point);
 						// A contact whose anchor lies inside the platform is rejected, and the
 						// loop goes on to the next contact.
-						if (!OwnerPlatform.IsInside(buf.GetAnchorPosition(false)))
+						if (!OwnerPlatform.IsInside(ContactAnchor.GetAnchorPosition(false)))
 						{
-							mLandingAnchorData = buf;
+							mLandingAnchorData = ContactAnchor;
 							LandOnSurface(mLandingAnchorData, mCurrentDirection, CurrentSpeed);
 							break;
 						}
