@@ -323,7 +323,7 @@ public class BHVInAir : BHVBase
 						// from 0 for the first sample to 1 for the last. For example, with 11
 						// samples, sample 5 moves half the distance. The Max with 1 avoids
 						// dividing by zero when there is only one sample.
-						StableSample.CheckPosition = StableSample.CheckPosition + MoveVector * Mathf.Clamp01((float)j / (float)Mathf.Max(ScorceLenthForSmooting, 1));
+						StableSample.CheckPosition = StableSample.CheckPosition + MoveVector * Mathf.Clamp01((float)j / Mathf.Max(ScorceLenthForSmooting, 1));
 
 						if(ProjectConfig.IsDebugActive)
 						{
@@ -337,7 +337,7 @@ public class BHVInAir : BHVBase
 
 					if (mPredictionPath.Count > 0)
 					{
-						(mDebugHitTimeTimer) = mPredictionPath[mPredictionPath.Count - 1].DurationFromOrigin;
+						mDebugHitTimeTimer = mPredictionPath[mPredictionPath.Count - 1].DurationFromOrigin;
 					}
 					break;
 				}
