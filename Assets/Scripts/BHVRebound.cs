@@ -107,15 +107,15 @@ public class BHVRebound : BHVBase
 		
 		// Picks whichever of the eight body-relative directions points most into the surface; the
 		// enum cast relies on OctogonalDirection listing them in this array order.
-		float maxAngle = 0.0f;
+		float maxDot = 0.0f;
 		OctogonalDirection finalDir = OctogonalDirection.None;
 		for (int i = 0; i < 8; ++i)
 		{
-			float tempAngle = Vector3.Dot (normal, validDirs[i]);
+			float dot = Vector3.Dot (normal, validDirs[i]);
 			// The None test makes the first candidate win even when every dot product is negative.
-			if(tempAngle > maxAngle || finalDir == OctogonalDirection.None)
+			if(dot > maxDot || finalDir == OctogonalDirection.None)
 			{
-				maxAngle = tempAngle;
+				maxDot = dot;
 				finalDir = (OctogonalDirection)i;
 			}
 		}

@@ -91,7 +91,7 @@ public class BHVSlide : BHVBase
 		mOwner.mySnowFlakeEmitter.emit = true;
 
 		// Old Direction should reflect the one we are coming from
-		float oldToNewAngle = 0.0f;
+		float oldToNewDot = 0.0f;
 
 		// Without anchor data, probe 2 units below the player; if nothing is hit the anchor stays
 		// empty but non-null.
@@ -118,10 +118,10 @@ public class BHVSlide : BHVBase
 		oldDownDir.Normalize ();
 		// Positive means the entry direction already runs along the tangent, so the slide keeps
 		// that heading; otherwise it goes the opposite way.
-		oldToNewAngle = Vector3.Dot (mDataToGround.Direction, oldDownDir);
+		oldToNewDot = Vector3.Dot (mDataToGround.Direction, oldDownDir);
 
 		// Going slide right
-		if(oldToNewAngle >= 0.0f)
+		if(oldToNewDot >= 0.0f)
 		{
 			mCurrentDirection = oldDownDir;
 			CurrentSpeed = mDataToGround.Speed;
