@@ -233,25 +233,25 @@ public class BHVPendulum : BHVBase
         {
             PlayerAnimationController animationController = mOwner.GetController<PlayerAnimationController>(PlayerControllerList.Animation);
 
-            bool isThisAnimationPlaying = true;
+            bool isNoBoostPlaying = true;
             // The flag ends up false while a boost clip of the current side is playing, which
             // blocks a new push until that clip ends.
             if(mToPendulumData.IsGoingLeft)
             {
                 if(animationController.AnimationContainer.IsPlaying("PendulumLeftFastBoost") || animationController.AnimationContainer.IsPlaying("PendulumLeftBoost"))
                 {
-                    isThisAnimationPlaying = false;
+                    isNoBoostPlaying = false;
                 }
             }
             else
             {
                 if(animationController.AnimationContainer.IsPlaying("PendulumRightFastBoost") || animationController.AnimationContainer.IsPlaying("PendulumRightBoost"))
                 {
-                    isThisAnimationPlaying = false;
+                    isNoBoostPlaying = false;
                 }
             }
 
-            if(isThisAnimationPlaying)
+            if(isNoBoostPlaying)
             {
                 PendulumHelper.Instance.StartPulse();
 
@@ -646,9 +646,9 @@ public class BHVPendulum : BHVBase
                 // percentagePlayed is the fraction of the remaining distance covered this frame,
                 // so the lerp from the current position lands exactly on the step. Example: dist
                 // 1, step 0.25 gives 0.25.
-                float deP = Mathf.Min(distToLand, CurrentSpeed * Time.deltaTime);
-                float timeToEnd = distToLand - deP;
-                float percentagePlayed = 1.0f - Mathf.Clamp01(timeToEnd / distToLand);
+                float stepDistance = Mathf.Min(distToLand, CurrentSpeed * Time.deltaTime);
+                float distanceLeft = distToLand - stepDistance;
+                float percentagePlayed = 1.0f - Mathf.Clamp01(distanceLeft / distToLand);
 
                 mOwner.SetPlayerPosition(Vector3.Lerp(mOwner.GetPlayerPosition(), mLandingAnchorData.GetAnchorPosition(false) + (mLandingAnchorData.TargetNormal * mOwner.myGroundOffset), percentagePlayed));
 
@@ -671,7 +671,7 @@ public class BHVPendulum : BHVBase
 
                 // Lands once less than 0.1 of distance would remain after this step, rather than
                 // waiting for an exact arrival.
-                if(timeToEnd < 0.1f)
+                if(distanceLeft < 0.1f)
                 {
                     LandOnSurface(mLandingAnchorData, mCurrentDirection, CurrentSpeed);
                 }
