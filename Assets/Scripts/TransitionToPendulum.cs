@@ -179,24 +179,24 @@ public class TransitionToPendulum : TransitionBase
             mIsLaunchingPlatformExited = false;
         }
 
-        var playerAnimationContainer = mOwner.GetController<PlayerAnimationController>(PlayerControllerList.Animation);
+        var playerAnimationController = mOwner.GetController<PlayerAnimationController>(PlayerControllerList.Animation);
         if (mToPendulumData.IsGoingLeft)
         {
-            mPendulumFastAnimation = playerAnimationContainer.AnimationContainer["PendulumLeftFast"];
-            mPendulumSlowAnimation = playerAnimationContainer.AnimationContainer["PendulumLeft"];
+            mPendulumFastAnimation = playerAnimationController.AnimationContainer["PendulumLeftFast"];
+            mPendulumSlowAnimation = playerAnimationController.AnimationContainer["PendulumLeft"];
 
-            playerAnimationContainer.AnimationContainer.Play("PendulumLeftFast");
+            playerAnimationController.AnimationContainer.Play("PendulumLeftFast");
             // Both clips are started with zero weight. UpdateAnimationWeights then blends them in
             // over the first 0.25 s.
-            playerAnimationContainer.AnimationContainer.Play("PendulumLeft");
+            playerAnimationController.AnimationContainer.Play("PendulumLeft");
         }
         else
         {
-            mPendulumFastAnimation = playerAnimationContainer.AnimationContainer["PendulumRightFast"];
-            mPendulumSlowAnimation = playerAnimationContainer.AnimationContainer["PendulumRight"];
+            mPendulumFastAnimation = playerAnimationController.AnimationContainer["PendulumRightFast"];
+            mPendulumSlowAnimation = playerAnimationController.AnimationContainer["PendulumRight"];
 
-            playerAnimationContainer.AnimationContainer.Play("PendulumRightFast");
-            playerAnimationContainer.AnimationContainer.Play("PendulumRight");
+            playerAnimationController.AnimationContainer.Play("PendulumRightFast");
+            playerAnimationController.AnimationContainer.Play("PendulumRight");
         }
 
         mPendulumSlowAnimation.weight = 0f;
@@ -213,18 +213,18 @@ public class TransitionToPendulum : TransitionBase
         // target stops them and ends hooking.
         if (ToState != BehaviorList.Pendulum)
         {
-			PlayerAnimationController playerAnimationContainer = mOwner.GetController<PlayerAnimationController>(PlayerControllerList.Animation);
+			PlayerAnimationController playerAnimationController = mOwner.GetController<PlayerAnimationController>(PlayerControllerList.Animation);
 
             if (mPendulumFastAnimation != null)
             {
-                playerAnimationContainer.AnimationContainer.Stop(mPendulumFastAnimation.name);
+                playerAnimationController.AnimationContainer.Stop(mPendulumFastAnimation.name);
             }
             if (mPendulumSlowAnimation != null)
             {
-                playerAnimationContainer.AnimationContainer.Stop(mPendulumSlowAnimation.name);
+                playerAnimationController.AnimationContainer.Stop(mPendulumSlowAnimation.name);
             }
 
-            playerAnimationContainer.AnimationContainer.Stop("PendulumSwitch");
+            playerAnimationController.AnimationContainer.Stop("PendulumSwitch");
 
 			if (mToPendulumData != null)
 			{
@@ -273,23 +273,23 @@ public class TransitionToPendulum : TransitionBase
 			var playerAnimationController = mOwner.GetController<PlayerAnimationController>(PlayerControllerList.Animation);
 
 			//Test if already playing boost anim
-			bool leBool = true;
+			bool isNoBoostPlaying = true;
 			if (mToPendulumData.IsGoingLeft)
 			{
 				if (playerAnimationController.AnimationContainer.IsPlaying("PendulumLeftFastBoost") || playerAnimationController.AnimationContainer.IsPlaying("PendulumLeftBoost"))
 				{
-					leBool = false;
+					isNoBoostPlaying = false;
 				}
 			}
 			else
 			{
 				if (playerAnimationController.AnimationContainer.IsPlaying("PendulumRightFastBoost") || playerAnimationController.AnimationContainer.IsPlaying("PendulumRightBoost"))
 				{
-					leBool = false;
+					isNoBoostPlaying = false;
 				}
 			}
 
-			if (leBool)
+			if (isNoBoostPlaying)
 			{
 				PendulumHelper.Instance.StartPulse();
 
@@ -525,10 +525,10 @@ public class TransitionToPendulum : TransitionBase
 							}
 
 							RaycastHit hit;
-							bool afterSteped = false;
+							bool isLaunchingPlatformHit = false;
 							if (BlueberryUtils.RaycastAllForPlatform(backRay, out hit, 1f + mOwner.myGroundOffset + checkLength))
 							{
-								afterSteped = true;
+								isLaunchingPlatformHit = true;
 								// Each hit lowers the cap by the part of the ray that reaches past
 								// the hit point. The cap only ever shrinks within one transition,
 								// and EnterState resets it to 9999.
@@ -539,7 +539,7 @@ public class TransitionToPendulum : TransitionBase
 
 							if (BlueberryUtils.RaycastAllForPlatform(leftRay, out hit, 1f + mOwner.myGroundOffset + checkLength))
 							{
-								afterSteped = true;
+								isLaunchingPlatformHit = true;
 								Vector3 checkCorner = Vector3.Cross(mToPendulumData.GroundedInitNormal, Vector3.forward);
 
 								mGroundMaximalLength = Mathf.Min(
@@ -549,7 +549,7 @@ public class TransitionToPendulum : TransitionBase
 
 							if (BlueberryUtils.RaycastAllForPlatform(rightRay, out hit, 1f + mOwner.myGroundOffset + checkLength))
 							{
-								afterSteped = true;
+								isLaunchingPlatformHit = true;
 								Vector3 checkCorner = Vector3.Cross(mToPendulumData.GroundedInitNormal, Vector3.forward);
 
 								mGroundMaximalLength = Mathf.Min(
@@ -557,7 +557,7 @@ public class TransitionToPendulum : TransitionBase
 									mToPendulumData.CurrentPendulumRopeLength - (1f + mOwner.myGroundOffset + checkLength - hit.distance));
 							}
 
-							if (!afterSteped)
+							if (!isLaunchingPlatformHit)
 							{
 								mIsLaunchingPlatformExited = true;
 							}
@@ -596,16 +596,16 @@ public class TransitionToPendulum : TransitionBase
 						// makes speed grow on the way down and shrink on the way up.
 						InternalSpeed = InternalSpeed + Vector3.Dot(-finalRight, Vector3.down) * -mOwner.myGravity * Time.deltaTime;
 
-						bool isComingLeft = true;
+						bool isPlayerLeftToAnchor = true;
 						if (mOwner.GetPlayerPosition().x > mToPendulumData.AnchorData.GetAnchorPosition().x)
 						{
-							isComingLeft = false;
+							isPlayerLeftToAnchor = false;
 						}
 
 
-						if (isComingLeft != mIsPlayerLeftToAnchor)
+						if (isPlayerLeftToAnchor != mIsPlayerLeftToAnchor)
 						{
-							mIsPlayerLeftToAnchor = isComingLeft;
+							mIsPlayerLeftToAnchor = isPlayerLeftToAnchor;
 						}
 
 						// Animation speed scales linearly from min to max by CurrentSpeed /
@@ -949,14 +949,14 @@ public class TransitionToPendulum : TransitionBase
                         // to player serves as the landing normal.
                         if (Vector3.Dot(pointToPlayer, mCurrentDirection) < 0.5f)
                         {
-							AnchorData col = new AnchorData();
-							col.SetValidInfos(collision.transform, pointToPlayer, c.point);
+							AnchorData contactAnchor = new AnchorData();
+							contactAnchor.SetValidInfos(collision.transform, pointToPlayer, c.point);
 
                             // A landing point inside the platform is rejected, so the player is
                             // not pulled into the geometry.
-                            if (!platformElement.IsInside(col.GetAnchorPosition()))
+                            if (!platformElement.IsInside(contactAnchor.GetAnchorPosition()))
                             {
-                                mLandingAnchorData = col;
+                                mLandingAnchorData = contactAnchor;
 
                                 mIsGroundDetected = true;
 
