@@ -47,32 +47,32 @@ public class TransitionToSurface : TransitionBase
         mOwner.myReboundSequenceValue = 0;
         mTimer = 0f;
 
-        Vector3 toPlayer = Vector3.zero;
+        Vector3 toTarget = Vector3.zero;
         if (mDataToGround.AnchorData.GetPlatformElement() != null)
         {
             // On a platform the goal sits myGroundOffset out along the surface normal so the
             // player rests on the surface instead of inside it.
-            toPlayer = mDataToGround.AnchorData.GetAnchorPosition(false) + mDataToGround.AnchorData.TargetNormal * mOwner.myGroundOffset - mOwner.GetPlayerPosition();
+            toTarget = mDataToGround.AnchorData.GetAnchorPosition(false) + mDataToGround.AnchorData.TargetNormal * mOwner.myGroundOffset - mOwner.GetPlayerPosition();
         }
         else
         {
-            toPlayer = mDataToGround.AnchorData.GetAnchorPosition(false) - mOwner.GetPlayerPosition();
+            toTarget = mDataToGround.AnchorData.GetAnchorPosition(false) - mOwner.GetPlayerPosition();
         }
-        Vector3 toPlayerDir = toPlayer.normalized;
+        Vector3 toTargetDir = toTarget.normalized;
     
         // Max keeps momentum: arriving faster than the tongue's own speeds is never slowed down,
         // only raised to them.
         mInitSpeed = Mathf.Max(mOwner.myTongueWithCameleonInitSpeed, mDataToGround.Speed);
         mTargetSpeed = Mathf.Max(mOwner.myTongueWithCameleonMaxSpeed, mDataToGround.Speed);
-        mEntryDir = toPlayerDir;
+        mEntryDir = toTargetDir;
         // Start rotation for the lerp toward the travel direction during the first
         // mySlerpTowardSurfaceDuration seconds.
         mInitRotation = mOwner.transform.rotation;
     
-        mOwner.GetController<PlayerAnimationController>(PlayerControllerList.Animation).PlayAnimation(AnimationType.Stretch, toPlayerDir, .35f);
+        mOwner.GetController<PlayerAnimationController>(PlayerControllerList.Animation).PlayAnimation(AnimationType.Stretch, toTargetDir, .35f);
 
         CurrentSpeed = mInitSpeed;
-        mCurrentDirection = toPlayerDir;
+        mCurrentDirection = toTargetDir;
     }
  
     //-------------------------------------------------------------
@@ -277,20 +277,20 @@ public class TransitionToSurface : TransitionBase
                         Debug.Log("OnCollisionEnter IN AIR");
                         Debug.Break();
                     }
-                    Vector3 unitedDiff = mOwner.GetPlayerPosition() - point.point;
+                    Vector3 contactNormal = mOwner.GetPlayerPosition() - point.point;
                     // Z is dropped so only the 2D approach angle counts.
-                    unitedDiff.z = 0;
+                    contactNormal.z = 0;
          
-                    unitedDiff.Normalize();
+                    contactNormal.Normalize();
                     // Dot under 0.5 means the contact is more than 60 degrees off the travel
                     // direction, so the player is retargeted onto the hit surface.
-                    if (Vector3.Dot(unitedDiff, mCurrentDirection) < 0.5f)
+                    if (Vector3.Dot(contactNormal, mCurrentDirection) < 0.5f)
                     {
-                        AnchorData state = new AnchorData();
-                        state.SetValidInfos(collision.transform, unitedDiff, point.point);
+                        AnchorData contactAnchor = new AnchorData();
+                        contactAnchor.SetValidInfos(collision.transform, contactNormal, point.point);
                         // An anchor that falls inside the platform is rejected, keeping the old
                         // target.
-                        if (otherPlatform.IsInside(state.GetAnchorPosition(false)) == false)
+                        if (otherPlatform.IsInside(contactAnchor.GetAnchorPosition(false)) == false)
                         {
                             if(mDataToGround != null)
                             {
@@ -300,7 +300,7 @@ public class TransitionToSurface : TransitionBase
                             }
                             // Assumes mDataToGround is set; the null check above only guards the
                             // hook release.
-                            mDataToGround.AnchorData = state;
+                            mDataToGround.AnchorData = contactAnchor;
                             // Only the first valid contact retargets.
                             break;
                         }
