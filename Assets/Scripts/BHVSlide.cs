@@ -324,8 +324,7 @@ public class BHVSlide : BHVBase
 						mOwner.SetPlayerPosition ((Vector2)pointOffset);
 						
 						PlatformSurfaceType surfaceType = mEventAnchor.GetSurfaceType();
-						float speed = CurrentSpeed;
-						TransitionToGroundData tmpData = new TransitionToGroundData(mCurrentDirection, speed);
+						TransitionToGroundData tmpData = new TransitionToGroundData(mCurrentDirection, CurrentSpeed);
 
 						// Sticky surfaces catch the player (Grounded); others rebound, and hard,
 						// porous and icy surfaces scale the speed by the rebound ratio.
