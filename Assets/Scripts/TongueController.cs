@@ -538,7 +538,7 @@ public class TongueController : MonoBehaviour
         Ray tDownRay = new Ray(tChamOrigin - ((Vector3)tPerpDirection * myTongueRayWidth), Direction);
         Ray tCentralRay = new Ray(tChamOrigin, Direction);
 
-		RaycastHit[] tHits1, tHits2, tHits3;
+		RaycastHit[] tCentralHits, tUpHits, tDownHits;
         RaycastHit tClosestHit = new RaycastHit();
         bool tDidAnyValidHit = false;
         bool tIsValidHit = false;
@@ -587,13 +587,13 @@ public class TongueController : MonoBehaviour
 		}
 
         // Central ray
-        tHits1 = Physics.RaycastAll(tCentralRay, myOwner.myTongueLength);
-		if(tHits1.Length > 0)
+        tCentralHits = Physics.RaycastAll(tCentralRay, myOwner.myTongueLength);
+		if(tCentralHits.Length > 0)
 		{
             // Hits are sorted before the loop, and each loop breaks on its first valid hit, so a
             // ray yields its nearest valid target.
-            System.Array.Sort(tHits1, BlueberryUtils.RayCastHitComparer.SorHit());
-            foreach(RaycastHit tHit in tHits1)
+            System.Array.Sort(tCentralHits, BlueberryUtils.RayCastHitComparer.SorHit());
+            foreach(RaycastHit tHit in tCentralHits)
             {
 				string tTag = tHit.transform.tag;
 				int tGameObjectID = tHit.transform.gameObject.GetInstanceID();
@@ -673,11 +673,11 @@ public class TongueController : MonoBehaviour
 		}
 
         // Up ray
-        tHits2 = Physics.RaycastAll(tUpRay, myOwner.myTongueLength);
-		if(tHits2.Length > 0)
+        tUpHits = Physics.RaycastAll(tUpRay, myOwner.myTongueLength);
+		if(tUpHits.Length > 0)
 		{
-            System.Array.Sort(tHits2, BlueberryUtils.RayCastHitComparer.SorHit());
-			foreach(RaycastHit tHit in tHits2)
+            System.Array.Sort(tUpHits, BlueberryUtils.RayCastHitComparer.SorHit());
+			foreach(RaycastHit tHit in tUpHits)
 			{
 				string tTag = tHit.transform.tag;
 				int tGameObjectID = tHit.transform.gameObject.GetInstanceID();
@@ -746,11 +746,11 @@ public class TongueController : MonoBehaviour
         }
 
         // Down ray
-        tHits3 = Physics.RaycastAll(tDownRay, myOwner.myTongueLength);
-		if(tHits3.Length > 0)
+        tDownHits = Physics.RaycastAll(tDownRay, myOwner.myTongueLength);
+		if(tDownHits.Length > 0)
 		{
-            System.Array.Sort(tHits3, BlueberryUtils.RayCastHitComparer.SorHit());
-			foreach(RaycastHit tHit in tHits3)
+            System.Array.Sort(tDownHits, BlueberryUtils.RayCastHitComparer.SorHit());
+			foreach(RaycastHit tHit in tDownHits)
 			{
 				string tTag = tHit.transform.tag;
 				int tGameObjectID = tHit.transform.gameObject.GetInstanceID();
