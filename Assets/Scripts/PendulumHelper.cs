@@ -236,8 +236,7 @@ public class PendulumHelper : SpriteButton
 
                     mCordyCycleDone = 0;
 
-                    Color wColor = Color.white;
-                    myPulseRenderer.material.SetColor("_Color", wColor);
+                    myPulseRenderer.material.SetColor("_Color", Color.white);
                     mPulseTransform.localScale = mOriginalScaleValues * myPulseMaxScale;
                     myCurrentCordyState = CordyState.ScaleDown;
                     mPulseTimer = 0.0f;
@@ -255,8 +254,7 @@ public class PendulumHelper : SpriteButton
                     else
                     {
                         float wTime = Mathf.Clamp01((mPulseTimer) / myPulseDurationScaleDown);
-                        Vector3 wScale = Vector3.Slerp(myPulseMaxScale * mOriginalScaleValues, mOriginalScaleValues, wTime);
-                        mPulseTransform.localScale = wScale;
+                        mPulseTransform.localScale = Vector3.Slerp(myPulseMaxScale * mOriginalScaleValues, mOriginalScaleValues, wTime);
                     }
                     break;
                 }
@@ -275,8 +273,7 @@ public class PendulumHelper : SpriteButton
                     else
                     {
                         float wTime = Mathf.Clamp01(mPulseTimer / myPulseDurationScaleUp);
-                        Vector3 wScale = Vector3.Slerp(mOriginalScaleValues, myPulseMaxScale * mOriginalScaleValues, wTime);
-                        mPulseTransform.localScale = wScale;
+                        mPulseTransform.localScale = Vector3.Slerp(mOriginalScaleValues, myPulseMaxScale * mOriginalScaleValues, wTime);
 
                         Color wColor = Color.white;
                         wColor.a = 1.0f - wTime;
@@ -295,8 +292,7 @@ public class PendulumHelper : SpriteButton
                         if (mCordyCycleDone <= myPulseCycleCount)
                         {
                             mPulseTimer = 0.0f;
-                            Color wColor = Color.white;
-                            myPulseRenderer.material.SetColor("_Color", wColor);
+                            myPulseRenderer.material.SetColor("_Color", Color.white);
                             mPulseTransform.localScale = mOriginalScaleValues * myPulseMaxScale;
                             myCurrentCordyState = CordyState.ScaleDown;
                         }

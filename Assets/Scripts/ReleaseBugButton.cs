@@ -223,8 +223,7 @@ public class ReleaseBugButton : SpriteButton
 					myPulseRenderer.enabled = true;
 				}
 				
-				Color elementColor = Color.white;
-				myPulseRenderer.material.SetColor("_Color", elementColor);
+				myPulseRenderer.material.SetColor("_Color", Color.white);
 				
 				// The pulse starts at full size, 1.25 times the base scale, then shrinks back
 				// down.
@@ -248,9 +247,7 @@ public class ReleaseBugButton : SpriteButton
 				{
 					float t = Mathf.Clamp01(mPulseTimer / myPulseDurationScaleDown);
 					
-					Vector3 intepol = Vector3.Slerp(myPulseMaxScale * mOriginalScaleValues, mOriginalScaleValues, t);
-
-					mPulseTransform.localScale = intepol;				
+					mPulseTransform.localScale = Vector3.Slerp(myPulseMaxScale * mOriginalScaleValues, mOriginalScaleValues, t);
 				}
 					
 				break;
@@ -274,8 +271,7 @@ public class ReleaseBugButton : SpriteButton
 				{
 					float t = Mathf.Clamp01(mPulseTimer / myPulseDurationScaleUp);
 					
-					Vector3 intepol = Vector3.Slerp(mOriginalScaleValues, myPulseMaxScale * mOriginalScaleValues, t);					
-					mPulseTransform.localScale = intepol;	
+					mPulseTransform.localScale = Vector3.Slerp(mOriginalScaleValues, myPulseMaxScale * mOriginalScaleValues, t);
 
 					Color elementColor = Color.white; 
 					// The ring fades out while it grows: at t = 0.5 its alpha is 0.5.
@@ -299,8 +295,7 @@ public class ReleaseBugButton : SpriteButton
 					{
 						mPulseTimer = 0.0f;
 						
-						Color elementColor = Color.white;
-						myPulseRenderer.material.SetColor("_Color", elementColor);
+						myPulseRenderer.material.SetColor("_Color", Color.white);
 
 						mPulseTransform.localScale = mOriginalScaleValues * myPulseMaxScale;
 						myCurrentCordyState = CordyState.ScaleDown;
