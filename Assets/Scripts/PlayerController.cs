@@ -288,8 +288,7 @@ public class PlayerController : MonoBehaviour
     public Vector3 ClampVelocity(Vector3 Velocity, out float Speed)
     {
         Speed = Mathf.Min(Velocity.magnitude, myMaxSpeed);
-        Velocity = Velocity.normalized * Speed;
-        return Velocity;
+        return Velocity.normalized * Speed;
     }
 
     /// <summary>
