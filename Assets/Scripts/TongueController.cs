@@ -541,7 +541,6 @@ public class TongueController : MonoBehaviour
 		RaycastHit[] tCentralHits, tUpHits, tDownHits;
         RaycastHit tClosestHit = new RaycastHit();
         bool tDidAnyValidHit = false;
-        bool tIsValidHit = false;
 
 		if (ProjectConfig.IsDebugActive)
 		{
@@ -820,7 +819,6 @@ public class TongueController : MonoBehaviour
 
         if(tDidAnyValidHit == true)
         {
-            tIsValidHit = true;
 			TriangleElement tTri = tClosestHit.transform.GetComponent<TriangleElement>();
             Transform tNewTransform;
             Vector3 tNewNormal;
@@ -849,7 +847,7 @@ public class TongueController : MonoBehaviour
 			Point = Vector3.zero;
 		}
 
-        return tIsValidHit;
+        return tDidAnyValidHit;
     }
     // End Methods
 }
