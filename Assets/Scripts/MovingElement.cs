@@ -190,8 +190,8 @@ public class MovingElement : BaseElement
     public void ReturnHome()
     {
         // Despite the name, this heads for the nearest waypoint, which is found by
-        // GetFurtherPathIndex.
-        mGoingTowardIndex = GetFurtherPathIndex();
+        // GetNearestPathIndex.
+        mGoingTowardIndex = GetNearestPathIndex();
         mCurrentSpeed = myReturningHomeSpeed;
         mIsHomeReached = false;
     }
@@ -206,7 +206,7 @@ public class MovingElement : BaseElement
     /// Returns the index of the closest path point, with ties going to the lower index; paths with
     /// zero or one point give 0.
     /// </summary>
-    protected int GetFurtherPathIndex()
+    protected int GetNearestPathIndex()
     {
         if (mPathCount <= 1)
         {
