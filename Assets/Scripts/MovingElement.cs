@@ -434,20 +434,20 @@ public class MovingElement : BaseElement
     /// </summary>
     private void UpdatePathSpeed()
     {
-        float[] styli = new float[mPathCount];
+        float[] newSpeeds = new float[mPathCount];
 
         for (int i = 0; i < mySpeedBetweenWaypoints.Length; ++i)
         {
-            styli[i] = mySpeedBetweenWaypoints[i];
+            newSpeeds[i] = mySpeedBetweenWaypoints[i];
         }
 
-        if (Mathf.Approximately(styli[0], 0.0f))
+        if (Mathf.Approximately(newSpeeds[0], 0.0f))
         {
-            styli[0] = myDefaultSpeed;
+            newSpeeds[0] = myDefaultSpeed;
         }
-        styli[mPathCount - 1] = myDefaultSpeed;
+        newSpeeds[mPathCount - 1] = myDefaultSpeed;
 
-        mySpeedBetweenWaypoints = styli;
+        mySpeedBetweenWaypoints = newSpeeds;
     }
 
     public void ModifyPathPosition(int Index, Vector3 WorldPosition)
