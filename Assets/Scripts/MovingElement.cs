@@ -116,10 +116,9 @@ public class MovingElement : BaseElement
 
         writer.WriteLine("<MovingElement>");
 
-        List<Vector3> points = new List<Vector3>();
         // A copy of the path is written: count, then x, y, z per point, then speeds, acceleration
         // and direction only when the path has more than one point.
-        points = GetList();
+        List<Vector3> points = GetList();
 
         writer.WriteLine(points.Count);
         foreach (Vector3 p in points)
