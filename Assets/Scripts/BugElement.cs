@@ -245,17 +245,17 @@ public class BugElement : HookPointElement
 
 		Vector3 currentWayPointTarget = myMovingElement.GetCurrentWaypointTarget();
 		
-		Vector3 goingLeft = (currentWayPointTarget - mTransform.position).normalized;
+		Vector3 toWaypoint = (currentWayPointTarget - mTransform.position).normalized;
 		
-		if(goingLeft.sqrMagnitude > 0.0f)
+		if(toWaypoint.sqrMagnitude > 0.0f)
 		{
 			// The two crosses give the two in-plane perpendiculars to the tongue. The bug dodges
 			// sideways to whichever one better matches its heading toward the current waypoint.
 			Vector3 dirA = Vector3.Cross(TongueDirection, Vector3.forward);
-			float testA = Vector3.Dot(dirA,goingLeft);
+			float testA = Vector3.Dot(dirA,toWaypoint);
 			
 			Vector3 dirB = Vector3.Cross(TongueDirection, Vector3.back);
-			float testB = Vector3.Dot(dirB,goingLeft);
+			float testB = Vector3.Dot(dirB,toWaypoint);
 			
 			if(testB > testA)
 			{
@@ -655,11 +655,11 @@ public class BugElement : HookPointElement
 			{
 			case BugHobby.MovingAround :
 
-				Vector3 currentSpriteTransform = mySpriteTransform.position;
+				Vector3 currentSpritePosition = mySpriteTransform.position;
 				
-				float distanceLeft = Vector3.Distance(currentSpriteTransform,mIdleMoveTarget);
+				float distanceLeft = Vector3.Distance(currentSpritePosition,mIdleMoveTarget);
 
-				Vector3 dir = mIdleMoveTarget - currentSpriteTransform;
+				Vector3 dir = mIdleMoveTarget - currentSpritePosition;
 				dir.z = 0;
 				dir.Normalize();
 				
