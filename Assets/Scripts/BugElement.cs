@@ -707,14 +707,14 @@ public class BugElement : HookPointElement
 						// replays Idle.
 						if(this is BigJuicyBugElement)
 						{
-							if(random <= 0.15f)
+							if(random <= Alternate1Probability)
 							{//On fait l'idle 1
 
 								mCurrentHobby = BugHobby.Alternate1;
 								mCurrentAnimationTransitionType = AnimationTransitionType.Alternate1;
 								PlayBugAnim(BugAnim.IdleAlt1);
 							}
-							else if(random <= Alternate2Probability + 0.15f)
+							else if(random <= Alternate2Probability + Alternate1Probability)
 							{//On fait l'idle 2
 								
 								mCurrentHobby = BugHobby.Alternate2;
@@ -752,7 +752,7 @@ public class BugElement : HookPointElement
 								mCurrentAnimationTransitionType = AnimationTransitionType.Alternate1;
 								PlayBugAnim(BugAnim.IdleAlt1);
 							}
-							else if(random <= Alternate2Probability + 0.15f)
+							else if(random <= Alternate2Probability + Alternate1Probability)
 							{//On fait l'idle 2
 								
 								mCurrentHobby = BugHobby.Alternate2;
