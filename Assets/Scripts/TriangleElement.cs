@@ -298,24 +298,24 @@ public class TriangleElement : PlatformBaseElement
             case FaceDirection.Down:
                 if (this.myType == TriangleType.BottomLeft || myType == TriangleType.BottomRight)
                 {
-                    if (myNeighborhood[2] != null)
+                    if (myNeighborhood[(int)Neighborhood.Bottom] != null)
                         return false;
                 }
                 else
                 {
-                    if (myNeighborhood[3] != null)
+                    if (myNeighborhood[(int)Neighborhood.Top] != null)
                         return false;
                 }
                 break;
             case FaceDirection.Side:
                 if (this.myType == TriangleType.BottomLeft || myType == TriangleType.TopLeft)
                 {
-                    if (myNeighborhood[1] != null)
+                    if (myNeighborhood[(int)Neighborhood.Left] != null)
                         return false;
                 }
                 else
                 {
-                    if (myNeighborhood[0] != null)
+                    if (myNeighborhood[(int)Neighborhood.Right] != null)
                         return false;
                 }
                 break;
