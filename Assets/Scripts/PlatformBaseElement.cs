@@ -210,26 +210,26 @@ public abstract class PlatformBaseElement : ColorChanger
     public override void HighLightElement()
     {
         base.HighLightElement();
-        Color tmpColor = GetComponent<Renderer>().material.color;
+        Color matColor = GetComponent<Renderer>().material.color;
        
        
         // Set transparent mat :
         GetComponent<Renderer>().material.shader = Shader.Find("Transparent/VertexLit");
         // Roughly half opacity (128/255) for the highlighted state.
-        tmpColor.a = 0.5019608f;       
+        matColor.a = 0.5019608f;       
                
 
-        GetComponent<Renderer>().material.color = tmpColor;
+        GetComponent<Renderer>().material.color = matColor;
 
     }
 
     public override void UnselectElement()
     {
         base.UnselectElement();
-        Color tmpColor = GetComponent<Renderer>().material.color;
+        Color matColor = GetComponent<Renderer>().material.color;
        
-        tmpColor.a = 1;        
-        GetComponent<Renderer>().material.color = tmpColor;
+        matColor.a = 1;        
+        GetComponent<Renderer>().material.color = matColor;
     }
 
     
