@@ -116,10 +116,9 @@ public class MovingElement : BaseElement
 
         writer.WriteLine("<MovingElement>");
 
-        List<Vector3> points = new List<Vector3>();
         // A copy of the path is written: count, then x, y, z per point, then speeds, acceleration
         // and direction only when the path has more than one point.
-        points = GetList();
+        List<Vector3> points = GetList();
 
         writer.WriteLine(points.Count);
         foreach (Vector3 p in points)
@@ -190,8 +189,8 @@ public class MovingElement : BaseElement
     public void ReturnHome()
     {
         // Despite the name, this heads for the nearest waypoint, which is found by
-        // GetFurtherPathIndex.
-        mGoingTowardIndex = GetFurtherPathIndex();
+        // GetNearestPathIndex.
+        mGoingTowardIndex = GetNearestPathIndex();
         mCurrentSpeed = myReturningHomeSpeed;
         mIsHomeReached = false;
     }
@@ -206,7 +205,7 @@ public class MovingElement : BaseElement
     /// Returns the index of the closest path point, with ties going to the lower index; paths with
     /// zero or one point give 0.
     /// </summary>
-    protected int GetFurtherPathIndex()
+    protected int GetNearestPathIndex()
     {
         if (mPathCount <= 1)
         {
@@ -434,20 +433,20 @@ public class MovingElement : BaseElement
     /// </summary>
     private void UpdatePathSpeed()
     {
-        float[] styli = new float[mPathCount];
+        float[] newSpeeds = new float[mPathCount];
 
         for (int i = 0; i < mySpeedBetweenWaypoints.Length; ++i)
         {
-            styli[i] = mySpeedBetweenWaypoints[i];
+            newSpeeds[i] = mySpeedBetweenWaypoints[i];
         }
 
-        if (Mathf.Approximately(styli[0], 0.0f))
+        if (Mathf.Approximately(newSpeeds[0], 0.0f))
         {
-            styli[0] = myDefaultSpeed;
+            newSpeeds[0] = myDefaultSpeed;
         }
-        styli[mPathCount - 1] = myDefaultSpeed;
+        newSpeeds[mPathCount - 1] = myDefaultSpeed;
 
-        mySpeedBetweenWaypoints = styli;
+        mySpeedBetweenWaypoints = newSpeeds;
     }
 
     public void ModifyPathPosition(int Index, Vector3 WorldPosition)
