@@ -73,10 +73,10 @@ public class ElementObjectSerializer
             pde.SerializeComponentData(writer);
         }
 
-        RailElement regereg = child.GetComponent<RailElement>();
-        if (regereg != null)
+        RailElement re = child.GetComponent<RailElement>();
+        if (re != null)
         {
-            regereg.SerializeComponentData(writer);
+            re.SerializeComponentData(writer);
         }
 
         // End 
@@ -162,10 +162,10 @@ public class ElementObjectSerializer
             pde.DeserializeComponentData(reader);
         }
 
-        RailElement regeger = go.GetComponent<RailElement>();
-        if (regeger != null)
+        RailElement re = go.GetComponent<RailElement>();
+        if (re != null)
         {
-            regeger.DeserializeComponentData(reader);
+            re.DeserializeComponentData(reader);
         }
 
         // End 
