@@ -21,8 +21,8 @@ public class PlatformDecoElement : BaseElement
 		{
 			if (this.gameObject.GetComponent<BoxCollider>() == null)
 			{
-				BoxCollider collider1 = this.gameObject.AddComponent<BoxCollider>();
-				collider1.isTrigger = true;
+				BoxCollider col = this.gameObject.AddComponent<BoxCollider>();
+				col.isTrigger = true;
 			}
 
 			(this.collider as BoxCollider).size = this.GetComponentInChildren<OTSprite>().renderer.bounds.size;
