@@ -178,7 +178,7 @@ public class TutoButtonElement : TutoBaseElement {
 		}
 		// This is a half sine wave. With a duration of 1 and a length of 50, the offset is 0 at
 		// t=0, 50 at t=0.5 and 0 again at t=1, so the sprite moves out and back once per period.
-		float DR = (float) Math.Sin(Math.PI * mTimer / myDisplacementDuration) * myDisplacementLength;
+		float Displacement = (float) Math.Sin(Math.PI * mTimer / myDisplacementDuration) * myDisplacementLength;
 		
 		Vector3 Pos =  Vector3.zero;
 		Vector3 ButtonPos = Vector3.zero;
@@ -203,9 +203,9 @@ public class TutoButtonElement : TutoBaseElement {
 		RelativePos.z = GameController.Instance.Camera.nearClipPlane;
 		Pos = GameController.Instance.Camera.ViewportToWorldPoint(RelativePos);
 		if(mIsLeftHandedButton){
-			Pos += DR * new Vector3(0.7f,-0.7f,0);
+			Pos += Displacement * new Vector3(0.7f,-0.7f,0);
 		}else{
-			Pos += DR * new Vector3(-0.7f,-0.7f,0);
+			Pos += Displacement * new Vector3(-0.7f,-0.7f,0);
 		}
 		mySprite.SetLogicalPosition(false,Pos);
 	}
