@@ -20,7 +20,7 @@ public class ScreenManager : MonoBehaviour
     [SerializeField]
     private string mCurrentScreen = "SplashScreen";
 
-    Stack<ScreenInfo> mScreenQueue;
+    Stack<ScreenInfo> mModalStack;
     bool _isLoadingCompleted;
 	
     /* singleton *************************************************/
@@ -39,7 +39,7 @@ public class ScreenManager : MonoBehaviour
     protected void Init()
     {
         mScreensRoot = new System.Collections.Hashtable();
-        mScreenQueue = new Stack<ScreenInfo>();
+        mModalStack = new Stack<ScreenInfo>();
     }
 
 
@@ -217,9 +217,9 @@ public class ScreenManager : MonoBehaviour
     {
         // With an empty stack or displayNow the popup shows at once and the current screen is
         // pushed to return to; otherwise it is queued.
-        if (mScreenQueue.Count == 0 || displayNow)
+        if (mModalStack.Count == 0 || displayNow)
         {
-            mScreenQueue.Push(new ScreenInfo(mCurrentScreen, ScreenBase.ScreenLayout.None, false));
+            mModalStack.Push(new ScreenInfo(mCurrentScreen, ScreenBase.ScreenLayout.None, false));
             ((GameObject)mScreensRoot[name]).SetActiveRecursively(true);
             PopupBase popup = ((GameObject)mScreensRoot[name]).GetComponent<PopupBase>();
             popup.OnActivate();
@@ -232,7 +232,7 @@ public class ScreenManager : MonoBehaviour
         }
         else
         {
-            mScreenQueue.Push(new ScreenInfo(name, layout, true));
+            mModalStack.Push(new ScreenInfo(name, layout, true));
         }
         return (GameObject)mScreensRoot[name];
     }
@@ -244,12 +244,12 @@ public class ScreenManager : MonoBehaviour
 
         // Popping with more entries below means the popped item was a queued popup to show next;
         // the last entry is the base screen, which is only refreshed.
-        if (mScreenQueue.Count != 0)
+        if (mModalStack.Count != 0)
         {
-            ScreenInfo screen = mScreenQueue.Pop();
+            ScreenInfo screen = mModalStack.Pop();
 
             mCurrentScreen = screen.screenName;
-            if (mScreenQueue.Count != 0)
+            if (mModalStack.Count != 0)
             {
 
                 ((GameObject)mScreensRoot[mCurrentScreen]).SetActiveRecursively(true);
