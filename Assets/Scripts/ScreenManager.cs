@@ -288,7 +288,6 @@ public class ScreenManager : MonoBehaviour
 
     void CheckForReward()
     {
-        string currentScreen = mCurrentScreen;
         // Reward checks happen only on the chapter, main and levels screens.
         if ((mCurrentScreen == "ChaptersScreen") || (mCurrentScreen == "MainScreen") || (mCurrentScreen == "LevelsScreen"))
         {
