@@ -219,12 +219,12 @@ public class MarketScreen : ScreenBase {
 		// label is drawn white and the other grey.
 		if (tabButton.IsToggerNormal ()) {
 			DisableTabExcept (0);
-			((Transform)tabText1.transform).renderer.material.color = new Color (1, 1, 1, 1);
-			((Transform)tabText2.transform).renderer.material.color = new Color (0.5f, 0.5f, 0.5f, 1);
+			tabText1.transform.renderer.material.color = new Color (1, 1, 1, 1);
+			tabText2.transform.renderer.material.color = new Color (0.5f, 0.5f, 0.5f, 1);
 		} else {
 			DisableTabExcept (1);
-			((Transform)tabText1.transform).renderer.material.color = new Color (0.5f, 0.5f, 0.5f, 1);
-			((Transform)tabText2.transform).renderer.material.color = new Color (1, 1, 1, 1);
+			tabText1.transform.renderer.material.color = new Color (0.5f, 0.5f, 0.5f, 1);
+			tabText2.transform.renderer.material.color = new Color (1, 1, 1, 1);
 		}
 	}
 	
