@@ -135,7 +135,7 @@ public class MainScreen : ScreenBase {
 		// The menu camera's listener is re-enabled on every return to the menu.
 		GameObject.Find ("Menu Camera").GetComponent < AudioListener > ().enabled = true;
 		
-		string currentLanguage = Localization.GetCurrentLanguage ();
+		Localization.GetCurrentLanguage ();
 		UpdateExpertModeButton ();
 		UpdateModeTexte();
 	
@@ -224,7 +224,7 @@ public class MainScreen : ScreenBase {
 
 	void OnOptionsClicked () {		
 		MetricsManagerScript.Trigger(Metrics.String.MM_INTERFACE_BUTTON_CALL, "Option");
-		GameObject popup = ScreenManager.Instance.ShowModalScreen ("OptionsPopup", true);
+		ScreenManager.Instance.ShowModalScreen ("OptionsPopup", true);
 	}
 	
 	public void ExpertClicked () {
