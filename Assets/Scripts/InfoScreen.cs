@@ -276,7 +276,7 @@ public class InfoScreen:PopupBase
 		// triggered it.
 		myParams.CurrentFacebookAction = FacebookWrapper.FacebookAction.Login;
 		
-		bool result = FacebookWrapper.Init("YOUR_FACEBOOK_APP_ID");
+		FacebookWrapper.Init("YOUR_FACEBOOK_APP_ID");
 		FacebookWrapper.LoginWithRequestedPermissions(new string[] { "publish_stream", "user_birthday" });
 		HideDialog();
 	}
