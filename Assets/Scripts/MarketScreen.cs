@@ -81,7 +81,7 @@ public class MarketScreen : ScreenBase {
 		// time.
 		DisableTabExcept(0);
 		
-		ParamsObject paramObject = DataLoader.GetOrCreateParamObject();
+		DataLoader.GetOrCreateParamObject();
 
 		
 		UpdateButtonState();
