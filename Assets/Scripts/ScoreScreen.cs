@@ -95,13 +95,13 @@ public class ScoreScreen : ScreenBase
 		// The level's result goes into the profile as the pass-gold cheat writes it (the best score
 		// and medal are kept) and the next level opens, then the chapter achievements, the chapter's
 		// leaderboard and the level's streak are checked.
-		ParamsObject result = DataLoader.GetOrCreateParamObject();
-		Profile.Instance.SetLevelScore(result.LevelToLoad, ScoreManager.Instance.CalculateTotalScore(), Profile.Instance.GetGameMode());
-		Profile.Instance.SetLevelMedal(result.LevelToLoad, ScoreManager.Instance.GetMedal(), Profile.Instance.GetGameMode());
+		ParamsObject paramsObject = DataLoader.GetOrCreateParamObject();
+		Profile.Instance.SetLevelScore(paramsObject.LevelToLoad, ScoreManager.Instance.CalculateTotalScore(), Profile.Instance.GetGameMode());
+		Profile.Instance.SetLevelMedal(paramsObject.LevelToLoad, ScoreManager.Instance.GetMedal(), Profile.Instance.GetGameMode());
 		LevelLoader.SetNextLevelInProfile();
 		Profile.Instance.SaveToDisk();
 		GobberAchievements.UpdateChapterAchievements();
-		GobberAchievements.ReportScore(Profile.Instance.GetGameMode(), (ChapterID)result.CurrentChapter);
+		GobberAchievements.ReportScore(Profile.Instance.GetGameMode(), (ChapterID)paramsObject.CurrentChapter);
 		AchievementManager.Instance.Get<SharpLicker>(GobberAchievements.SharpLicker).OnLevelCompleted();
 	}
 	
