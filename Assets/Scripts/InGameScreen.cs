@@ -216,10 +216,10 @@ public class InGameScreen:ScreenBase
 	
 	void UpdatePosition(TweenPositionObject tween, GameObject obj)
 	{
-		Vector3 b = tween.startValue;		//start value
-		Vector3 c = tween.tweenValue;		//end value
-		Vector3 d = c - b;	//diff
-		Vector3 f;
+		Vector3 start = tween.startValue;		//start value
+		Vector3 end = tween.tweenValue;		//end value
+		Vector3 change = end - start;	//diff
+		Vector3 position;
 		
 		float totalTime = tween.totalTime;
 		
@@ -228,7 +228,7 @@ public class InGameScreen:ScreenBase
 		if(totalTime==0)
 		{
 			if(tween.tweenCompleteDelegate != null) tween.tweenCompleteDelegate();
-			transform.position = c;	
+			transform.position = end;	
 			return;	
 		}	
 		
@@ -242,20 +242,20 @@ public class InGameScreen:ScreenBase
 			mCurrentTime = tween.totalTime;
 		}
 		
-		f = Equations.ChangeVector(mCurrentTime,b,d,totalTime,tween.ease);
+		position = Equations.ChangeVector(mCurrentTime,start,change,totalTime,tween.ease);
 		
-		obj.transform.position = f;
+		obj.transform.position = position;
 		
 		
 	}
 	
 	void UpdateAlpha(TweenAlphaObject tween, GameObject obj)
 	{
-		float b = tween.startValue;		//start value
-		float c = tween.tweenValue;		//end value
-		float d = c - b;	//diff
-		float f;
-		float r,g,b2;
+		float start = tween.startValue;		//start value
+		float end = tween.tweenValue;		//end value
+		float change = end - start;	//diff
+		float alpha;
+		float r,g,b;
 		
 		float totalTime = tween.totalTime;
 		
@@ -265,7 +265,7 @@ public class InGameScreen:ScreenBase
 			mCurrentTime = tween.totalTime;
 		}	
 		
-		f = Equations.ChangeFloat(mCurrentTime,b,d,totalTime,tween.ease);
+		alpha = Equations.ChangeFloat(mCurrentTime,start,change,totalTime,tween.ease);
 		
 		// Alpha goes to a GUITexture when present, otherwise to the renderer material; the RGB
 		// channels are kept.
@@ -273,15 +273,15 @@ public class InGameScreen:ScreenBase
 		{
 			r= obj.guiTexture.color.r;
 			g= obj.guiTexture.color.g;
-			b2= obj.guiTexture.color.b;
+			b= obj.guiTexture.color.b;
 			
-			obj.guiTexture.color = new Color(r,g,b2, f);
+			obj.guiTexture.color = new Color(r,g,b, alpha);
 			
 			if(totalTime==0)
 			{
 				if(tween.tweenCompleteDelegate != null) tween.tweenCompleteDelegate();
 					
-				obj.guiTexture.color = new Color(r,g,b2, c);
+				obj.guiTexture.color = new Color(r,g,b, end);
 				return;	
 			}	
 			
@@ -290,15 +290,15 @@ public class InGameScreen:ScreenBase
 		{
 			r= obj.renderer.material.color.r;
 			g= obj.renderer.material.color.g;
-			b2= obj.renderer.material.color.b;
+			b= obj.renderer.material.color.b;
 			
-			obj.renderer.material.color = new Color(r,g,b2, f);
+			obj.renderer.material.color = new Color(r,g,b, alpha);
 			
 			if(totalTime==0)
 			{
 				if(tween.tweenCompleteDelegate != null) tween.tweenCompleteDelegate();
 					
-				obj.renderer.material.color = new Color(r,g,b2, c);
+				obj.renderer.material.color = new Color(r,g,b, end);
 				return;	
 			}	
 		}
