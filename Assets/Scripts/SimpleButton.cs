@@ -90,10 +90,10 @@ public class SimpleButton : MonoBehaviour
             if (value != mIsButtonDisplayed)
             {
                 mIsButtonDisplayed = value;
-                ((MeshRenderer)GetComponent<MeshRenderer>()).enabled = value;
+                GetComponent<MeshRenderer>().enabled = value;
                 if (mTextMesh != null)
                 {
-                    ((MeshRenderer)mTextMesh.gameObject.GetComponent<MeshRenderer>()).enabled = value;
+                    mTextMesh.gameObject.GetComponent<MeshRenderer>().enabled = value;
                 }
             }
         }
@@ -117,7 +117,7 @@ public class SimpleButton : MonoBehaviour
         {
             if (mTextMesh != null)
             {
-                ((MeshRenderer)mTextMesh.gameObject.GetComponent<MeshRenderer>()).enabled = mIsButtonDisplayed;
+                mTextMesh.gameObject.GetComponent<MeshRenderer>().enabled = mIsButtonDisplayed;
             }
             MeshRenderer mesh;
             mesh = gameObject.GetComponent<MeshRenderer>();
@@ -181,7 +181,7 @@ public class SimpleButton : MonoBehaviour
 
         if (mTextMesh != null)
         {
-            ((MeshRenderer)mTextMesh.gameObject.GetComponent<MeshRenderer>()).enabled = mIsButtonDisplayed;
+            mTextMesh.gameObject.GetComponent<MeshRenderer>().enabled = mIsButtonDisplayed;
         }
     }
 
@@ -295,7 +295,7 @@ public class SimpleButton : MonoBehaviour
     {
         // Viewport (0,0) is the bottom-left corner; half the size plus padding keeps the whole
         // button on screen.
-        Vector3 noob = ActiveCamera.ViewportToWorldPoint((Vector3)new Vector2(0, 0));
+        Vector3 noob = ActiveCamera.ViewportToWorldPoint(new Vector2(0, 0));
         noob.z = mTransform.position.z;
 
         noob.x += (mSurface.width / 2) + leftPadding;
@@ -307,7 +307,7 @@ public class SimpleButton : MonoBehaviour
 
     public void SetViewportPosition(Vector2 pos)
     {
-        Vector3 noob = ActiveCamera.ViewportToWorldPoint((Vector3)pos);
+        Vector3 noob = ActiveCamera.ViewportToWorldPoint(pos);
         noob.z = mTransform.position.z;
         mTransform.position = noob;
 
@@ -335,7 +335,7 @@ public class SimpleButton : MonoBehaviour
                 if (Input.touches[0].phase == TouchPhase.Began)
                 {
                     Vector2 pos = Input.touches[0].position;
-                    Vector2 touch = (Vector2)ActiveCamera.ScreenToWorldPoint((Vector3)pos);
+                    Vector2 touch = ActiveCamera.ScreenToWorldPoint(pos);
 
                     if (mSurface.Contains(touch))
                     {
@@ -353,7 +353,7 @@ public class SimpleButton : MonoBehaviour
                 else if (Input.touches[0].phase == TouchPhase.Moved)
                 {
                     Vector2 pos = Input.touches[0].position;
-                    Vector2 touch = (Vector2)ActiveCamera.ScreenToWorldPoint((Vector3)pos);
+                    Vector2 touch = ActiveCamera.ScreenToWorldPoint(pos);
 
                     // Dragging off the button cancels the press, so lifting the finger outside
                     // does nothing.
