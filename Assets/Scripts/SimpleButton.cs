@@ -119,11 +119,11 @@ public class SimpleButton : MonoBehaviour
             {
                 mTextMesh.gameObject.GetComponent<MeshRenderer>().enabled = mIsButtonDisplayed;
             }
-            MeshRenderer mesh;
-            mesh = gameObject.GetComponent<MeshRenderer>();
-            if (mesh != null)
+            MeshRenderer meshRenderer;
+            meshRenderer = gameObject.GetComponent<MeshRenderer>();
+            if (meshRenderer != null)
             {
-                mesh.enabled = mIsButtonDisplayed;
+                meshRenderer.enabled = mIsButtonDisplayed;
             }
         }
     }
@@ -295,21 +295,21 @@ public class SimpleButton : MonoBehaviour
     {
         // Viewport (0,0) is the bottom-left corner; half the size plus padding keeps the whole
         // button on screen.
-        Vector3 noob = ActiveCamera.ViewportToWorldPoint(new Vector2(0, 0));
-        noob.z = mTransform.position.z;
+        Vector3 worldPosition = ActiveCamera.ViewportToWorldPoint(new Vector2(0, 0));
+        worldPosition.z = mTransform.position.z;
 
-        noob.x += (mSurface.width / 2) + leftPadding;
-        noob.y += (mSurface.height / 2) + bottomPadding;
-        mTransform.position = noob;
+        worldPosition.x += (mSurface.width / 2) + leftPadding;
+        worldPosition.y += (mSurface.height / 2) + bottomPadding;
+        mTransform.position = worldPosition;
 
         UpdateVertice();
     }
 
     public void SetViewportPosition(Vector2 pos)
     {
-        Vector3 noob = ActiveCamera.ViewportToWorldPoint(pos);
-        noob.z = mTransform.position.z;
-        mTransform.position = noob;
+        Vector3 worldPosition = ActiveCamera.ViewportToWorldPoint(pos);
+        worldPosition.z = mTransform.position.z;
+        mTransform.position = worldPosition;
 
         UpdateVertice();
     }
