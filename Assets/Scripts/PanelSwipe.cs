@@ -28,7 +28,7 @@ public class PanelSwipe : MonoBehaviour
 	
 	public int ZoneCount = 7;
 	public float MaxVelocity = 50.0f;
-	float mDecelarationFactor = 0.3f;
+	float mSnapAccelerationFactor = 0.3f;
 	Vector2 startPos; 
 	
 	Vector3 prevPos;
@@ -78,9 +78,9 @@ public class PanelSwipe : MonoBehaviour
 			ChapterOffseter.transform.position = new Vector3((int)(90 - ((REFERENCE_SCREEN_SIZE-screenWidth)/4)),ChapterOffseter.transform.position.y);
 		}
 		
-		foreach (Transform t1 in ButtonsBanner.transform) 
+		foreach (Transform child in ButtonsBanner.transform) 
         {
-			mButtons.Add(t1.gameObject.GetComponent<SpriteButton>());
+			mButtons.Add(child.gameObject.GetComponent<SpriteButton>());
         }
 		// Child order is not relied on; buttons are sorted by name so index i matches dock i.
 		mButtons.Sort(CompareButtonByName);
@@ -271,11 +271,11 @@ public class PanelSwipe : MonoBehaviour
 					{
 						if(mRemainingVelocity > 0)
 						{
-							mRemainingVelocity += mRemainingVelocity * mDecelarationFactor;
+							mRemainingVelocity += mRemainingVelocity * mSnapAccelerationFactor;
 						}
 						else
 						{
-							mRemainingVelocity += mRemainingVelocity * mDecelarationFactor;
+							mRemainingVelocity += mRemainingVelocity * mSnapAccelerationFactor;
 						}
 					}
 					else
@@ -353,18 +353,18 @@ public class PanelSwipe : MonoBehaviour
 	/// </summary>
 	int FindClosestDock()
 	{
-		int minTarget = ZoneCount - 1;
-		float maxDistance = float.MaxValue;
+		int closestDock = ZoneCount - 1;
+		float closestDistance = float.MaxValue;
 		
 		// Left Part
 		for(int i = 0; i < ZoneCount; i++)
 		{
 			float distance = (i * DockZoneSize) - Mathf.Abs(ButtonsBanner.transform.localPosition.x);
-			if(Mathf.Abs(ButtonsBanner.transform.localPosition.x) < i * DockZoneSize &&  distance < maxDistance)
+			if(Mathf.Abs(ButtonsBanner.transform.localPosition.x) < i * DockZoneSize &&  distance < closestDistance)
 			{
 				mRemainingVelocity = - SWIPE_VELOCITY;
-				minTarget = i;
-				maxDistance = distance;
+				closestDock = i;
+				closestDistance = distance;
 			}
 		}
 		
@@ -373,16 +373,16 @@ public class PanelSwipe : MonoBehaviour
 		{
 			if(Mathf.Abs(ButtonsBanner.transform.localPosition.x) > i * DockZoneSize)
 			{
-				if(maxDistance > Mathf.Abs(ButtonsBanner.transform.localPosition.x) - i * DockZoneSize)
+				if(closestDistance > Mathf.Abs(ButtonsBanner.transform.localPosition.x) - i * DockZoneSize)
 				{
 					mRemainingVelocity = SWIPE_VELOCITY;
-					minTarget = i;
-					maxDistance = Mathf.Abs(ButtonsBanner.transform.localPosition.x) - i * DockZoneSize;
+					closestDock = i;
+					closestDistance = Mathf.Abs(ButtonsBanner.transform.localPosition.x) - i * DockZoneSize;
 				}
 			}
 		}
 		
-		return minTarget;
+		return closestDock;
 	}
 	
 	/// <summary>
@@ -419,9 +419,9 @@ public class PanelSwipe : MonoBehaviour
 	{
 		ParamsObject Params = DataLoader.GetOrCreateParamObject();
 		
-		int TargetX = Mathf.Clamp(Chapter-1,0,ZoneCount-1);
-		mTargetDock = TargetX;
-		float xPos = mBannerStartXpos + TargetX * DockZoneSize;
+		int targetDock = Mathf.Clamp(Chapter-1,0,ZoneCount-1);
+		mTargetDock = targetDock;
+		float xPos = mBannerStartXpos + targetDock * DockZoneSize;
 		
 		ButtonsBanner.transform.localPosition = new Vector3(-xPos, ButtonsBanner.transform.localPosition.y, ButtonsBanner.transform.localPosition.z);
 		mRemainingVelocity = 0.0f;
