@@ -38,9 +38,9 @@ public class FeedbackManager : MonoBehaviour {
     {
         for (int i = 0; i < QUEUE_COUNT; ++i)
         {
-            GameObject feonj = (GameObject) Instantiate(Resources.Load("GameElements/ScoreFeedback"));
-            feonj.transform.parent = this.gameObject.transform;
-            mFeedbacks[i] = feonj.GetComponent<ScoreFeedback>();
+            GameObject feedbackObject = (GameObject) Instantiate(Resources.Load("GameElements/ScoreFeedback"));
+            feedbackObject.transform.parent = this.gameObject.transform;
+            mFeedbacks[i] = feedbackObject.GetComponent<ScoreFeedback>();
         }
     }
 
