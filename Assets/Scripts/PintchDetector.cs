@@ -26,13 +26,13 @@ public class PintchDetector : MonoBehaviour
 			if(hasMoved)
 			{
 				Camera camera = GameObject.Find("Menu Camera").GetComponent<Camera>();
-				float mCurrentLenght = (Input.touches[0].position - Input.touches[1].position).magnitude;
+				float currentLength = (Input.touches[0].position - Input.touches[1].position).magnitude;
 				// The change in finger spread is damped to 80% and inverted, so spreading fingers
 				// shrinks the view size and zooms in.
-				mCurrentLenght = mInitialLenght.magnitude - (mCurrentLenght - mInitialLenght.magnitude) * 0.8f;
+				currentLength = mInitialLenght.magnitude - (currentLength - mInitialLenght.magnitude) * 0.8f;
 				// The ratio to the starting spread scales the starting size; a zero starting
 				// spread would divide by zero. The result stays between 384 and 1024.
-				camera.orthographicSize = Mathf.Clamp(mCurrentLenght * mInitialOrthoSize / mInitialLenght.magnitude, 384f, 1024f);
+				camera.orthographicSize = Mathf.Clamp(currentLength * mInitialOrthoSize / mInitialLenght.magnitude, 384f, 1024f);
 			}
 		}
 	}	
