@@ -91,8 +91,7 @@ public class RestartButton : MonoBehaviour
 		
 		case CordyState.Init:
 			myPulseRenderer.enabled = true;
-			Color elementColor = Color.white;
-			myPulseRenderer.material.SetColor("_Color", elementColor);
+			myPulseRenderer.material.SetColor("_Color", Color.white);
 			mPulseTransform.localScale = mOriginalScaleValues * myPulseMaxScale;
 			myCurrentCordyState = CordyState.ScaleDown;
 			mPulseTimer = 0.0f;
@@ -112,9 +111,7 @@ public class RestartButton : MonoBehaviour
 			{
 				float t = Mathf.Clamp01(mPulseTimer / myPulseDurationScaleDown);
 				
-				Vector3 intepol = Vector3.Slerp(myPulseMaxScale * mOriginalScaleValues, mOriginalScaleValues, t);
-
-				mPulseTransform.localScale = intepol;				
+				mPulseTransform.localScale = Vector3.Slerp(myPulseMaxScale * mOriginalScaleValues, mOriginalScaleValues, t);
 			}
 			
 			break;
@@ -136,8 +133,7 @@ public class RestartButton : MonoBehaviour
 			{
 				float t = Mathf.Clamp01(mPulseTimer / myPulseDurationScaleUp);
 				
-				Vector3 intepol = Vector3.Slerp(mOriginalScaleValues, myPulseMaxScale * mOriginalScaleValues, t);					
-				mPulseTransform.localScale = intepol;	
+				mPulseTransform.localScale = Vector3.Slerp(mOriginalScaleValues, myPulseMaxScale * mOriginalScaleValues, t);
 
 				Color elementColor2 = Color.white; 
 				elementColor2.a = 1 - t;					
@@ -158,8 +154,7 @@ public class RestartButton : MonoBehaviour
 				{
 					mPulseTimer = 0.0f;
 					
-					Color elementColor2 = Color.white;
-					myPulseRenderer.material.SetColor("_Color", elementColor2);
+					myPulseRenderer.material.SetColor("_Color", Color.white);
 					
 					mPulseTransform.localScale = mOriginalScaleValues * myPulseMaxScale;
 					myCurrentCordyState = CordyState.ScaleDown;
