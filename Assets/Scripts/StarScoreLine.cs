@@ -109,7 +109,7 @@ public class StarScoreLine : ScoreLine
 				{
 					mSwapStar = true;
 					mCurrentTime = 0.0f;
-					if (ScoreManager.Instance.GetStarCatched((StarElement.StarLayer)(mCurrentLayer + 1)) > 0)
+					if (ScoreManager.Instance.GetStarCatched(mCurrentLayer + 1) > 0)
 						starSprite[(int)mCurrentLayer + 1].GetComponent<UnityTween>().Start();
 				}
 				else
