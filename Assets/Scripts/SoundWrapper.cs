@@ -122,7 +122,7 @@ public class SoundWrapper : Object {
                 {
                     // Restarting during a fade out resumes the fade in from the current level.
                     // Example: volume 0.2 out of 0.4 with a 2 s fade gives a timer of 1 s.
-                    mTimer = ((float)mSoundPoolObject.myAudioSource.volume / mResultVolume) * FadeDuration;
+                    mTimer = (mSoundPoolObject.myAudioSource.volume / mResultVolume) * FadeDuration;
                 }
                 else
                 {
