@@ -111,10 +111,10 @@ public class KataController : MonoBehaviour
 
 	private void ChooseBackground()
 	{
-		ParamsObject _po = DataLoader.GetOrCreateParamObject();
+		ParamsObject paramsObj = DataLoader.GetOrCreateParamObject();
 		// Each chapter enables exactly one backdrop and disables the other four, so a leftover
 		// backdrop from an earlier kata never shows.
-		switch((ChapterID)_po.CurrentChapter)
+		switch((ChapterID)paramsObj.CurrentChapter)
 		{
 		case ChapterID.MinimunValue:
 			myKataBG1.enabled = false;
