@@ -24,7 +24,7 @@ public class BlueberryUtils{
 		}
 		
 		public static IComparer SorHit() {
-			return (IComparer) new RayCastHitComparer();
+			return new RayCastHitComparer();
 		}
 		
 	}
@@ -60,8 +60,7 @@ public class BlueberryUtils{
 
 	static public long GetUniqueID(int x,int y){
 		//this way it's the same value for de pair x,y than for y,x
-		long Key = x > y ? (uint) y | ((long) x) << 32 : (uint) x | ((long) y) << 32; 
-		return Key;
+		return x > y ? (uint) y | ((long) x) << 32 : (uint) x | ((long) y) << 32; 
 		
 	}
 
@@ -85,15 +84,11 @@ public class BlueberryUtils{
 	}
 
 	public static Vector3 Perpendicular(Vector3 vec, Vector3 axis) {
-		Vector3 P;
-		P = vec - BlueberryUtils.Parallel(vec,axis);
-		return P;
+		return vec - BlueberryUtils.Parallel(vec,axis);
 	}
 
 	public static Vector3 Parallel(Vector3 vec, Vector3 axis) {
-		Vector3 P;
-		P = axis * Vector3.Dot(vec,axis);
-		return P;
+		return axis * Vector3.Dot(vec,axis);
 	}
 
 
