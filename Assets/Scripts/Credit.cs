@@ -115,8 +115,7 @@ public class Credit: MonoBehaviour {
 	}
 	
 	IEnumerator Wait2(float time) {
-		float _time = time;
-		yield return new WaitForSeconds(_time);
+		yield return new WaitForSeconds(time);
 		i++;
 		IsRuning = true;
 		InstantiateText();

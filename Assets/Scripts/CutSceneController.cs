@@ -69,8 +69,7 @@ public class CutSceneController : MonoBehaviour
             case 1:
                 // Eases the size from the default value to the target. Example: from 384 to 217
                 // the change is -167 over 2.5 s.
-                float lCurrentValue = Equations.EaseInOutSine(mTime, DefaultCameraOrthoSize, Step1_OrthoTarget - DefaultCameraOrthoSize, Step1_ZoomTime);
-                gameObject.camera.orthographicSize = lCurrentValue;
+                gameObject.camera.orthographicSize = Equations.EaseInOutSine(mTime, DefaultCameraOrthoSize, Step1_OrthoTarget - DefaultCameraOrthoSize, Step1_ZoomTime);
 
                 // The X position starts at 85 and ends at 85 plus the offset, which is 265 with
                 // the default settings.
