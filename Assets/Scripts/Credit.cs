@@ -33,12 +33,12 @@ public class Credit: MonoBehaviour {
 
 	public int i;
 	private bool IsRuning;
-	private bool IsRuning2;
+	private bool HasSpawned;
 	private bool InstantiateImage;
 	private float a;
 	
 	private string[] _text;
-	private string[] _textTmp;
+	private string[] _imageFields;
 	
 	private float waitTime;
 	
@@ -51,7 +51,7 @@ public class Credit: MonoBehaviour {
 	/// screen keep moving.
 	/// </summary>
 	public void StopCredits() {
-		IsRuning2 = false;
+		HasSpawned = false;
 		IsRuning = false;
 	}
 
@@ -70,7 +70,7 @@ public class Credit: MonoBehaviour {
 			}
 		}
 		
-		IsRuning2 = false;
+		HasSpawned = false;
 		IsRuning = true;
 		i = 0;
 		InstantiateText(); 
@@ -78,9 +78,9 @@ public class Credit: MonoBehaviour {
 	
 	void Update() {
 		if (IsRuning) {
-			// IsRuning2 is set only once something has spawned. When every "Text"-tagged object is
+			// HasSpawned is set only once something has spawned. When every "Text"-tagged object is
 			// gone after that, the credits restart from the top.
-			if (GameObject.FindGameObjectsWithTag("Text").Length == 0 && IsRuning2) {
+			if (GameObject.FindGameObjectsWithTag("Text").Length == 0 && HasSpawned) {
 				StartCredits();
 			}
 			
@@ -90,7 +90,7 @@ public class Credit: MonoBehaviour {
 				if (InstantiateImage) {
 					// After an image, the spawn threshold is the image's start height. With
 					// StartYPosition -15 and scaleY 2, that is -15 - 5*2 = -25.
-					if (GObject.transform.localPosition.y >= StartYPosition - (5 *  float.Parse(_textTmp[3], CultureInfo.InvariantCulture))) {
+					if (GObject.transform.localPosition.y >= StartYPosition - (5 *  float.Parse(_imageFields[3], CultureInfo.InvariantCulture))) {
 						InstantiateText();
 					}
 				} else {
@@ -122,7 +122,7 @@ public class Credit: MonoBehaviour {
 	}
 
 	void InstantiateText() {
-		IsRuning2 = true;
+		HasSpawned = true;
 		// Lines split on '|'. "/Image|index|scaleX|scaleY" shows an image, "/Local|sizeFactor|key"
 		// shows a heading, and any other line is shown verbatim as a name.
 		_text = Text[i].Split("|"[0]);
@@ -133,7 +133,7 @@ public class Credit: MonoBehaviour {
 		}
 		
 		if (_text[0] == "/Image") {
-			_textTmp = _text;
+			_imageFields = _text;
 			InstantiateImage = true;
 			// The image starts 5*scaleY below StartYPosition at z 4, behind the text plane at z 5.
 			// With scaleY 2, it starts at y -25.
