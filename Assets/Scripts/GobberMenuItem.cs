@@ -39,11 +39,11 @@ public class GobberMenuItem
 	/// </summary>
 	public GameObject GetSubItem(string Name)
 	{
-		foreach( GobberMenuItem men in mSubItems)
+		foreach( GobberMenuItem subItem in mSubItems)
 		{
-			if(men.Name == Name)
+			if(subItem.Name == Name)
 			{
-				return (men.mButtonObj);
+				return (subItem.mButtonObj);
 			}
 		}
 		return (null);
@@ -52,11 +52,11 @@ public class GobberMenuItem
 	
 	public void HideSudMenu()
 	{
-		foreach( GobberMenuItem men in mSubItems)
+		foreach( GobberMenuItem subItem in mSubItems)
 		{
 			// Parks items below the bottom of the viewport instead of disabling them, so they stay
 			// active objects.
-			men.SetPosition(new Vector3(0.9f, -1.0f, 0.0f));
+			subItem.SetPosition(new Vector3(0.9f, -1.0f, 0.0f));
 		}
 	}
 	
@@ -66,9 +66,9 @@ public class GobberMenuItem
 	public void ShowSudMenu(float startX, float startY, float increment, bool LeftToRight)
 	{
 		float xpos = startX;
-		foreach( GobberMenuItem men in mSubItems)
+		foreach( GobberMenuItem subItem in mSubItems)
 		{
-			men.SetPosition(new Vector2(xpos, startY));
+			subItem.SetPosition(new Vector2(xpos, startY));
 			if( LeftToRight )
 			{
 				xpos -= increment;

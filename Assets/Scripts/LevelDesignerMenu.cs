@@ -51,10 +51,10 @@ public class LevelDesignerMenu : MonoBehaviour
 	/// </summary>
 	public void HideMenu()
 	{
-		foreach( GobberMenuItem men in mMenu)
+		foreach( GobberMenuItem category in mMenu)
 		{
-			men.Hide();
-			men.HideSudMenu();
+			category.Hide();
+			category.HideSudMenu();
 		}
 		
 		mPlatformOptions.Hide();
@@ -284,9 +284,9 @@ public class LevelDesignerMenu : MonoBehaviour
 	void SetMenuItemsPosition ()
 	{
 		float xpos = 0.9f;
-		foreach( GobberMenuItem men in mMenu)
+		foreach( GobberMenuItem category in mMenu)
 		{
-			men.SetPosition(new Vector2(xpos, 0.1f));
+			category.SetPosition(new Vector2(xpos, 0.1f));
 			xpos -= 0.085f;
 		}
 	}
@@ -298,12 +298,12 @@ public class LevelDesignerMenu : MonoBehaviour
 	public void ShowSubMenu(string name)
 	{
 		mCurrentMenu = name;
-		foreach( GobberMenuItem men in mMenu)
+		foreach( GobberMenuItem category in mMenu)
 		{
-			men.Hide();
-			if( men.Name == name )
+			category.Hide();
+			if( category.Name == name )
 			{
-				men.ShowSudMenu(0.9f, 0.1f, 0.085f, true);
+				category.ShowSudMenu(0.9f, 0.1f, 0.085f, true);
 			}
 		}
 	}
@@ -313,11 +313,11 @@ public class LevelDesignerMenu : MonoBehaviour
 	/// </summary>
 	public void BackOneLevel()
 	{
-		foreach( GobberMenuItem men in mMenu)
+		foreach( GobberMenuItem category in mMenu)
 		{
-			if( men.Name == mCurrentMenu )
+			if( category.Name == mCurrentMenu )
 			{
-				men.HideSudMenu();
+				category.HideSudMenu();
 			}
 		}
 		
