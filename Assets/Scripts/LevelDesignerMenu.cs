@@ -210,11 +210,11 @@ public class LevelDesignerMenu : MonoBehaviour
 	/// </summary>
 	public void UpdatePlatformOptions(GameObject SelectedPlatform)
 	{
-		PlatformBaseElement platformOptions = SelectedPlatform.GetComponent<PlatformBaseElement>();
+		PlatformBaseElement platform = SelectedPlatform.GetComponent<PlatformBaseElement>();
 		
-		if(platformOptions != null)
+		if(platform != null)
 		{
-			if(platformOptions.myElementIsAnchorable)
+			if(platform.myElementIsAnchorable)
 			{
 				mPlatformOptions.GetSubItem("PlatformOptions/Anchor").active = false;
 				mPlatformOptions.GetSubItem("PlatformOptions/NoAnchor").active = true;
@@ -225,25 +225,25 @@ public class LevelDesignerMenu : MonoBehaviour
 				mPlatformOptions.GetSubItem("PlatformOptions/NoAnchor").active = false;
 			}
 			
-			if( platformOptions is TriangleElement )
+			if( platform is TriangleElement )
 			{
-				TriangleElement triangleOptions = platformOptions as TriangleElement;
+				TriangleElement triangle = platform as TriangleElement;
 
 				// A triangle with any other corner value keeps the deflect buttons from the
 				// previous selection.
-				if(triangleOptions.IsTopCornerTriangle == TriangleElement.CornerTriangle.Nope)
+				if(triangle.IsTopCornerTriangle == TriangleElement.CornerTriangle.Nope)
 				{
 					mPlatformOptions.GetSubItem("PlatformOptions/DeflectTopLeft").active = true;
 					mPlatformOptions.GetSubItem("PlatformOptions/DeflectTopRight").active = true;
 					mPlatformOptions.GetSubItem("PlatformOptions/NoDeflect").active = false;
 				}
-				else if(triangleOptions.IsTopCornerTriangle == TriangleElement.CornerTriangle.TopLeft)
+				else if(triangle.IsTopCornerTriangle == TriangleElement.CornerTriangle.TopLeft)
 				{
 					mPlatformOptions.GetSubItem("PlatformOptions/DeflectTopLeft").active = false;
 					mPlatformOptions.GetSubItem("PlatformOptions/DeflectTopRight").active = true;
 					mPlatformOptions.GetSubItem("PlatformOptions/NoDeflect").active = true;
 				}
-				else if(triangleOptions.IsTopCornerTriangle == TriangleElement.CornerTriangle.TopRight)
+				else if(triangle.IsTopCornerTriangle == TriangleElement.CornerTriangle.TopRight)
 				{
 					mPlatformOptions.GetSubItem("PlatformOptions/DeflectTopLeft").active = true;
 					mPlatformOptions.GetSubItem("PlatformOptions/DeflectTopRight").active = false;
