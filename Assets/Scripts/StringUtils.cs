@@ -7,19 +7,19 @@ public static class StringUtils
     /// Keeps every '.', so "v1.2.3" gives "1.2.3", which is not a valid number.
     /// </summary>
     public static string ClearNonNumericInString(string s) {
-    string s2 = "";
+    string result = "";
     foreach (char c in s) {
-     if(((c >= '0' && c <= '9') || c == '.')) s2 += c;
+     if(((c >= '0' && c <= '9') || c == '.')) result += c;
     }
-    return s2;
+    return result;
     } 
 	
 	public static string ClearNonIntegerInString(string s) {
-    string s2 = "";
+    string result = "";
     foreach (char c in s) {
-     if((c >= '0' && c <= '9')) s2 += c;
+     if((c >= '0' && c <= '9')) result += c;
     }
-    return s2;
+    return result;
     } 
 	
 	public static void WrapText (TextMesh tm, float maxWidth)
