@@ -51,10 +51,10 @@ public class LevelDesignerMenu : MonoBehaviour
 	/// </summary>
 	public void HideMenu()
 	{
-		foreach( GobberMenuItem men in mMenu)
+		foreach( GobberMenuItem category in mMenu)
 		{
-			men.Hide();
-			men.HideSudMenu();
+			category.Hide();
+			category.HideSudMenu();
 		}
 		
 		mPlatformOptions.Hide();
@@ -210,11 +210,11 @@ public class LevelDesignerMenu : MonoBehaviour
 	/// </summary>
 	public void UpdatePlatformOptions(GameObject SelectedPlatform)
 	{
-		PlatformBaseElement platformOptions = SelectedPlatform.GetComponent<PlatformBaseElement>();
+		PlatformBaseElement platform = SelectedPlatform.GetComponent<PlatformBaseElement>();
 		
-		if(platformOptions != null)
+		if(platform != null)
 		{
-			if(platformOptions.myElementIsAnchorable)
+			if(platform.myElementIsAnchorable)
 			{
 				mPlatformOptions.GetSubItem("PlatformOptions/Anchor").active = false;
 				mPlatformOptions.GetSubItem("PlatformOptions/NoAnchor").active = true;
@@ -225,25 +225,25 @@ public class LevelDesignerMenu : MonoBehaviour
 				mPlatformOptions.GetSubItem("PlatformOptions/NoAnchor").active = false;
 			}
 			
-			if( platformOptions is TriangleElement )
+			if( platform is TriangleElement )
 			{
-				TriangleElement triangleOptions = platformOptions as TriangleElement;
+				TriangleElement triangle = platform as TriangleElement;
 
 				// A triangle with any other corner value keeps the deflect buttons from the
 				// previous selection.
-				if(triangleOptions.IsTopCornerTriangle == TriangleElement.CornerTriangle.Nope)
+				if(triangle.IsTopCornerTriangle == TriangleElement.CornerTriangle.Nope)
 				{
 					mPlatformOptions.GetSubItem("PlatformOptions/DeflectTopLeft").active = true;
 					mPlatformOptions.GetSubItem("PlatformOptions/DeflectTopRight").active = true;
 					mPlatformOptions.GetSubItem("PlatformOptions/NoDeflect").active = false;
 				}
-				else if(triangleOptions.IsTopCornerTriangle == TriangleElement.CornerTriangle.TopLeft)
+				else if(triangle.IsTopCornerTriangle == TriangleElement.CornerTriangle.TopLeft)
 				{
 					mPlatformOptions.GetSubItem("PlatformOptions/DeflectTopLeft").active = false;
 					mPlatformOptions.GetSubItem("PlatformOptions/DeflectTopRight").active = true;
 					mPlatformOptions.GetSubItem("PlatformOptions/NoDeflect").active = true;
 				}
-				else if(triangleOptions.IsTopCornerTriangle == TriangleElement.CornerTriangle.TopRight)
+				else if(triangle.IsTopCornerTriangle == TriangleElement.CornerTriangle.TopRight)
 				{
 					mPlatformOptions.GetSubItem("PlatformOptions/DeflectTopLeft").active = true;
 					mPlatformOptions.GetSubItem("PlatformOptions/DeflectTopRight").active = false;
@@ -284,9 +284,9 @@ public class LevelDesignerMenu : MonoBehaviour
 	void SetMenuItemsPosition ()
 	{
 		float xpos = 0.9f;
-		foreach( GobberMenuItem men in mMenu)
+		foreach( GobberMenuItem category in mMenu)
 		{
-			men.SetPosition(new Vector2(xpos, 0.1f));
+			category.SetPosition(new Vector2(xpos, 0.1f));
 			xpos -= 0.085f;
 		}
 	}
@@ -298,12 +298,12 @@ public class LevelDesignerMenu : MonoBehaviour
 	public void ShowSubMenu(string name)
 	{
 		mCurrentMenu = name;
-		foreach( GobberMenuItem men in mMenu)
+		foreach( GobberMenuItem category in mMenu)
 		{
-			men.Hide();
-			if( men.Name == name )
+			category.Hide();
+			if( category.Name == name )
 			{
-				men.ShowSudMenu(0.9f, 0.1f, 0.085f, true);
+				category.ShowSudMenu(0.9f, 0.1f, 0.085f, true);
 			}
 		}
 	}
@@ -313,11 +313,11 @@ public class LevelDesignerMenu : MonoBehaviour
 	/// </summary>
 	public void BackOneLevel()
 	{
-		foreach( GobberMenuItem men in mMenu)
+		foreach( GobberMenuItem category in mMenu)
 		{
-			if( men.Name == mCurrentMenu )
+			if( category.Name == mCurrentMenu )
 			{
-				men.HideSudMenu();
+				category.HideSudMenu();
 			}
 		}
 		
