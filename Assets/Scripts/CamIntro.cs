@@ -105,7 +105,7 @@ public class CamIntro : MonoBehaviour
         }
         else
         {
-            DetectUserSwipe();
+            DetectUserTap();
 
             if (mCurrentState == IntroState.WaitToStart)
                 WaitToStart();
@@ -190,7 +190,7 @@ public class CamIntro : MonoBehaviour
         myEnTrigger.Hide(false);
     }
 
-    void DetectUserSwipe()
+    void DetectUserTap()
     {
         // A tap skips the intro, but only after one LateUpdate has run so the camera has been
         // placed.

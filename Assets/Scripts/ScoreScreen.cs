@@ -231,7 +231,7 @@ public class ScoreScreen : ScreenBase
     {
         ParamsObject paramsObject = DataLoader.GetOrCreateParamObject();
 		
-		// Despite the method name, this checks chapter 3 and compares the level against the
+		// Chapter one's id is 3 (ChapterID.Chapter1); the level is compared against the
 		// configured list.
 		if(paramsObject.CurrentChapter == 3
 		    && ((ICollection<int>)ProjectConfig.AskForReviewLevelChapterOne).Contains(paramsObject.CurrentLevel))
