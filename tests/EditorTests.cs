@@ -1,4 +1,3 @@
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -128,9 +127,7 @@ public class EditorTests
     public void ALevelSavedAndPlayedUnderACommaCultureKeepsItsNumbers()
     {
         string file = CopyData(2, 1);
-        var culture = CultureInfo.CurrentCulture;
-        CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
-        try
+        TestGame.InCulture("fr-FR", () =>
         {
             string[] saved = null;
             Editing(false, () => { saved = Elements(); PressBack(); });
@@ -138,8 +135,7 @@ public class EditorTests
             Assert.DoesNotContain(",", File.ReadAllText(file));
             TestGame.Load("InGame", 3);
             Assert.Equal(saved, Elements());
-        }
-        finally { CultureInfo.CurrentCulture = culture; }
+        });
     }
 
     // Job "star groups kept": a level saved with no change keeps the stars of its group, and play counts them; one

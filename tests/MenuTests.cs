@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -193,16 +192,13 @@ public class MenuTests
         Back();
         Assert.Equal("MainScreen", Focus);
         // On a device whose culture writes decimals with a comma, the roll reads its sizes all the same.
-        var culture = CultureInfo.CurrentCulture;
-        CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
-        try
+        TestGame.InCulture("fr-FR", () =>
         {
             TestGame.Tap("OptionsButton");
             TestGame.Tap("CreditsButton");
             EngineHost.Frames(210);
             Assert.Contains("Our players", CreditLines());
-        }
-        finally { CultureInfo.CurrentCulture = culture; }
+        });
     }
 
     [Fact]

@@ -93,9 +93,7 @@ public class MetricsTests : IDisposable
 
         // Back to the menu (as from a level): the application has started once. On a device whose locale writes
         // decimals with a comma, the market reads the table's prices all the same.
-        var culture = CultureInfo.CurrentCulture;
-        CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
-        try
+        TestGame.InCulture("fr-FR", () =>
         {
             TestGame.Load("MenuLoader", 3);
             TestGame.Tap("MarketButton");
@@ -105,8 +103,7 @@ public class MetricsTests : IDisposable
             TestGame.Tap("MarketButton");
             Assert.Equal("1,99$", TestGame.Text("Package2PriceText"));
             Assert.Equal("25%", TestGame.Text("Package2RebateText"));
-        }
-        finally { CultureInfo.CurrentCulture = culture; }
+        });
     }
 
     [Fact]
@@ -164,10 +161,7 @@ public class MetricsTests : IDisposable
     public void AnEventsTimestampIsInTheInvariantFormat()
     {
         StartedMetrics();
-        var culture = CultureInfo.CurrentCulture;
-        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-        try { MetricsManagerScript.Trigger(Metrics.String.Page, "a"); }
-        finally { CultureInfo.CurrentCulture = culture; }
+        TestGame.InCulture("de-DE", () => MetricsManagerScript.Trigger(Metrics.String.Page, "a"));
         FramesUntil(() => Pages().Count == 1);
         var sent = DateTime.Parse(server.Received("event")[0]["timestamp"], CultureInfo.InvariantCulture);
         Assert.True((DateTime.Now - sent).TotalMinutes < 1);

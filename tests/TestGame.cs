@@ -101,6 +101,14 @@ public static class TestGame
         return log.ToString();
     }
 
+    // Runs act under the named culture (a device's), then puts the one before back.
+    public static void InCulture(string name, Action act)
+    {
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo(name);
+        try { act(); } finally { CultureInfo.CurrentCulture = culture; }
+    }
+
     // The text the named object, or its first child with a text, shows.
     public static string Text(string name)
     {
